@@ -1,0 +1,20 @@
+/// <summary>
+/// Estrutura: 
+/// outras propriedades, compatíveis com a v5.2.0, serão acrescentadas conforme necessidade
+/// </summary>
+
+namespace symeNex.Enumerators
+{
+    public enum Precos
+    { 
+        Nenhum = 0,
+        PV1 = 1,
+        PV2 = 2,
+        PV3 = 3,
+        PV4 = 4,
+        PUC = 5,
+        PUV = 6,
+        PMC = 7,
+        PMV = 8
+    }
+}

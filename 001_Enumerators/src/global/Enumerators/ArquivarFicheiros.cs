@@ -1,0 +1,10 @@
+namespace symeNex.Enumerators
+{
+	public enum ArquivarFicheiros
+	{
+		Null,
+		LocalizacaoOriginal,
+		Copia,
+		Move,
+	}
+}

@@ -1,0 +1,38 @@
+namespace symeNex.Enumerators
+{
+	public enum ControloCodigo
+	{
+		Nulo = 0,
+		ServidorIdentificacao = 2501,
+		TerminalIdentificacao = 2502,
+		TerminalArmazemReferencia = 2505,
+		GestaoStocks = 10101,
+		MultiArmazens = 10102,
+		MultiPosto = 10103,
+		Faturacao = 10201,
+		FaturacaoConversaoDocumentos = 10202,
+		FaturacaoImportacaoExportacaoDocumentos = 10203,
+		AutoFaturacao = 10204,
+		EnvioAutomaticoAT = 10211,
+		ContasCorrentes = 10301,
+		GestaoEncomendas = 10401,
+		GestaoObras = 10501,
+		GestaoProducao = 10601,
+		GestaoSocios = 10701,
+		GestaoOurivesarias = 10801,
+		GestaoWebsite = 10901,
+		VersaoDados = 20001,
+		UltimoFicheiroSelecionado = 20101,
+		PastaCacheWebConnector = 20103,
+		ColecaoPredefinida = 20110,
+		ColecaoPredefinidaAno = 20111,
+		FamiliaTamanho = 20117,
+		AnoEncerradoStocks = 25001,
+		AnoEncerradoCC = 25002,
+		ObrasFiltro = 26001,
+		ObrasSituacoesFiltro = 26002,
+		PosModo = 30001,
+		PosDocumentoDefault = 30051,
+		PosAgrupaArtigos = 30061,
+	}
+}

@@ -1,0 +1,10 @@
+namespace ixneZa.UserControlsObjects
+{
+    public enum ScrollDirection
+    {
+        LeftToRight,
+        RightToLeft,
+        TopToBottom,
+        BottomToTop
+    }
+}
