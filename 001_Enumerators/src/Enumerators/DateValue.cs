@@ -8,11 +8,17 @@ namespace symeNex.Enumerators
     public enum DateValue
     {
         Normal = 0,
-        DiaInicio,  
-        DiaFim,
-        MesInicio,
+        DataZero,  
+        DataFim,
+        MesZero,
         MesFim,
         AnoInicio,
-        AnoFim
+        AnoFim,
+        FirstDayOfPreviousMonth,
+        LastDayOfPreviousMonth,
+        FirstDayOfDecade,
+        LastDayOfDecade,
+        FirstDayOfMonth = MesZero,
+        LastDayOfMonth = MesFim
     }
 }

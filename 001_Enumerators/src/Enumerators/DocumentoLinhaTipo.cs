@@ -8,8 +8,10 @@ namespace symeNex.Enumerators
 {
     public enum DocumentoLinhaTipo
     { 
-        Normal = 0,
+        Artigo = 0,
         Comentario = 1,
-        Desconsiderada = 2
+        Desconsiderada = 2,
+        MA87 = 3,
+        Nulo = 4
     }
 }

@@ -40,7 +40,7 @@ namespace symeNex.Enumerators
         /// <summary>
         /// Ficheiro TXT criado pelo programa para ser usado nos programas ACTran da AutoTrad, com valorizações
         /// </summary>
-        InventarioValorizado_AT = 8,
+        ivt_AT_PS = 8,
         /// <summary>
         /// Ficheiro XML com todos os dados
         /// </summary>
@@ -61,6 +61,19 @@ namespace symeNex.Enumerators
         /// <summary>
         /// Opção não definida
         /// </summary>
-        Desconhecido = 14
+        Desconhecido = 14,
+        BalanceData = 15,
+        PrecosPVP4 = 16,
+        ArtigosText = 17,
+        Excel = 18,
+        PDTCJ4100SOAPIvtMov = 19,
+        PDTCJ4100CEIvtMov = 20,
+        PDTCJ4100CEIvtMov_1 = 21,
+        ucs = 22,
+        ucs_1 = 23,
+        TMSCP = 24,
+        ivt_AT_P = Inventario_AT,
+        NA = Desconhecido,
+        Indefinido = Desconhecido
     }
 }

@@ -7,8 +7,11 @@ namespace symeNex.Enumerators
     public enum IvaSituacao
     {
         [Description("Acresce valor do iva aos valores de referência")]
-        Acresce,
+        Exclusive,
         [Description("Retira o valor do iva aos valores de referência")]
-        Incluido
+        Inclusive,
+        Desconhecido,
+        Integrado = Inclusive,
+        Nenhum = Desconhecido
     }
 }

@@ -10,7 +10,7 @@ namespace symeNex.Enumerators
         /// <summary>
         /// Correr em modo de produção, é o modo Normal
         /// </summary>
-        Normal,
+        Producao,
         /// <summary>
         /// Correr em modo de Formação, este modo apenas pode estar activo no caso de estar a ser utilizada a base de dados de Formação DorriMex_Formacao
         /// </summary>
@@ -18,7 +18,8 @@ namespace symeNex.Enumerators
         /// <summary>
         /// Correr em modo de Desenvolvimento/Teste, este modo apenas pode estar activo no caso de estar a ser utilizada a base de dados de Formação DorriMex_Desenvolvimento
         /// </summary>
-        Desenvolvimento
+        Desenvolvimento,
+        Manutencao
             
     }
 }

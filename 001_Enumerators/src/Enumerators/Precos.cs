@@ -7,13 +7,13 @@ namespace symeNex.Enumerators
 {
     public enum Precos
     { 
-        Nenhum = 0,
-        PV1 = 1,
-        PV2 = 2,
-        PV3 = 3,
-        PV4 = 4,
-        PUC = 5,
-        PUV = 6,
+        pc = 0,
+        pv1 = 1,
+        pv2 = 2,
+        pv3 = 3,
+        pv4 = 4,
+        puc = 5,
+        puv = 6,
         PMC = 7,
         PMV = 8
     }

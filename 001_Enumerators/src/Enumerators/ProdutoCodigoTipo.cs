@@ -25,7 +25,14 @@ namespace symeNex.Enumerators
         /// <summary>
         /// D = 5     Diverso
         /// </summary>
-        D = 5
+        D = 5,
+        ARTIGO_BARRAS = 6,
+        DESIG = 7,
+        CODIGO = A,
+        codigo = A,
+        BARRAS = B,
+        Barras = B,
+        Fornecedor = F
             
     }
 }

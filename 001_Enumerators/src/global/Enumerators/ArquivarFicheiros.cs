@@ -2,9 +2,10 @@ namespace symeNex.Enumerators
 {
 	public enum ArquivarFicheiros
 	{
-		Null,
+		Não_Arquivar,
 		LocalizacaoOriginal,
-		Copia,
+		Copiar,
 		Move,
+		Desligado = Não_Arquivar,
 	}
 }
