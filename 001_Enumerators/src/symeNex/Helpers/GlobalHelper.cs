@@ -220,6 +220,10 @@ namespace symeNex.Helpers
         {
             return right(data_.Year.ToString("0000"), digits_);
         }
+        public static string ano(this DateTime? data_, int digits_ = 2)
+        {
+            return data_.HasValue ? ano(data_.Value, digits_) : "";
+        }
         public static string ano(this DateTime data_, Year year_)
         {
             return ano(data_, (int)year_);
