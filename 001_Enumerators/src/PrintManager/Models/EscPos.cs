@@ -250,7 +250,7 @@ namespace symeNex.Models
             CutPaperCommand = "27,105,0,25";
             EndReportCommand = LineFeedCommand + "(5)," + CutPaperCommand + "," + ResetCommand;
             EscapeCommand = "27";
-            GroupSeparator = "27,29";
+            GroupSeparatorCommand = "27,29";
             NulloCommand = "0";
             NormalCommand = "27,33,0";
             NormalColumns = 42;
@@ -260,8 +260,8 @@ namespace symeNex.Models
             AlargadoColumns = 21;
             BoldOnCommand = "27,69,1";
             BoldOffCommand = "27,69,0";
-            SublinhadoOn = "27,45,0,49";
-            SublinhadoOff = "27,45,0,48";
+            SublinhadoOnCommand = "27,45,0,49";
+            SublinhadoOffCommand = "27,45,0,48";
             LeftAlignCommand = "27,97,48";
             CenterAlignCommand = "27,97,49";
             RightAlignCommand = "27,97,50";
@@ -286,27 +286,27 @@ namespace symeNex.Models
                         DataRow[] sel = engDevicesDs.Tables["posprinter"].Select("id=" + GlobalHelper.plicas(printerId.ToString()));
                         foreach (DataRow printerRow in sel)
                         {
-                            this.Reset = GlobalHelper.toString(printerRow["reset"], "27,64,27,116,16");
-                            this.LineFeed = GlobalHelper.toString(printerRow["linefeed"], "10");
-                            this.FormFeed = GlobalHelper.toString(printerRow["formfeed"], "12");
-                            this.Normal = GlobalHelper.toString(printerRow["cpi10_on"], "27,33,0");
+                            this.ResetCommand = GlobalHelper.toString(printerRow["reset"], "27,64,27,116,16");
+                            this.LineFeedCommand = GlobalHelper.toString(printerRow["linefeed"], "10");
+                            this.FormFeedCommand = GlobalHelper.toString(printerRow["formfeed"], "12");
+                            this.NormalCommand = GlobalHelper.toString(printerRow["cpi10_on"], "27,33,0");
                             this.NormalColumns = int.Parse(GlobalHelper.toString(printerRow["cpi10_col"], "0"));
 
-                            this.Condensado = GlobalHelper.toString(printerRow["cond_on"], "27,33,1");
+                            this.CondensadoCommand = GlobalHelper.toString(printerRow["cond_on"], "27,33,1");
                             this.CondensadoColumns = int.Parse(GlobalHelper.toString(printerRow["cond_col"], "0"));
 
-                            this.Alargado = GlobalHelper.toString(printerRow["enl_on"], "27,33,32");
+                            this.AlargadoCommand = GlobalHelper.toString(printerRow["enl_on"], "27,33,32");
                             this.AlargadoColumns = int.Parse(GlobalHelper.toString(printerRow["enl_col"], "0"));
 
-                            this.BoldOn = GlobalHelper.toString(printerRow["bold_on"], "27,69,1");
-                            this.SublinhadoOn = GlobalHelper.toString(printerRow["sublinhado"], "27,69,1");
+                            this.BoldOnCommand = GlobalHelper.toString(printerRow["bold_on"], "27,69,1");
+                            this.SublinhadoOnCommand = GlobalHelper.toString(printerRow["sublinhado"], "27,45,0,49");
 
-                            this.LeftAlign = GlobalHelper.toString(printerRow["leftalign"], "27,97,0");
-                            this.CenterAlign = GlobalHelper.toString(printerRow["centeralign"], "27,97,1");
-                            this.RightAlign = GlobalHelper.toString(printerRow["rightalign"], "27,97,2");
-                            this.OpenGaveta = GlobalHelper.toString(printerRow["opengav"], "27,112,0,4,16");
-                            this.CutPaper = GlobalHelper.toString(printerRow["cutpaper"], "27,105,0,25");
-                            this.EndReport = GlobalHelper.toString(printerRow["endrep"], "29,86,1");
+                            this.LeftAlignCommand = GlobalHelper.toString(printerRow["leftalign"], "27,97,0");
+                            this.CenterAlignCommand = GlobalHelper.toString(printerRow["centeralign"], "27,97,1");
+                            this.RightAlignCommand = GlobalHelper.toString(printerRow["rightalign"], "27,97,2");
+                            this.OpenGavetaCommand = GlobalHelper.toString(printerRow["opengav"], "27,112,0,4,16");
+                            this.CutPaperCommand = GlobalHelper.toString(printerRow["cutpaper"], "27,105,0,25");
+                            this.EndReportCommand = GlobalHelper.toString(printerRow["endrep"], "29,86,1");
                         }
                     }
                 }

@@ -8,9 +8,9 @@ namespace symeNex.Models
     [Serializable]
     public class MatriculaAuto: BaseClass
     {
-        private static string _matricula = "";
-        private static string _codigo;
-        private static string _pais = "PT";
+        private string _matricula = "";
+        private string _codigo = "";
+        private string _pais = "PT";
 
         public override bool Equals(Object obj)
         {
@@ -91,7 +91,7 @@ namespace symeNex.Models
         /// </summary>
         public MatriculaAuto(string pais_, string codigo_) : base()
         {
-            _matricula = getMatricula(pais_, codigo_);
+            setMatricula(getMatricula(pais_, codigo_));
         }
 
         private void setMatricula(string matricula_)
@@ -110,11 +110,8 @@ namespace symeNex.Models
         /// </summary>
         public static string getMatricula(string pais_, string codigo_)
         {
-            // Preencher variáveis globais de Memória, para a Matricula
-            _pais = pais_;
-            _codigo = codigo_;
             // Formatar Matrícula
-            return _pais.Trim() + "." + codigo_.Trim();
+            return pais_.Trim() + "." + codigo_.Trim();
         }
 
         /// <summary>

@@ -7,8 +7,8 @@ namespace symeNex.Models
 {
     public class NIF : BaseClass
     {
-        private string _pais;
-        private string _numero;
+        private string _pais = "";
+        private string _numero = "";
 
         public string Nif
         {
@@ -25,7 +25,7 @@ namespace symeNex.Models
             // Actualizar Número no Nif
                 Numero = pais_;
             // Notificar a Alteração de NIF
-                OnPropertyChanged(new PropertyChangedEventArgs("nif"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Nif"));
             }
         }
 
@@ -41,7 +41,7 @@ namespace symeNex.Models
                     return;
                 _pais = NIFHelper.NifPais(value, "PT");
                 // Notificar a Alteração de País
-                OnPropertyChanged(new PropertyChangedEventArgs("pais"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Pais"));
             }
         }
 
@@ -57,7 +57,7 @@ namespace symeNex.Models
                     return;
                 _numero = NIFHelper.NifNumero(value);
                 // Notificar a Alteração de Número
-                OnPropertyChanged(new PropertyChangedEventArgs("numero"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Numero"));
             }
         }
 
