@@ -1,0 +1,31 @@
+using symeNex.Helpers;
+using symeNex.Models;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class CodigoBarrasTests
+    {
+        [Fact]
+        public void Artigo_pesado_separa_codigo_e_valor_so_com_digito_de_controlo_certo()
+        {
+            var cb = new CodigoBarras("2612345012341");
+
+            Assert.Equal(CodigoBarrasHelper.BarcodeMode.ValorKilo, cb.Mode);
+            Assert.Equal("26", cb.Prefix);
+            Assert.Equal("12345", cb.Code);
+            Assert.Equal("12.34", cb.Value);
+            Assert.Equal(CodigoBarrasHelper.BarcodeMode.Base, new CodigoBarras("2612345012340").Mode);
+        }
+
+        [Fact]
+        public void Digito_de_controlo_EAN13_e_EAN8()
+        {
+            var ean13 = new CodigoBarras("4006381333931");
+            Assert.True(ean13.IsEAN13);
+            Assert.Equal("1", ean13.CheckDigit);
+            Assert.True(new CodigoBarras("96385074").IsEAN8);
+            Assert.False(new CodigoBarras("96385075").IsEAN);
+        }
+    }
+}
