@@ -30,7 +30,7 @@ namespace ixneZa.Converters
                 {
                     return GlobalHelper.substring(str, inicio, count);
                 }
-                return str.Substring(inicio, str.Length + count); // aqui ::: count já tem sinal - :::
+                return str.Substring(inicio, str.Length - inicio + count); // aqui ::: count já tem sinal - :::
             }
             return str;
         }

@@ -24,7 +24,7 @@ namespace ixneZa.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return ((byte)((Visibility)value)) != ((byte)Visibility.Visible);
+            return (((byte)((Visibility)value)) == ((byte)Visibility.Visible)) != Reverse;
         }
 
     }

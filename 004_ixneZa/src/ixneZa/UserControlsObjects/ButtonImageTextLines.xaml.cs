@@ -287,7 +287,7 @@ namespace valnoNix.UserControls
                 TextGrid.RowDefinitions[1].Height = new GridLength(1.1, GridUnitType.Star);
 
                 // colocar o alinhamento no GBR para que olabel que esta vazio se afaste
-                System.Windows.Data.Binding b = new System.Windows.Data.Binding();
+                System.Windows.Data.Binding b = new System.Windows.Data.Binding("TextoLinha2") { Source = this };
 
                 _textLinha2.SetBinding(TextBlock.TextProperty, b);
 
