@@ -547,7 +547,7 @@ namespace selneRix.Services.Sql
                 cmd.Parameters.AddWithValue("@partigo", objT.artigo);
                 cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM [" + datatrabalho_.ano(2) + "artigosbarras] WHERE [artigo] = @partigo";
+                cmd.CommandText = "DELETE FROM [" + datatrabalho_.ano(2) + "artigosbar] WHERE [artigo] = @partigo";
                 cmd.Parameters["@partigo"].Value = objT.artigo;
                 cmd.ExecuteNonQuery();
 
@@ -597,7 +597,7 @@ namespace selneRix.Services.Sql
         }
         public static void FillBarrasList(this Artigo objT, symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_)
         {
-            objT.barraslist = new ObservableCollection<ArtigoBarra>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, "WHERE [artigo]=" + objT.artigo.plicas()));
+            objT.barraslist = new ObservableCollection<ArtigoBarra>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, "WHERE [artigo]=" + objT.artigo.plicas()) ?? new List<ArtigoBarra>());
         }
         public static void SaveBarrasList(this Artigo objT, symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_)
         {

@@ -67,7 +67,7 @@ namespace selneRix.Services.Sql
                 using (SqlCommand cmd = new SqlCommand())
                 {
                     cmd.Connection = conn;
-                    cmd.CommandText = "SELECT [id], [artigo], [desig1], [desig2], [pv1], [pv1nome], [pv2], [pv2nome], [pv3], [pv3nome], [pv4], [pv4nome], [puc], [pucliq], [cliva], [unimed], [granel], [barras], [tipo], [etqt], [observ],(SELECT TOP 1 [productcategory] FROM [artigostipo] T1 WHERE T1.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(datatrabalho_, 2)) + " AND T1.[tipo]=[tipo]) AS productcategory,[familia] FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "artigos] WHERE [artigo] = @partigo";
+                    cmd.CommandText = "SELECT [id], [artigo], [desig1], [desig2], [pv1], [pv1nome], [pv2], [pv2nome], [pv3], [pv3nome], [pv4], [pv4nome], [puc], [pucliq], [cliva], [unimed], [granel], [barras], [tipo], [etqt], [observ],(SELECT TOP 1 [productcategory] FROM [artigostipo] T1 WHERE T1.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(datatrabalho_, 2)) + " AND T1.[tipo]=[" + GlobalHelper.ano(datatrabalho_, 2) + "artigos].[tipo]) AS productcategory,[familia] FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "artigos] WHERE [artigo] = @partigo";
                     cmd.Parameters.AddWithValue("@partigo", codigo_);
 
                     using (SqlDataReader dr = cmd.ExecuteReader())
@@ -318,7 +318,7 @@ namespace selneRix.Services.Sql
         {
             string where = "WHERE [artigo]=" + objT.artigo.plicas();
 
-            objT.barraslist = new System.Collections.ObjectModel.ObservableCollection<System.Object>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, where));
+            objT.barraslist = new System.Collections.ObjectModel.ObservableCollection<System.Object>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, where) ?? new List<ArtigoBarra>());
         }
 
         public static void SaveBarrasList<T>(this T objT, SqlConnectionTransaction connection_, DateTime datatrabalho_) where T : ArtigoSmall

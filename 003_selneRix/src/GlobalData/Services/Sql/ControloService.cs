@@ -255,12 +255,13 @@ namespace selneRix.Services.Sql
                 cmd.Transaction = connection_.Transaction;
 
                 cmd.CommandText = "UPDATE [controlo] SET ";
-                cmd.CommandText += "  [opnum] = @popnum, [optxt] = @poptxt ";
+                cmd.CommandText += "  [nome] = @pnome, [opnum] = @popnum, [optxt] = @poptxt ";
                 cmd.CommandText += " WHERE [ano] = @pano AND [posto_id] = @pposto_id AND [codigo] = @pcodigo";
 
                 cmd.Parameters.AddWithValue("@pano", objT.ano.toDBValue());
                 cmd.Parameters.AddWithValue("@pposto_id", objT.posto_id.toDBValue());
                 cmd.Parameters.AddWithValue("@pcodigo", ((int)objT.codigo).toDBValue());
+                cmd.Parameters.AddWithValue("@pnome", objT.nome.toDBValue());
                 cmd.Parameters.AddWithValue("@popnum", objT.opnum.toDBValue());
                 cmd.Parameters.AddWithValue("@poptxt", objT.optxt.toDBValue());
 

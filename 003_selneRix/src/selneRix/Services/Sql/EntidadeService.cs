@@ -252,7 +252,7 @@ namespace selneRix.Services.Sql
                                     "[password], " +
                                     "[vset], " +
                                     "[observ] " +
-                                "FROM [entidades] WHERE [entidade] = @pcodigo";
+                                "FROM [entidades] WHERE [codigo] = @pcodigo";
                             break;
                     }
                      

@@ -418,7 +418,7 @@ namespace selneRix.Services.Sql
         public static void FillContatosList(this Fornecedor objT, string _connectionString)
         {
             List<Contato> ls = ContatoService.GetList(_connectionString, "WHERE [entclasse_id]='F' AND [entidade]=" + GlobalHelper.plicas(objT.fornecedor), "ORDER BY [predef] DESC");
-            objT.contatos = new ObservableCollection<Contato>(ls);
+            objT.contatos = new ObservableCollection<Contato>(ls ?? new List<Contato>());
         }
 
         public static void SaveContatosList(this Fornecedor objT, SqlConnectionTransaction _connection)

@@ -463,7 +463,7 @@ namespace selneRix.Services.Sql
         public static void FillContatosList(this Cliente objT, string _connectionString)
         {
             List<Contato> list = ContatoService.GetList(_connectionString, "WHERE [entclasse_id]='C' AND [entidade]=" + objT.cliente.plicas(), "ORDER BY [predef] DESC");
-            objT.contatos = new System.Collections.ObjectModel.ObservableCollection<Contato>(list);
+            objT.contatos = new System.Collections.ObjectModel.ObservableCollection<Contato>(list ?? new List<Contato>());
         }
 
         public static void SaveContatosList(this Cliente objT, SqlConnectionTransaction _connection)

@@ -153,7 +153,7 @@ namespace selneRix.Services.Sql
                 {
                     comm.Connection = conn;
                     comm.CommandText = "SELECT COUNT(*) FROM [cliva] WHERE [ano] = @pano AND [tipoimposto] = @ptipoimposto AND [artigo] = @partigo " +
-                                       "AND [forcli] = @pforcli AND [taxa] = @ptaxa";
+                                       "AND [forcli] = @pforcli";
                     comm.Parameters.AddWithValue("@pano", ano_);
                     comm.Parameters.AddWithValue("@ptipoimposto", tipoimposto_);
                     comm.Parameters.AddWithValue("@partigo", artigo_);
@@ -237,11 +237,11 @@ namespace selneRix.Services.Sql
                 command.Transaction = connection_.Transaction;
 
                 command.CommandText = "UPDATE [cliva] SET " +
-                                      "[entisenta]=@pentisenta, [designacao]=@pdesignacao, [taxacode]=@ptaxacode, [taxanome]=@ptaxanome, [taxapercent]=@ptaxapercent, " +
+                                      "[entisenta]=@pentisenta, [taxa]=@ptaxa, [designacao]=@pdesignacao, [taxacode]=@ptaxacode, [taxanome]=@ptaxanome, [taxapercent]=@ptaxapercent, " +
                                       "[taxavalor]=@ptaxavalor, [taxaimotivo]=@ptaxaimotivo, [taxapais]=@ptaxapais, [taxaregion]=@ptaxaregion, [vigenciadt]=@pvigenciadt " +
                                       "WHERE [ano] = @pano AND [tipoimposto] = @ptipoimposto AND [artigo] = @partigo AND [forcli] = @pforcli";
 
-                command.Parameters.AddWithValue("@pano"         , GlobalHelper.ano(datatrabalho_, 2).toDBValue());
+                command.Parameters.AddWithValue("@pano"         , objT_.ano.toDBValue());
                 command.Parameters.AddWithValue("@ptipoimposto" , objT_.tipoimposto.toDBValue());
                 command.Parameters.AddWithValue("@partigo"      , objT_.artcl.toDBValue());
                 command.Parameters.AddWithValue("@pforcli"      , objT_.entcl.toDBValue());
