@@ -318,7 +318,7 @@ namespace selneRix.Services.Sql
         {
             string where = "WHERE [artigo]=" + objT.artigo.plicas();
 
-            objT.barraslist = new System.Collections.ObjectModel.ObservableCollection<System.Object>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, where) ?? new List<ArtigoBarra>());
+            objT.barraslist = new System.Collections.ObjectModel.ObservableCollection<System.Object>(ArtigoBarraService.GetList(connection_.ConnectionString, datatrabalho_, where) ?? new List<selneRix.Models.ArtigoBarra>());
         }
 
         public static void SaveBarrasList<T>(this T objT, SqlConnectionTransaction connection_, DateTime datatrabalho_) where T : ArtigoSmall
