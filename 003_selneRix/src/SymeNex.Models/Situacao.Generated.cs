@@ -32,7 +32,7 @@ namespace selneRix.Models
 		
 		public override Int32 GetHashCode( )
 		{
-			return base.GetHashCode( );
+			return id.GetHashCode( );
 		}
 
 		public Int32 id

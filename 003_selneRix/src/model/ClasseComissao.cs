@@ -42,7 +42,7 @@ namespace selneRix.Models
                 if (_entcl == value)
                     return;
                 _entcl = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("vendedor"));
+                OnPropertyChanged(new PropertyChangedEventArgs("entcl"));
             }
         }
 
@@ -56,7 +56,7 @@ namespace selneRix.Models
                 if (_artcl == value)
                     return;
                 _artcl = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("artigo"));
+                OnPropertyChanged(new PropertyChangedEventArgs("artcl"));
             }
         }
 

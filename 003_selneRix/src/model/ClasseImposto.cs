@@ -58,7 +58,7 @@ namespace selneRix.Models
             set
             {
                 _artcl = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("artigo"));
+                OnPropertyChanged(new PropertyChangedEventArgs("artcl"));
             }
         }
 
@@ -70,7 +70,7 @@ namespace selneRix.Models
             set
             {
                 _entcl = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("entcod"));
+                OnPropertyChanged(new PropertyChangedEventArgs("entcl"));
             }
         }
 

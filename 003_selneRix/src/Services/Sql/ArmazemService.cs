@@ -14,7 +14,7 @@ namespace selneRix.Services.Sql
         {
             List<ArmazemStockArtigo> lst = new List<ArmazemStockArtigo>();
             
-            if (!String.IsNullOrWhiteSpace(connectionString_) || !String.IsNullOrWhiteSpace(artigo_))
+            if (!String.IsNullOrWhiteSpace(connectionString_) && !String.IsNullOrWhiteSpace(artigo_))
             {
                 using (SqlConnection conn = new SqlConnection(connectionString_))
                 {

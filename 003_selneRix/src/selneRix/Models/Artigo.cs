@@ -225,7 +225,7 @@ namespace selneRix.Models
             {
                 if (value == _tipo_id) { return; }
                 _tipo_id = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("tipo"));
+                OnPropertyChanged(new PropertyChangedEventArgs("tipo_id"));
             }
         }
 

@@ -100,7 +100,7 @@ namespace selneRix.Services.Sql
                     cmd.Connection = conn;
 
                     // Construir query
-                    cmd.CommandText = "SELECT TOP 1 [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade ORDER BY [predef],[id] DESC";
+                    cmd.CommandText = "SELECT TOP 1 [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade ORDER BY [predef] DESC,[id] DESC";
                     cmd.Parameters.AddWithValue("@pentclasse_id", entclasse_id_);
                     cmd.Parameters.AddWithValue("@pentidade", entidade_);
 
@@ -154,7 +154,7 @@ namespace selneRix.Services.Sql
                     cmd.Connection = conn;
 
                     // Construir query
-                    cmd.CommandText = "SELECT TOP 1 [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade AND [endereco] = @pendereco ORDER BY [predef],[id] DESC";
+                    cmd.CommandText = "SELECT TOP 1 [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade AND [endereco] = @pendereco ORDER BY [predef] DESC,[id] DESC";
                     cmd.Parameters.AddWithValue("@pentclasse_id", entclasse_id_);
                     cmd.Parameters.AddWithValue("@pentidade", entidade_);
                     cmd.Parameters.AddWithValue("@pendereco", endereco_);
@@ -410,7 +410,7 @@ namespace selneRix.Services.Sql
                     cmd.Connection = conn;
 
                     // Construir query
-                    cmd.CommandText = "SELECT [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade ORDER BY [predef],[id] DESC";
+                    cmd.CommandText = "SELECT [id], [entidade_id], [entclasse_id], [entidade], [endereco], [predef], [rua], [porta], [andar], [morada], [codpostal], [localidade], [freguesia], [distrito], [pais], [zona], [armazem_id], [tipo_id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade ORDER BY [predef] DESC,[id] DESC";
                     cmd.Parameters.AddWithValue("@pentclasse_id", entclasse_id_);
                     cmd.Parameters.AddWithValue("@pentidade", entidade_);
 

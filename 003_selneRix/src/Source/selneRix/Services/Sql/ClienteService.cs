@@ -483,6 +483,7 @@ namespace selneRix.Services.Sql
         {
             _connection.Open();
             _contato.entclasse_id = "C";
+            _contato.entidade = objT.cliente;
             using (SqlCommand oSqlCommand = new SqlCommand())
             {
                 oSqlCommand.Connection = _connection.Connection;
