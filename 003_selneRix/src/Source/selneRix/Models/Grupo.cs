@@ -30,7 +30,7 @@ namespace selneRix.Models
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id.GetHashCode();
         }
 
         [System.Xml.Serialization.XmlIgnore()]
