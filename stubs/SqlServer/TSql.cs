@@ -1,0 +1,1352 @@
+// Stand-in for Microsoft SQL Server: runs the T-SQL that the project sends on SQLite (Microsoft.Data.Sqlite).
+// Declared SQL Server column types are kept in the table __cols of each file, procedures and functions in __procs.
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+class SqlErr : Exception
+{
+    public int Number; public byte Class;
+    public SqlErr(int n, string m, byte c = 16) : base(m) { Number = n; Class = c; }
+
+    public static (int, string, byte) From(Exception e)
+    {
+        if (e is SqlErr s) return (s.Number, s.Message, s.Class);
+        string m = e.Message;
+        Match x;
+        if ((x = Regex.Match(m, "no such table: (?:\\w+\\.)?([^\\s']+)")).Success) return (208, $"Invalid object name '{x.Groups[1].Value}'.", 16);
+        if ((x = Regex.Match(m, "no such column: ([^\\s']+)")).Success) return (207, $"Invalid column name '{x.Groups[1].Value}'.", 16);
+        if ((x = Regex.Match(m, "UNIQUE constraint failed: (\\w+)")).Success) return (2627, $"Violation of PRIMARY KEY constraint. Cannot insert duplicate key in object 'dbo.{x.Groups[1].Value}'.", 14);
+        if ((x = Regex.Match(m, "NOT NULL constraint failed: (\\w+)\\.(\\w+)")).Success) return (515, $"Cannot insert the value NULL into column '{x.Groups[2].Value}', table '{x.Groups[1].Value}'; column does not allow nulls.", 16);
+        if ((x = Regex.Match(m, "table \"?(\\w+)\"? already exists")).Success) return (2714, $"There is already an object named '{x.Groups[1].Value}' in the database.", 16);
+        if (e is SqliteException) return (102, m.Replace("SQLite Error", "Incorrect syntax").Trim(), 15);
+        return (50000, m, 16);
+    }
+}
+
+enum K { Word, QId, Str, Num, Var, Op }
+
+readonly record struct Tok(K K, string T)
+{
+    public bool Is(string w) => K == K.Word && string.Equals(T, w, StringComparison.OrdinalIgnoreCase);
+    public bool IsOp(string o) => K == K.Op && T == o;
+    public bool IsId => K == K.Word || K == K.QId;
+    public string Up => T.ToUpperInvariant();
+    public string Sql => K switch { K.QId => "\"" + T.Replace("\"", "\"\"") + "\"", K.Str => "'" + T.Replace("'", "''") + "'", _ => T };
+}
+
+static class Lex
+{
+    public static List<Tok> Tokens(string s)
+    {
+        var r = new List<Tok>();
+        int i = 0, n = s.Length;
+        while (i < n)
+        {
+            char c = s[i];
+            if (char.IsWhiteSpace(c)) { i++; continue; }
+            if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; continue; }
+            if (c == '/' && i + 1 < n && s[i + 1] == '*') { int e = s.IndexOf("*/", i + 2); i = e < 0 ? n : e + 2; continue; }
+            if ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'') { i++; c = '\''; }
+            if (c == '\'' || c == '[' || c == '"')
+            {
+                char close = c == '[' ? ']' : c;
+                var sb = new StringBuilder();
+                i++;
+                while (i < n)
+                {
+                    if (s[i] == close) { if (i + 1 < n && s[i + 1] == close) { sb.Append(close); i += 2; continue; } i++; break; }
+                    sb.Append(s[i++]);
+                }
+                r.Add(new Tok(c == '\'' ? K.Str : K.QId, sb.ToString()));
+                continue;
+            }
+            if (c == '0' && i + 1 < n && (s[i + 1] == 'x' || s[i + 1] == 'X'))
+            {
+                int st = i + 2; i = st;
+                while (i < n && Uri.IsHexDigit(s[i])) i++;
+                string hex = s.Substring(st, i - st);
+                if (hex.Length % 2 == 1) hex = "0" + hex;
+                r.Add(new Tok(K.Word, "X'" + hex + "'"));
+                continue;
+            }
+            if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
+            {
+                int st = i;
+                while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
+                if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || s[i + 1] == '-' || s[i + 1] == '+')) { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
+                r.Add(new Tok(K.Num, s.Substring(st, i - st)));
+                continue;
+            }
+            if (c == '@' || char.IsLetter(c) || c == '_' || c == '#')
+            {
+                int st = i; i++;
+                if (c == '@' && i < n && s[i] == '@') i++;
+                while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#' || s[i] == '@')) i++;
+                r.Add(new Tok(c == '@' ? K.Var : K.Word, s.Substring(st, i - st)));
+                continue;
+            }
+            string two = i + 1 < n ? s.Substring(i, 2) : "";
+            if (two is "<>" or "!=" or ">=" or "<=" or "||" or "!<" or "!>" or "+=" or "-=") { r.Add(new Tok(K.Op, two)); i += 2; continue; }
+            r.Add(new Tok(K.Op, c.ToString()));
+            i++;
+        }
+        return r;
+    }
+
+    public static string Text(IEnumerable<Tok> t) => string.Join(" ", t.Select(x => x.Sql));
+
+    public static int Close(List<Tok> t, int open)
+    {
+        int d = 0;
+        for (int j = open; j < t.Count; j++)
+        {
+            if (t[j].IsOp("(")) d++;
+            else if (t[j].IsOp(")") && --d == 0) return j;
+        }
+        return t.Count - 1;
+    }
+
+    /// <summary>Splits t[from..to) at commas of depth 0.</summary>
+    public static List<List<Tok>> Split(List<Tok> t, int from, int to)
+    {
+        var r = new List<List<Tok>> { new() };
+        int d = 0;
+        for (int j = from; j < to; j++)
+        {
+            if (t[j].IsOp("(")) d++;
+            else if (t[j].IsOp(")")) d--;
+            if (d == 0 && t[j].IsOp(",")) { r.Add(new()); continue; }
+            r[^1].Add(t[j]);
+        }
+        return r;
+    }
+}
+
+class Ctx
+{
+    public Dictionary<string, object> Vars = new(StringComparer.OrdinalIgnoreCase);
+    public Dictionary<string, SqlT> Types = new(StringComparer.OrdinalIgnoreCase);
+    public bool InProc, Returned;
+    public object Ret;
+}
+
+static class Db
+{
+    public static readonly object Lock = new();
+    public static string PathOf(string name) => Path.Combine(Program.Folder, name + ".mdf");
+
+    public static List<string> Names() =>
+        Directory.GetFiles(Program.Folder, "*.mdf").Select(Path.GetFileNameWithoutExtension).OrderBy(x => x == "master" ? "" : x).ToList();
+
+    public static string Find(string name) => Names().FirstOrDefault(x => string.Equals(x, name, StringComparison.OrdinalIgnoreCase));
+
+    public static void Create(string name, bool failIfExists)
+    {
+        lock (Lock)
+        {
+            if (Find(name) != null)
+            {
+                if (failIfExists) throw new SqlErr(1801, $"Database '{name}' already exists. Choose a different database name.");
+                return;
+            }
+            using var c = new SqliteConnection("Data Source=" + PathOf(name));
+            c.Open();
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "PRAGMA journal_mode=WAL;" +
+                "CREATE TABLE IF NOT EXISTS __cols(tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col));" +
+                "CREATE TABLE IF NOT EXISTS __procs(name TEXT COLLATE NOCASE PRIMARY KEY, kind TEXT, body TEXT);";
+            cmd.ExecuteNonQuery();
+        }
+    }
+
+    // Declared column types per database, dropped when a session changes that database's tables.
+    public static readonly Dictionary<string, Dictionary<string, Dictionary<string, string>>> Cols = new(StringComparer.OrdinalIgnoreCase);
+    public static void Changed(string db) { lock (Cols) Cols.Remove(db); }
+}
+
+partial class Session
+{
+    SqliteConnection db;
+    bool tran, nocount;
+    string tranName = "";
+    readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
+    readonly HashSet<string> attached = new(StringComparer.OrdinalIgnoreCase);
+
+    void Open(string name)
+    {
+        db?.Dispose();
+        attached.Clear();
+        DbName = name;
+        db = new SqliteConnection($"Data Source={Db.PathOf(name)};Default Timeout=10;Pooling=False");
+        db.Open();
+        db.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
+        db.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
+        db.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
+        db.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
+        db.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
+        db.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
+            (long)(Conv.ToStr(a[1]).IndexOf(Conv.ToStr(a[0]), a.Length > 2 ? (int)Math.Max(0, Conv.ToLong(a[2]) - 1) : 0, StringComparison.OrdinalIgnoreCase) + 1));
+        db.CreateFunction("getdate", () => DateTime.Now.ToString(Conv.DateFmt, Conv.Inv), false);
+        db.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(Conv.DateFmt, Conv.Inv), false);
+        db.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        db.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
+        db.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
+        db.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
+        db.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
+        db.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
+        db.CreateFunction("floor", (double d) => Math.Floor(d));
+        db.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
+        db.CreateFunction("db_name", (object[] a) => DbName);
+        db.CreateFunction("suser_sname", (object[] a) => User);
+        db.CreateFunction("object_id", (string n) => ObjectId(n), false);
+        if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
+    }
+
+    string Attach(string name)
+    {
+        string f = Db.Find(name) ?? throw new SqlErr(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly.");
+        if (f.Equals(DbName, StringComparison.OrdinalIgnoreCase)) return "main";
+        if (attached.Add(f)) Sql($"ATTACH DATABASE '{Db.PathOf(f).Replace("'", "''")}' AS \"{f}\"");
+        return f;
+    }
+
+    string ObjectId(string n)
+    {
+        if (n == null) return null;
+        var parts = Lex.Tokens(n).Where(x => x.IsId).Select(x => x.T).ToList();
+        if (parts.Count == 0) return null;
+        string name = parts[^1];
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "SELECT name FROM sqlite_master WHERE name = $n COLLATE NOCASE UNION ALL SELECT name FROM __procs WHERE name = $n";
+        cmd.Parameters.AddWithValue("$n", name);
+        return cmd.ExecuteScalar() as string;
+    }
+
+    void Sql(string sql)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = sql;
+        cmd.ExecuteNonQuery();
+    }
+
+    // ---------------------------------------------------------------- statements
+
+    static readonly HashSet<string> Starts = new(StringComparer.OrdinalIgnoreCase)
+    { "SELECT","INSERT","UPDATE","DELETE","CREATE","ALTER","DROP","EXEC","EXECUTE","SET","DECLARE","IF","ELSE","BEGIN","END",
+      "COMMIT","ROLLBACK","RETURN","PRINT","USE","TRUNCATE","RAISERROR","RECONFIGURE","SAVE","WHILE","GO" };
+
+    void ExecBatch(string sql, Ctx c) => ExecTokens(Lex.Tokens(sql), c);
+
+    void ExecTokens(List<Tok> t, Ctx c)
+    {
+        for (int i = 0; i < t.Count && !c.Returned;) i = ExecStmt(t, i, c, true);
+    }
+
+    int StmtEnd(List<Tok> t, int i)
+    {
+        string kind = t[i].Up;
+        if (kind is "CREATE" or "ALTER")
+        {
+            int k = i + 1;
+            if (k + 1 < t.Count && t[k].Is("OR")) k += 2;
+            if (k < t.Count && (t[k].Is("PROC") || t[k].Is("PROCEDURE") || t[k].Is("FUNCTION") || t[k].Is("TRIGGER") || t[k].Is("VIEW"))) return t.Count;
+        }
+        int depth = 0, cases = 0;
+        bool values = false, sel = kind == "SELECT";
+        for (int j = i + 1; j < t.Count; j++)
+        {
+            var x = t[j];
+            if (x.IsOp("(")) depth++;
+            else if (x.IsOp(")")) depth--;
+            else if (depth == 0 && x.IsOp(";")) return j;
+            else if (depth == 0 && x.K == K.Word)
+            {
+                string u = x.Up;
+                if (u == "CASE") cases++;
+                else if (u == "END" && cases > 0) cases--;
+                else if (u == "ELSE" && cases > 0) { }
+                else if (u == "VALUES") values = true;
+                else if (Starts.Contains(u))
+                {
+                    var p = t[j - 1];
+                    if (u == "SELECT" && (p.Is("UNION") || p.Is("ALL") || p.Is("EXCEPT") || p.Is("INTERSECT"))) continue;
+                    if (u == "SELECT" && kind == "INSERT" && !values && !sel) { sel = true; continue; }
+                    if (u == "SET" && (kind == "UPDATE" || kind == "ALTER")) continue;
+                    if ((u == "ALTER" || u == "DROP") && kind == "ALTER") continue;
+                    if (kind == "IF" && j == i + 1) continue;
+                    return j;
+                }
+            }
+        }
+        return t.Count;
+    }
+
+    int ExecStmt(List<Tok> t, int i, Ctx c, bool run)
+    {
+        var x = t[i];
+        if (x.IsOp(";") || x.Is("GO")) return i + 1;
+        bool tranWord = i + 1 < t.Count && (t[i + 1].Is("TRAN") || t[i + 1].Is("TRANSACTION"));
+        if (x.Is("BEGIN") && !tranWord)
+        {
+            int j = i + 1;
+            while (j < t.Count && !t[j].Is("END")) j = ExecStmt(t, j, c, run);
+            return j + 1;
+        }
+        if (x.Is("IF"))
+        {
+            int e = StmtEnd(t, i);
+            bool cond = run && !c.Returned && Truth(Eval(t.GetRange(i + 1, e - i - 1), c, true));
+            int j = ExecStmt(t, e, c, run && cond);
+            while (j < t.Count && t[j].IsOp(";")) j++;
+            if (j < t.Count && t[j].Is("ELSE")) j = ExecStmt(t, j + 1, c, run && !cond);
+            return j;
+        }
+        if (x.Is("WHILE") || (x.Is("BEGIN") && i + 1 < t.Count && t[i + 1].Is("TRY")))
+            throw new SqlErr(50000, x.T + " não é suportado");
+        int end = StmtEnd(t, i);
+        if (run && !c.Returned) Exec1(t.GetRange(i, end - i), c);
+        return end;
+    }
+
+    static bool Truth(object v) => v != null && Conv.ToLong(v) != 0;
+
+    void Exec1(List<Tok> s, Ctx c)
+    {
+        string k = s[0].Up;
+        string w1 = s.Count > 1 ? s[1].Up : "";
+        switch (k)
+        {
+            case "SET":
+                if (s.Count > 1 && s[1].K == K.Var)
+                {
+                    int eq = s.FindIndex(x => x.IsOp("=") || x.IsOp("+=") || x.IsOp("-="));
+                    var v = Eval(s.GetRange(eq + 1, s.Count - eq - 1), c);
+                    if (s[eq].T != "=") v = Eval(Lex.Tokens($"@__a {s[eq].T[0]} @__b"), new Ctx { Vars = { ["@__a"] = c.Vars.GetValueOrDefault(s[1].T), ["@__b"] = v } });
+                    SetVar(c, s[1].T, v);
+                }
+                else if (w1 == "NOCOUNT") nocount = s[2].Is("ON");
+                return;
+            case "DECLARE":
+                foreach (var d in Lex.Split(s, 1, s.Count))
+                {
+                    if (d.Count == 0 || d[0].K != K.Var) continue;
+                    int eq = d.FindIndex(x => x.IsOp("="));
+                    var typeToks = d.GetRange(1, (eq < 0 ? d.Count : eq) - 1).Where(x => !x.Is("AS"));
+                    c.Types[d[0].T] = SqlT.Parse(string.Concat(typeToks.Select(x => x.T)));
+                    c.Vars[d[0].T] = eq < 0 ? null : Eval(d.GetRange(eq + 1, d.Count - eq - 1), c);
+                }
+                return;
+            case "BEGIN": TranBegin(s.Count > 2 ? s[2].T : ""); return;
+            case "COMMIT": TranCommit(); return;
+            case "ROLLBACK": TranRollback(s.Count > 2 ? s[2].T : ""); return;
+            case "SAVE": TranSave(s[2].T); return;
+            case "RETURN":
+                c.Ret = s.Count > 1 ? Eval(s.GetRange(1, s.Count - 1), c) : 0L;
+                c.Returned = true;
+                return;
+            case "PRINT": case "RECONFIGURE": return;
+            case "USE":
+                {
+                    string f = Db.Find(s[1].T) ?? throw new SqlErr(911, $"Database '{s[1].T}' does not exist. Make sure that the name is entered correctly.");
+                    if (tran) throw new SqlErr(50000, "USE não é suportado dentro de uma transação");
+                    string old = DbName; Open(f);
+                    w.EnvChange(1, TdsWriter.BVarBytes(DbName), TdsWriter.BVarBytes(old));
+                    return;
+                }
+            case "RAISERROR":
+                {
+                    var a = Lex.Split(s, 2, Lex.Close(s, 1));
+                    string msg = Conv.ToStr(Eval(a[0], c));
+                    byte sev = a.Count > 1 ? (byte)Conv.ToLong(Eval(a[1], c)) : (byte)16;
+                    throw new SqlErr(50000, msg, sev);
+                }
+            case "EXEC": case "EXECUTE": Exec(s, c); return;
+            case "TRUNCATE": Run(Lex.Tokens("DELETE FROM").Concat(s.Skip(2)).ToList(), c); return;
+            case "CREATE": case "ALTER": case "DROP":
+                if (Ddl(s, c)) return;
+                break;
+            case "SELECT":
+                if (s.Count > 2 && s[1].K == K.Var && s[2].IsOp("=")) { SelectAssign(s, c); return; }
+                break;
+        }
+        Run(s, c);
+    }
+
+    void SetVar(Ctx c, string name, object v)
+    {
+        if (!c.Vars.ContainsKey(name)) throw new SqlErr(137, $"Must declare the scalar variable \"{name}\".", 15);
+        c.Vars[name] = v;
+    }
+
+    void SelectAssign(List<Tok> s, Ctx c)
+    {
+        int from = s.Count, d = 0;
+        for (int j = 1; j < s.Count; j++)
+        {
+            if (s[j].IsOp("(")) d++; else if (s[j].IsOp(")")) d--;
+            else if (d == 0 && (s[j].Is("FROM") || s[j].Is("WHERE") || s[j].Is("ORDER"))) { from = j; break; }
+        }
+        var items = Lex.Split(s, 1, from);
+        var q = new List<Tok> { s[0] };
+        foreach (var it in items) { if (q.Count > 1) q.Add(new Tok(K.Op, ",")); q.AddRange(it.Skip(2)); }
+        q.AddRange(s.Skip(from));
+        var rows = Query(q, c);
+        if (rows.Count == 0) return;
+        for (int i = 0; i < items.Count; i++) SetVar(c, items[i][0].T, rows[^1][i]);
+    }
+
+    object Eval(List<Tok> expr, Ctx c, bool condition = false)
+    {
+        if (expr.Count == 0) return null;
+        var q = Lex.Tokens("SELECT");
+        if (condition) q.AddRange(Lex.Tokens("CASE WHEN"));
+        q.AddRange(expr);
+        if (condition) q.AddRange(Lex.Tokens("THEN 1 ELSE 0 END"));
+        var rows = Query(q, c);
+        return rows.Count == 0 ? null : rows[0][0];
+    }
+
+    List<object[]> Query(List<Tok> q, Ctx c)
+    {
+        var rw = Rewrite(q, c);
+        using var cmd = Command(rw, c);
+        using var rd = cmd.ExecuteReader();
+        var rows = new List<object[]>();
+        while (rd.Read())
+        {
+            var r = new object[rd.FieldCount];
+            for (int i = 0; i < r.Length; i++) r[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
+            rows.Add(r);
+        }
+        return rows;
+    }
+
+    SqliteCommand Command(Rw rw, Ctx c)
+    {
+        var cmd = db.CreateCommand();
+        cmd.CommandText = rw.Sql;
+        foreach (var v in rw.Vars)
+        {
+            if (!c.Vars.TryGetValue(v, out var val)) throw new SqlErr(137, $"Must declare the scalar variable \"{v}\".", 15);
+            cmd.Parameters.AddWithValue(v, Conv.ToDb(val));
+        }
+        return cmd;
+    }
+
+    /// <summary>Runs one plain statement and sends its rows or its row count.</summary>
+    void Run(List<Tok> s, Ctx c)
+    {
+        var rw = Rewrite(s, c);
+        string k = s[0].Up;
+        int cur = k switch { "SELECT" => 0xC1, "INSERT" => 0xC3, "DELETE" => 0xC4, "UPDATE" => 0xC5, _ => 0 };
+        byte done = c.InProc ? (byte)0xFF : (byte)0xFD;
+        using var cmd = Command(rw, c);
+        using var rd = cmd.ExecuteReader();
+        if (rd.FieldCount == 0)
+        {
+            int n = rd.RecordsAffected;
+            if (cur != 0 && cur != 0xC1) { rowcount = n; w.Done(done, nocount ? 1 : 0x11, cur, Math.Max(n, 0)); }
+            return;
+        }
+        int cols = rd.FieldCount;
+        var schema = rd.GetSchemaTable();
+        var rows = new List<object[]>();
+        while (rd.Read())
+        {
+            var r = new object[cols];
+            for (int i = 0; i < cols; i++) r[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
+            rows.Add(r);
+        }
+        var types = new SqlT[cols];
+        for (int i = 0; i < cols; i++)
+        {
+            string bt = schema.Rows[i]["BaseTableName"] as string, bc = schema.Rows[i]["BaseColumnName"] as string;
+            string cat = schema.Columns.Contains("BaseCatalogName") ? schema.Rows[i]["BaseCatalogName"] as string : null;
+            if (rw.Out != null && i < rw.Out.Count) { bt = rw.Out[i].Item1; bc = rw.Out[i].Item2; }
+            string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
+            types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
+        }
+        w.B(0x81); w.U16(cols);
+        for (int i = 0; i < cols; i++)
+        {
+            w.I32(0); w.U16(1); w.TypeInfo(types[i]);
+            string name = rd.GetName(i);
+            w.BVar(name.Length > 128 ? name.Substring(0, 128) : name);
+        }
+        foreach (var r in rows)
+        {
+            w.B(0xD1);
+            for (int i = 0; i < cols; i++) w.Value(types[i], r[i]);
+        }
+        rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
+        w.Done(done, nocount ? 1 : 0x11, cur == 0 ? 0xC1 : cur, rowcount);
+    }
+
+    long rowcount;
+
+    static SqlT Infer(List<object[]> rows, int i)
+    {
+        bool str = false, bin = false, dbl = false, big = false, any = false;
+        int scale = 0;
+        foreach (var r in rows)
+        {
+            switch (r[i])
+            {
+                case string: str = true; break;
+                case byte[]: bin = true; break;
+                case double d:
+                    dbl = true;
+                    var m = (decimal)d;
+                    scale = Math.Min(10, Math.Max(scale, (decimal.GetBits(m)[3] >> 16) & 0xFF));
+                    break;
+                case long l: any = true; if (l > int.MaxValue || l < int.MinValue) big = true; break;
+            }
+        }
+        if (str) return SqlT.Parse("nvarchar");
+        if (bin) return SqlT.Parse("varbinary");
+        if (dbl) return SqlT.Dec(38, scale);
+        return SqlT.Parse(big ? "bigint" : any ? "int" : "nvarchar");
+    }
+
+    Dictionary<string, Dictionary<string, string>> ColsOf(string dbName)
+    {
+        lock (Db.Cols)
+        {
+            if (Db.Cols.TryGetValue(dbName, out var m)) return m;
+            m = new(StringComparer.OrdinalIgnoreCase);
+            string schema = dbName.Equals(DbName, StringComparison.OrdinalIgnoreCase) ? "main" : Attach(dbName);
+            using var cmd = db.CreateCommand();
+            cmd.CommandText = $"SELECT tbl, col, type FROM \"{schema}\".__cols";
+            using var rd = cmd.ExecuteReader();
+            while (rd.Read())
+            {
+                if (!m.TryGetValue(rd.GetString(0), out var t)) m[rd.GetString(0)] = t = new(StringComparer.OrdinalIgnoreCase);
+                t[rd.GetString(1)] = rd.GetString(2);
+            }
+            Db.Cols[dbName] = m;
+            return m;
+        }
+    }
+
+    string ColType(string cat, string table, string col)
+    {
+        var dbs = cat != null && cat != "main" ? new[] { cat } : new[] { DbName, "master" };
+        foreach (var d in dbs)
+            if (ColsOf(d).TryGetValue(table, out var t) && t.TryGetValue(col, out var decl)) return decl;
+        return null;
+    }
+
+    bool StringCol(string col)
+    {
+        bool seen = false;
+        foreach (var t in ColsOf(DbName).Values)
+            if (t.TryGetValue(col, out var decl)) { if (!SqlT.Parse(decl).IsString) return false; seen = true; }
+        return seen;
+    }
+
+    // ---------------------------------------------------------------- procedures
+
+    void Exec(List<Tok> s, Ctx c)
+    {
+        if (s.Count > 1 && s[1].IsOp("("))
+        {
+            var dyn = Conv.ToStr(Eval(s.GetRange(2, Lex.Close(s, 1) - 2), c));
+            ExecBatch(dyn, new Ctx { InProc = c.InProc });
+            return;
+        }
+        int i = 1;
+        string retVar = null;
+        if (s[i].K == K.Var && s[i + 1].IsOp("=")) { retVar = s[i].T; i += 2; }
+        int n0 = i;
+        while (i + 1 < s.Count && s[i + 1].IsOp(".")) i += 2;
+        if (i < s.Count && s[i].IsOp(".")) i++;
+        string name = s[i].T;
+        var ps = new List<Param>();
+        var outVars = new Dictionary<int, string>();
+        foreach (var a in i + 1 < s.Count ? Lex.Split(s, i + 1, s.Count) : new())
+        {
+            if (a.Count == 0) continue;
+            var p = new Param();
+            int st = 0;
+            if (a.Count > 2 && a[0].K == K.Var && a[1].IsOp("=")) { p.Name = a[0].T; st = 2; }
+            int en = a.Count;
+            if (a[^1].Is("OUTPUT") || a[^1].Is("OUT")) { p.Out = true; en--; }
+            var val = a.GetRange(st, en - st);
+            if (p.Out && val.Count == 1 && val[0].K == K.Var) outVars[ps.Count] = val[0].T;
+            p.Value = val.Count == 1 && val[0].Is("DEFAULT") ? Default : Eval(val, c);
+            ps.Add(p);
+        }
+        int status = CallProc(name, ps, new Ctx { InProc = true });
+        foreach (var o in outVars) SetVar(c, o.Value, ps[o.Key].Value);
+        if (retVar != null) SetVar(c, retVar, (long)status);
+    }
+
+    static readonly object Default = new();
+
+    /// <summary>Runs a procedure (system or stored) with its parameters; output values are written back into ps.</summary>
+    int CallProc(string name, List<Param> ps, Ctx c)
+    {
+        name = Lex.Tokens(name).Where(x => x.IsId).Select(x => x.T).LastOrDefault() ?? name;
+        string n = name.ToLowerInvariant();
+        object Arg(int i) => i < ps.Count ? ps[i].Value : null;
+        switch (n)
+        {
+            case "sp_executesql":
+                {
+                    for (int i = 2; i < ps.Count; i++) { c.Vars[ps[i].Name] = ps[i].Value; if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type; }
+                    ExecBatch(Conv.ToStr(Arg(0)), c);
+                    for (int i = 2; i < ps.Count; i++) if (ps[i].Out) ps[i].Value = c.Vars[ps[i].Name];
+                    return 0;
+                }
+            case "sp_configure":
+                {
+                    string opt = Conv.ToStr(Arg(0));
+                    lock (Program.Config)
+                    {
+                        string key = Program.Config.Keys.FirstOrDefault(x => x.StartsWith(opt, StringComparison.OrdinalIgnoreCase)) ?? opt;
+                        if (ps.Count > 1) Program.Config[key] = Conv.ToLong(Arg(1));
+                    }
+                    return 0;
+                }
+            case "sp_rename":
+                {
+                    var from = Lex.Tokens(Conv.ToStr(Arg(0))).Where(x => x.IsId).Select(x => x.T).ToList();
+                    string to = Conv.ToStr(Arg(1));
+                    if (from.Count >= 2 && Conv.ToStr(Arg(2))?.ToUpperInvariant() == "COLUMN")
+                    {
+                        Sql($"ALTER TABLE \"{from[^2]}\" RENAME COLUMN \"{from[^1]}\" TO \"{to}\"");
+                        Sql($"UPDATE __cols SET col = '{to.Replace("'", "''")}' WHERE tbl = '{from[^2].Replace("'", "''")}' AND col = '{from[^1].Replace("'", "''")}'");
+                    }
+                    else
+                    {
+                        Sql($"ALTER TABLE \"{from[^1]}\" RENAME TO \"{to}\"");
+                        Sql($"UPDATE __cols SET tbl = '{to.Replace("'", "''")}' WHERE tbl = '{from[^1].Replace("'", "''")}'");
+                    }
+                    Db.Changed(DbName);
+                    return 0;
+                }
+        }
+        var body = Proc(name, "P") ?? throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
+        var t = Lex.Tokens(body);
+        int k = t.FindIndex(x => x.Is("PROC") || x.Is("PROCEDURE")) + 2;
+        while (t[k - 1].IsOp(".")) k += 2;
+        int asAt = k, d = 0;
+        for (; asAt < t.Count; asAt++)
+        {
+            if (t[asAt].IsOp("(")) d++; else if (t[asAt].IsOp(")")) d--;
+            else if (d == 0 && t[asAt].Is("AS")) break;
+        }
+        var decls = new List<(string name, bool output)>();
+        foreach (var p in Lex.Split(t, k, asAt))
+        {
+            var q = p.Where(x => !(x.IsOp("(") || x.IsOp(")")) || p.IndexOf(x) > 1).ToList();
+            if (q.Count > 0 && q[0].IsOp("(")) q.RemoveAt(0);
+            if (q.Count == 0 || q[0].K != K.Var) continue;
+            int eq = q.FindIndex(x => x.IsOp("="));
+            bool output = q.Any(x => x.Is("OUTPUT") || x.Is("OUT"));
+            int typeEnd = eq >= 0 ? eq : q.FindIndex(x => x.Is("OUTPUT") || x.Is("OUT") || x.Is("READONLY"));
+            if (typeEnd < 0) typeEnd = q.Count;
+            c.Types[q[0].T] = SqlT.Parse(string.Concat(q.GetRange(1, typeEnd - 1).Select(x => x.T)));
+            object def = null;
+            if (eq >= 0)
+            {
+                var dv = q.GetRange(eq + 1, q.Count - eq - 1).Where(x => !(x.Is("OUTPUT") || x.Is("OUT"))).ToList();
+                def = Eval(dv, c);
+            }
+            c.Vars[q[0].T] = def;
+            decls.Add((q[0].T, output));
+        }
+        for (int i = 0; i < ps.Count; i++)
+        {
+            string pn = string.IsNullOrEmpty(ps[i].Name) ? (i < decls.Count ? decls[i].name : null) : ps[i].Name;
+            if (pn == null || !c.Vars.ContainsKey(pn)) throw new SqlErr(8145, $"{ps[i].Name} is not a parameter for procedure {name}.");
+            if (ps[i].Value != Default) c.Vars[pn] = ps[i].Value;
+            ps[i].Name = pn;
+        }
+        ExecTokens(t.GetRange(asAt + 1, t.Count - asAt - 1), c);
+        foreach (var p in ps) if (p.Out) p.Value = c.Vars[p.Name];
+        return c.Ret == null ? 0 : (int)Conv.ToLong(c.Ret);
+    }
+
+    string Proc(string name, string kind)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = "SELECT body FROM __procs WHERE name = $n AND kind = $k";
+        cmd.Parameters.AddWithValue("$n", name);
+        cmd.Parameters.AddWithValue("$k", kind);
+        return cmd.ExecuteScalar() as string;
+    }
+
+    // ---------------------------------------------------------------- DDL
+
+    bool Ddl(List<Tok> s, Ctx c)
+    {
+        string k = s[0].Up;
+        int i = 1;
+        if (s[i].Is("OR")) i += 2;
+        string what = s[i].Up;
+        if (what is "PROC" or "PROCEDURE" or "FUNCTION" or "TRIGGER")
+        {
+            string kind = what == "FUNCTION" ? "FN" : what == "TRIGGER" ? "TR" : "P";
+            var (name, _) = ObjName(s, i + 1);
+            if (k == "DROP")
+            {
+                bool ifExists = s[i + 1].Is("IF");
+                if (ifExists) (name, _) = ObjName(s, i + 3);
+                using var cmd = db.CreateCommand();
+                cmd.CommandText = "DELETE FROM __procs WHERE name = $n";
+                cmd.Parameters.AddWithValue("$n", name);
+                if (cmd.ExecuteNonQuery() == 0 && !ifExists)
+                    throw new SqlErr(3701, $"Cannot drop the {what.ToLowerInvariant()} '{name}', because it does not exist or you do not have permission.", 11);
+                return true;
+            }
+            if (k == "CREATE" && !s[1].Is("OR") && Proc(name, kind) != null)
+                throw new SqlErr(2714, $"There is already an object named '{name}' in the database.");
+            using (var cmd = db.CreateCommand())
+            {
+                cmd.CommandText = "INSERT OR REPLACE INTO __procs(name, kind, body) VALUES ($n, $k, $b)";
+                cmd.Parameters.AddWithValue("$n", name);
+                cmd.Parameters.AddWithValue("$k", kind);
+                cmd.Parameters.AddWithValue("$b", Lex.Text(s));
+                cmd.ExecuteNonQuery();
+            }
+            return true;
+        }
+        if (what == "DATABASE")
+        {
+            if (k == "CREATE") { Db.Create(s[i + 1].T, true); return true; }
+            if (k == "DROP")
+            {
+                string f = Db.Find(s[i + 1].T) ?? throw new SqlErr(3701, $"Cannot drop the database '{s[i + 1].T}', because it does not exist or you do not have permission.");
+                SqliteConnection.ClearAllPools();
+                foreach (var ext in new[] { "", "-wal", "-shm" }) File.Delete(Db.PathOf(f) + ext);
+                return true;
+            }
+            return true;
+        }
+        if (what == "TABLE" && k == "CREATE") { CreateTable(s, c); return true; }
+        if (what == "TABLE" && k == "ALTER") { AlterTable(s, c); return true; }
+        if (what == "TABLE" && k == "DROP")
+        {
+            bool ifExists = s[2].Is("IF");
+            foreach (var part in Lex.Split(s, ifExists ? 4 : 2, s.Count))
+            {
+                var (name, schema) = ObjName(part, 0);
+                Sql($"DROP TABLE {(ifExists ? "IF EXISTS " : "")}\"{schema}\".\"{name}\"");
+                Sql($"DELETE FROM \"{schema}\".__cols WHERE tbl = '{name.Replace("'", "''")}'");
+                Db.Changed(schema == "main" ? DbName : schema);
+            }
+            return true;
+        }
+        if (what == "VIEW")
+        {
+            var (name, _) = ObjName(s, i + 1);
+            if (k != "CREATE" || s[1].Is("OR")) Sql($"DROP VIEW IF EXISTS \"{name}\"");
+            if (k == "DROP") return true;
+            int asAt = s.FindIndex(x => x.Is("AS"));
+            var rw = Rewrite(s.GetRange(asAt + 1, s.Count - asAt - 1), c);
+            Sql($"CREATE VIEW \"{name}\" AS {rw.Sql}");
+            return true;
+        }
+        int ix = s.FindIndex(x => x.Is("INDEX"));
+        if (ix > 0 && ix <= 3)
+        {
+            var (name, _) = ObjName(s, ix + 1);
+            int on = s.FindIndex(x => x.Is("ON"));
+            if (k == "DROP")
+            {
+                string tbl = on > 0 ? ObjName(s, on + 1).name + "_" : "";
+                Sql($"DROP INDEX IF EXISTS \"{tbl}{name}\"");
+                return true;
+            }
+            var (table, schema) = ObjName(s, on + 1);
+            int open = s.FindIndex(on, x => x.IsOp("("));
+            int close = Lex.Close(s, open);
+            string cols = Lex.Text(s.GetRange(open, close - open + 1));
+            Sql($"CREATE {(s[1].Is("UNIQUE") ? "UNIQUE " : "")}INDEX \"{schema}\".\"{table}_{name}\" ON \"{table}\" {cols}");
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>Name of an object at t[i] ([db].[dbo].[name], dbo.name, name) and the SQLite schema that holds it.</summary>
+    (string name, string schema) ObjName(List<Tok> t, int i)
+    {
+        var parts = new List<string> { t[i].T };
+        int j = i + 1;
+        while (j < t.Count && t[j].IsOp("."))
+        {
+            if (j + 1 < t.Count && t[j + 1].IsOp(".")) { parts.Add(""); j++; continue; }
+            parts.Add(t[j + 1].T); j += 2;
+        }
+        string schema = parts.Count == 3 ? Attach(parts[0]) : "main";
+        return (parts[^1], schema);
+    }
+
+    static readonly HashSet<string> ColKw = new(StringComparer.OrdinalIgnoreCase)
+    { "NOT", "NULL", "CONSTRAINT", "PRIMARY", "UNIQUE", "CHECK", "REFERENCES", "IDENTITY", "COLLATE", "DEFAULT", "ROWGUIDCOL", "FOREIGN" };
+
+    void CreateTable(List<Tok> s, Ctx c)
+    {
+        var (name, schema) = ObjName(s, 2);
+        int open = s.FindIndex(x => x.IsOp("("));
+        int close = Lex.Close(s, open);
+        var defs = Lex.Split(s, open + 1, close);
+        var cols = new List<(string col, string decl)>();
+        var outDefs = new List<string>();
+        string identity = null;
+        var pkCols = new List<string>();
+        foreach (var d in defs)
+        {
+            if (d.Count == 0) continue;
+            if (d[0].Is("CONSTRAINT") || d[0].Is("PRIMARY") || d[0].Is("UNIQUE") || d[0].Is("FOREIGN") || d[0].Is("CHECK") || d[0].Is("INDEX"))
+            {
+                var q = d.SkipWhile(x => x.Is("CONSTRAINT")).ToList();
+                if (d[0].Is("CONSTRAINT")) q.RemoveAt(0);
+                if (q[0].Is("INDEX")) continue;
+                if (q[0].Is("PRIMARY"))
+                {
+                    int o = q.FindIndex(x => x.IsOp("("));
+                    pkCols = Lex.Split(q, o + 1, Lex.Close(q, o)).Select(x => x[0].T).ToList();
+                }
+                outDefs.Add(Clean(q, c));
+                continue;
+            }
+            string col = d[0].T;
+            int j = 1;
+            var type = new StringBuilder();
+            if (j < d.Count && d[j].IsId && !ColKw.Contains(d[j].T))
+            {
+                type.Append(d[j].T); j++;
+                if (j < d.Count && d[j].IsOp("("))
+                {
+                    int cl = Lex.Close(d, j);
+                    type.Append('(').Append(string.Join(",", d.GetRange(j + 1, cl - j - 1).Where(x => !x.IsOp(",")).Select(x => x.T))).Append(')');
+                    j = cl + 1;
+                }
+            }
+            string decl = type.Length > 0 ? type.ToString() : "sql_variant";
+            var rest = new List<Tok>();
+            bool isIdentity = false;
+            for (; j < d.Count; j++)
+            {
+                var x = d[j];
+                if (x.Is("IDENTITY")) { isIdentity = true; if (j + 1 < d.Count && d[j + 1].IsOp("(")) j = Lex.Close(d, j + 1); continue; }
+                if (x.Is("CONSTRAINT")) { j++; continue; }
+                if (x.Is("COLLATE")) { j++; continue; }
+                if (x.Is("ROWGUIDCOL") || x.Is("CLUSTERED") || x.Is("NONCLUSTERED") || x.Is("SPARSE")) continue;
+                if (x.Is("DEFAULT"))
+                {
+                    int st = j + 1, en = st + 1;
+                    if (d[st].IsOp("(")) en = Lex.Close(d, st) + 1;
+                    else if (d[st].IsOp("-")) en = st + 2;
+                    else if (st + 1 < d.Count && d[st + 1].IsOp("(")) en = Lex.Close(d, st + 1) + 1;
+                    string dv = Lex.Text(d.GetRange(st, en - st));
+                    dv = Regex.Replace(dv, @"\bgetdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now','localtime')", RegexOptions.IgnoreCase);
+                    dv = Regex.Replace(dv, @"\bgetutcdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now')", RegexOptions.IgnoreCase);
+                    dv = Regex.Replace(dv, @"\b(suser_sname|suser_name|user_name)\s*\(\s*\)", "'" + User.Replace("'", "''") + "'", RegexOptions.IgnoreCase);
+                    dv = Regex.Replace(dv, @"\bnewid\s*\(\s*\)", "(upper(substr(hex(randomblob(4)),1)||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(6))))", RegexOptions.IgnoreCase);
+                    rest.Add(new Tok(K.Word, "DEFAULT (" + dv + ")"));
+                    j = en - 1;
+                    continue;
+                }
+                rest.Add(x);
+            }
+            if (isIdentity)
+            {
+                identity = col;
+                outDefs.Add($"\"{col}\" INTEGER PRIMARY KEY AUTOINCREMENT");
+            }
+            else
+            {
+                string aff = Regex.Replace(decl, @"\(.*", "");
+                bool str = SqlT.Parse(decl).IsString || decl.StartsWith("uniqueidentifier", StringComparison.OrdinalIgnoreCase);
+                outDefs.Add($"\"{col}\" {aff}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
+            }
+            cols.Add((col, decl));
+        }
+        if (identity != null)
+        {
+            for (int i = 0; i < outDefs.Count; i++)
+                if (!outDefs[i].StartsWith("\"" + identity + "\""))
+                    outDefs[i] = Regex.Replace(outDefs[i], @"\bPRIMARY\s+KEY\b", "UNIQUE", RegexOptions.IgnoreCase);
+        }
+        Sql($"CREATE TABLE \"{schema}\".\"{name}\" ({string.Join(", ", outDefs)})");
+        using (var cmd = db.CreateCommand())
+        {
+            cmd.CommandText = $"DELETE FROM \"{schema}\".__cols WHERE tbl = $t";
+            cmd.Parameters.AddWithValue("$t", name);
+            cmd.ExecuteNonQuery();
+            for (int i = 0; i < cols.Count; i++) AddCol(schema, name, cols[i].col, cols[i].decl, i + 1);
+        }
+        Db.Changed(schema == "main" ? DbName : schema);
+    }
+
+    void AddCol(string schema, string table, string col, string decl, int ord)
+    {
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = $"INSERT OR REPLACE INTO \"{schema}\".__cols(tbl, col, type, ord) VALUES ($t, $c, $d, $o)";
+        cmd.Parameters.AddWithValue("$t", table);
+        cmd.Parameters.AddWithValue("$c", col);
+        cmd.Parameters.AddWithValue("$d", decl);
+        cmd.Parameters.AddWithValue("$o", ord);
+        cmd.ExecuteNonQuery();
+    }
+
+    /// <summary>A table constraint without the SQL Server storage options.</summary>
+    string Clean(List<Tok> q, Ctx c)
+    {
+        var r = new List<Tok>();
+        for (int j = 0; j < q.Count; j++)
+        {
+            if (q[j].Is("CLUSTERED") || q[j].Is("NONCLUSTERED")) continue;
+            if (q[j].Is("WITH") && j + 1 < q.Count && q[j + 1].IsOp("(")) { j = Lex.Close(q, j + 1); continue; }
+            if (q[j].Is("ON") && j + 1 < q.Count && !q[j + 1].Is("DELETE") && !q[j + 1].Is("UPDATE")) { j++; continue; }
+            r.Add(q[j]);
+        }
+        return q[0].Is("CHECK") ? Rewrite(r, c).Sql : Lex.Text(r);
+    }
+
+    void AlterTable(List<Tok> s, Ctx c)
+    {
+        var (name, schema) = ObjName(s, 2);
+        int i = s.FindIndex(3, x => x.Is("ADD") || x.Is("ALTER") || x.Is("DROP"));
+        if (i < 0) return;
+        string op = s[i].Up;
+        if (op == "ADD")
+        {
+            foreach (var d in Lex.Split(s, i + 1, s.Count))
+            {
+                if (d.Count == 0 || d[0].Is("CONSTRAINT") || d[0].Is("PRIMARY") || d[0].Is("FOREIGN") || d[0].Is("UNIQUE") || d[0].Is("CHECK")) continue;
+                var tmp = new List<Tok>(Lex.Tokens("CREATE TABLE __t ("));
+                tmp.AddRange(d); tmp.Add(new Tok(K.Op, ")"));
+                string def = CreateTableDef(tmp, c, out string decl);
+                Sql($"ALTER TABLE \"{schema}\".\"{name}\" ADD COLUMN {def}");
+                int ord;
+                using (var cmd = db.CreateCommand()) { cmd.CommandText = $"SELECT IFNULL(MAX(ord), 0) + 1 FROM \"{schema}\".__cols WHERE tbl = $t"; cmd.Parameters.AddWithValue("$t", name); ord = (int)(long)cmd.ExecuteScalar(); }
+                AddCol(schema, name, d[0].T, decl, ord);
+            }
+        }
+        else if (op == "ALTER" && s[i + 1].Is("COLUMN"))
+        {
+            var tmp = new List<Tok>(Lex.Tokens("CREATE TABLE __t ("));
+            tmp.AddRange(s.Skip(i + 2)); tmp.Add(new Tok(K.Op, ")"));
+            CreateTableDef(tmp, c, out string decl);
+            using var cmd = db.CreateCommand();
+            cmd.CommandText = $"UPDATE \"{schema}\".__cols SET type = $d WHERE tbl = $t AND col = $c";
+            cmd.Parameters.AddWithValue("$d", decl); cmd.Parameters.AddWithValue("$t", name); cmd.Parameters.AddWithValue("$c", s[i + 2].T);
+            cmd.ExecuteNonQuery();
+        }
+        else if (op == "DROP" && s[i + 1].Is("COLUMN"))
+        {
+            foreach (var d in Lex.Split(s, i + 2, s.Count))
+            {
+                Sql($"ALTER TABLE \"{schema}\".\"{name}\" DROP COLUMN \"{d[0].T}\"");
+                Sql($"DELETE FROM \"{schema}\".__cols WHERE tbl = '{name.Replace("'", "''")}' AND col = '{d[0].T.Replace("'", "''")}'");
+            }
+        }
+        Db.Changed(schema == "main" ? DbName : schema);
+    }
+
+    /// <summary>The SQLite column definition of a one-column CREATE TABLE, built in a throwaway in-memory table.</summary>
+    string CreateTableDef(List<Tok> tmp, Ctx c, out string decl)
+    {
+        var saved = db;
+        var mem = new SqliteConnection("Data Source=:memory:");
+        mem.Open();
+        try
+        {
+            using (var cmd = mem.CreateCommand())
+            {
+                cmd.CommandText = "CREATE TABLE __cols(tbl TEXT, col TEXT, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col))";
+                cmd.ExecuteNonQuery();
+            }
+            db = mem;
+            CreateTable(tmp, c);
+            using var q = mem.CreateCommand();
+            q.CommandText = "SELECT (SELECT sql FROM sqlite_master WHERE name = '__t'), (SELECT type FROM __cols WHERE tbl = '__t')";
+            using var rd = q.ExecuteReader();
+            rd.Read();
+            string sql = rd.GetString(0);
+            decl = rd.GetString(1);
+            int o = sql.IndexOf('(');
+            return sql.Substring(o + 1, sql.LastIndexOf(')') - o - 1);
+        }
+        finally { db = saved; mem.Dispose(); Db.Changed("__t"); }
+    }
+}
+
+class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; }
+
+/// <summary>T-SQL to SQLite rewriting of one statement.</summary>
+partial class Session
+{
+    static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase)
+    { "NOLOCK", "UPDLOCK", "ROWLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "XLOCK", "PAGLOCK", "READUNCOMMITTED",
+      "READCOMMITTED", "REPEATABLEREAD", "SERIALIZABLE", "NOWAIT", "INDEX", "FORCESEEK" };
+    static readonly HashSet<string> Kw = new(StringComparer.OrdinalIgnoreCase)
+    { "WHERE", "JOIN", "INNER", "LEFT", "RIGHT", "OUTER", "CROSS", "FULL", "ON", "ORDER", "GROUP", "HAVING", "UNION", "EXCEPT",
+      "INTERSECT", "LIMIT", "SET", "VALUES", "AND", "OR", "SELECT", "FROM", "INTO", "WITH", "RETURNING" };
+    static readonly HashSet<string> StrFuncs = new(StringComparer.OrdinalIgnoreCase)
+    { "sqlleft", "sqlright", "ltrim", "rtrim", "trim", "substr", "substring", "replace", "upper", "lower", "db_name", "suser_sname",
+      "newid", "replicate", "space", "char", "nchar", "concat" };
+
+    Rw Rewrite(List<Tok> src, Ctx c)
+    {
+        var t = new List<Tok>(src);
+        var rw = new Rw();
+        OutputClause(t, rw);
+        TopClause(t);
+        Names(t, c, rw);
+        for (int i = 1; i + 1 < t.Count; i++)
+            if (t[i].IsOp("+") && (Stringy(t, i - 1, true, c) || Stringy(t, i + 1, false, c))) t[i] = new Tok(K.Op, "||");
+        rw.Sql = Lex.Text(t);
+        return rw;
+    }
+
+    static Tok W(string s) => new(K.Word, s);
+
+    static void OutputClause(List<Tok> t, Rw rw)
+    {
+        int d = 0;
+        for (int j = 0; j < t.Count; j++)
+        {
+            if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
+            if (d != 0 || !t[j].Is("OUTPUT")) continue;
+            int e = j + 1, dd = 0;
+            for (; e < t.Count; e++)
+            {
+                if (t[e].IsOp("(")) dd++; else if (t[e].IsOp(")")) dd--;
+                if (dd == 0 && (t[e].Is("VALUES") || t[e].Is("WHERE") || t[e].Is("FROM") || t[e].Is("SELECT") || t[e].Is("DEFAULT") || t[e].IsOp(";"))) break;
+            }
+            int ti = t[0].Is("INSERT") ? t.FindIndex(x => x.Is("INTO")) + 1 : 1;
+            if (ti <= 0) ti = 1;
+            if (t[ti].Is("TOP")) ti = Lex.Close(t, ti + 1) + 1;
+            while (ti + 2 < t.Count && t[ti + 1].IsOp(".")) ti += 2;
+            string table = t[ti].T;
+            var ret = new List<Tok> { W("RETURNING") };
+            rw.Out = new();
+            foreach (var item in Lex.Split(t, j + 1, e))
+            {
+                var it = new List<Tok>(item);
+                if (it.Count > 2 && (it[0].Is("INSERTED") || it[0].Is("DELETED")) && it[1].IsOp(".")) it.RemoveRange(0, 2);
+                if (ret.Count > 1) ret.Add(new Tok(K.Op, ","));
+                ret.AddRange(it);
+                rw.Out.Add((table, it[0].T));
+            }
+            t.RemoveRange(j, e - j);
+            int end = t.Count > 0 && t[^1].IsOp(";") ? t.Count - 1 : t.Count;
+            t.InsertRange(end, ret);
+            return;
+        }
+    }
+
+    static void TopClause(List<Tok> t)
+    {
+        for (int j = 1; j < t.Count; j++)
+        {
+            if (!t[j].Is("TOP")) continue;
+            var p = t[j - 1];
+            if (!(p.Is("SELECT") || p.Is("DISTINCT") || p.Is("ALL") || p.Is("UPDATE") || p.Is("DELETE"))) continue;
+            List<Tok> n; int e;
+            if (t[j + 1].IsOp("(")) { int cl = Lex.Close(t, j + 1); n = t.GetRange(j + 2, cl - j - 2); e = cl + 1; }
+            else { n = new List<Tok> { t[j + 1] }; e = j + 2; }
+            if (e < t.Count && t[e].Is("PERCENT")) { e++; n = null; }
+            if (e + 1 < t.Count && t[e].Is("WITH") && t[e + 1].Is("TIES")) e += 2;
+            t.RemoveRange(j, e - j);
+            if (n == null || p.Is("UPDATE") || p.Is("DELETE")) continue;
+            int d = 0, k = j;
+            for (; k < t.Count; k++)
+            {
+                if (t[k].IsOp("(")) d++;
+                else if (t[k].IsOp(")")) { if (d == 0) break; d--; }
+                else if (d == 0 && (t[k].Is("UNION") || t[k].Is("EXCEPT") || t[k].Is("INTERSECT") || t[k].IsOp(";"))) break;
+            }
+            var lim = new List<Tok> { W("LIMIT"), new Tok(K.Op, "(") };
+            lim.AddRange(n); lim.Add(new Tok(K.Op, ")"));
+            t.InsertRange(k, lim);
+        }
+    }
+
+    void Names(List<Tok> t, Ctx c, Rw rw)
+    {
+        if (t.Count > 1 && t[0].Is("INSERT") && !t[1].Is("INTO")) t.Insert(1, W("INTO"));
+        if (t.Count > 1 && t[0].Is("DELETE") && !t[1].Is("FROM")) t.Insert(1, W("FROM"));
+        for (int i = 0; i < t.Count; i++)
+        {
+            var x = t[i];
+            if (x.K == K.Var)
+            {
+                if (x.T.StartsWith("@@"))
+                {
+                    string g = x.Up switch
+                    {
+                        "@@IDENTITY" => "CAST ( last_insert_rowid ( ) AS REAL )",
+                        "@@ROWCOUNT" => rowcount.ToString(),
+                        "@@TRANCOUNT" => tran ? "1" : "0",
+                        "@@ERROR" => "0",
+                        "@@SPID" => (GetHashCode() & 0x7FFF).ToString(),
+                        "@@SERVERNAME" => "'SQLSTANDIN'",
+                        "@@VERSION" => "'Microsoft SQL Server (stand-in on SQLite)'",
+                        _ => throw new SqlErr(137, $"Must declare the scalar variable \"{x.T}\".", 15)
+                    };
+                    t.RemoveAt(i); t.InsertRange(i, Lex.Tokens(g)); i--;
+                }
+                else if (!rw.Vars.Contains(x.T, StringComparer.OrdinalIgnoreCase)) rw.Vars.Add(x.T);
+                continue;
+            }
+            bool fromCtx = i > 0 && (t[i - 1].Is("FROM") || t[i - 1].Is("JOIN"));
+            if (x.IsId && i + 1 < t.Count && t[i + 1].IsOp("."))
+            {
+                var parts = new List<string> { x.T };
+                int e = i + 1;
+                while (e < t.Count && t[e].IsOp("."))
+                {
+                    if (e + 1 < t.Count && t[e + 1].IsOp(".")) { parts.Add(""); e++; continue; }
+                    if (e + 1 < t.Count && t[e + 1].IsId) { parts.Add(t[e + 1].T); e += 2; } else break;
+                }
+                if (e < t.Count && t[e].IsOp("("))
+                {
+                    t.RemoveRange(i, e - i); t.Insert(i, new Tok(x.K, parts[^1])); x = t[i];
+                }
+                else
+                {
+                    var cat = Catalog(parts, fromCtx);
+                    if (cat != null) { Alias(t, e, cat, parts[^1]); Replace(t, i, e, cat); continue; }
+                    var rep = new List<Tok>();
+                    if (parts.Count >= 3)
+                    {
+                        string schema = parts[0] == "" ? "main" : Attach(parts[0]);
+                        if (schema != "main") { rep.Add(new Tok(K.QId, schema)); rep.Add(new Tok(K.Op, ".")); }
+                        rep.Add(new Tok(K.QId, parts[^1]));
+                    }
+                    else if (parts[0].Equals("dbo", StringComparison.OrdinalIgnoreCase) || parts[0].Equals("sys", StringComparison.OrdinalIgnoreCase))
+                        rep.Add(new Tok(K.QId, parts[^1]));
+                    else { i = e - 1; continue; }
+                    t.RemoveRange(i, e - i); t.InsertRange(i, rep);
+                    i += rep.Count - 1;
+                    continue;
+                }
+            }
+            if (x.IsId && fromCtx)
+            {
+                var cat = Catalog(new List<string> { x.T }, true);
+                if (cat != null) { Alias(t, i + 1, cat, x.T); Replace(t, i, i + 1, cat); continue; }
+            }
+            bool call = i + 1 < t.Count && t[i + 1].IsOp("(");
+            if (call && x.IsId)
+            {
+                int cl = Lex.Close(t, i + 1);
+                switch (x.K == K.Word ? x.Up : "")
+                {
+                    case "ISNULL": t[i] = W("ifnull"); continue;
+                    case "LEFT": t[i] = W("sqlleft"); continue;
+                    case "RIGHT": t[i] = W("sqlright"); continue;
+                    case "COUNT_BIG": t[i] = W("count"); continue;
+                    case "SCOPE_IDENTITY": case "IDENT_CURRENT":
+                        t.RemoveRange(i, cl - i + 1); t.InsertRange(i, Lex.Tokens("CAST ( last_insert_rowid ( ) AS REAL )")); continue;
+                    case "CAST":
+                        {
+                            int asAt = -1, d = 0;
+                            for (int j = i + 2; j < cl; j++)
+                            {
+                                if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
+                                else if (d == 0 && t[j].Is("AS")) asAt = j;
+                            }
+                            if (asAt < 0) continue;
+                            string type = string.Concat(t.GetRange(asAt + 1, cl - asAt - 1).Select(y => y.T));
+                            t.RemoveRange(asAt + 1, cl - asAt - 1);
+                            t.Insert(asAt + 1, W(Aff(type)));
+                            var st = SqlT.Parse(type);
+                            if (st.Tds == 0x6A && !type.StartsWith("money", StringComparison.OrdinalIgnoreCase))
+                            {
+                                t.InsertRange(asAt + 3, Lex.Tokens($", {st.Scale} )"));
+                                t.InsertRange(i, Lex.Tokens("round ("));
+                            }
+                            else if (type.Equals("date", StringComparison.OrdinalIgnoreCase))
+                            {
+                                t.InsertRange(asAt + 3, Lex.Tokens(", 1 , 10 )"));
+                                t.InsertRange(i, Lex.Tokens("substr ("));
+                            }
+                            continue;
+                        }
+                    case "CONVERT":
+                        {
+                            var a = Lex.Split(t, i + 2, cl);
+                            string type = string.Concat(a[0].Select(y => y.T));
+                            int style = a.Count > 2 ? (int)Conv.ToLong(a[2][0].T) : -1;
+                            string fmt = style switch
+                            {
+                                101 => "%m/%d/%Y", 102 => "%Y.%m.%d", 103 => "%d/%m/%Y", 104 => "%d.%m.%Y", 105 => "%d-%m-%Y",
+                                112 => "%Y%m%d", 8 or 108 => "%H:%M:%S", 23 => "%Y-%m-%d", 20 or 120 => "%Y-%m-%d %H:%M:%S",
+                                21 or 121 => "%Y-%m-%d %H:%M:%f", 126 => "%Y-%m-%dT%H:%M:%f", _ => null
+                            };
+                            var rep = new List<Tok>();
+                            if (fmt != null && Aff(type) == "TEXT")
+                            {
+                                rep.AddRange(Lex.Tokens($"strftime ( '{fmt}' ,"));
+                                rep.AddRange(a[1]); rep.Add(new Tok(K.Op, ")"));
+                            }
+                            else
+                            {
+                                rep.AddRange(Lex.Tokens("CAST ("));
+                                rep.AddRange(a[1]); rep.Add(W("AS")); rep.AddRange(a[0]); rep.Add(new Tok(K.Op, ")"));
+                            }
+                            t.RemoveRange(i, cl - i + 1); t.InsertRange(i, rep); i--;
+                            continue;
+                        }
+                }
+                if (Known.Contains(x.T)) continue;
+                var fn = Proc(x.T, "FN");
+                if (fn != null) { Inline(t, i, cl, fn, x.T); i--; continue; }
+                continue;
+            }
+            if (x.Is("CURRENT_TIMESTAMP")) { t[i] = W("getdate ( )"); continue; }
+            if (x.Is("WITH") && i + 2 < t.Count && t[i + 1].IsOp("(") && Hints.Contains(t[i + 2].T))
+            {
+                t.RemoveRange(i, Lex.Close(t, i + 1) - i + 1); i--; continue;
+            }
+            if (x.IsOp("(") && i > 0 && t[i - 1].IsId && i + 2 < t.Count && Hints.Contains(t[i + 1].T) && (t[i + 2].IsOp(")") || t[i + 2].IsOp(",")))
+            {
+                t.RemoveRange(i, Lex.Close(t, i) - i + 1); i--; continue;
+            }
+        }
+    }
+
+    static readonly HashSet<string> Known = new(StringComparer.OrdinalIgnoreCase)
+    { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
+      "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
+      "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
+      "replicate", "space", "floor", "ceiling", "datalength", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or" };
+
+    static void Alias(List<Tok> t, int next, List<Tok> cat, string name)
+    {
+        if (next < t.Count && (t[next].Is("AS") || t[next].IsId && !Kw.Contains(t[next].T))) return;
+        cat.Add(W("AS")); cat.Add(new Tok(K.QId, name));
+    }
+
+    static void Replace(List<Tok> t, int from, int to, List<Tok> rep)
+    {
+        t.RemoveRange(from, to - from);
+        t.InsertRange(from, rep);
+    }
+
+    /// <summary>Expands a scalar function whose body is RETURN expr into the calling expression.</summary>
+    void Inline(List<Tok> t, int i, int cl, string body, string name)
+    {
+        var b = Lex.Tokens(body);
+        int open = b.FindIndex(x => x.IsOp("("));
+        var ps = Lex.Split(b, open + 1, Lex.Close(b, open)).Where(p => p.Count > 0).Select(p => p[0].T).ToList();
+        int ret = b.FindIndex(Lex.Close(b, open), x => x.Is("RETURN"));
+        int asAt = b.FindIndex(Lex.Close(b, open), x => x.Is("AS"));
+        if (ret < 0 || (b[asAt + 1].Is("BEGIN") && ret != asAt + 2)) throw new SqlErr(50000, $"função {name}: só é suportado o corpo RETURN expressão");
+        int end = b.Count;
+        while (end > ret && (b[end - 1].IsOp(";") || b[end - 1].Is("GO"))) end--;
+        if (b[asAt + 1].Is("BEGIN")) end--;
+        var args = Lex.Split(t, i + 2, cl);
+        var rep = new List<Tok> { new Tok(K.Op, "(") };
+        foreach (var x in b.GetRange(ret + 1, end - ret - 1))
+        {
+            int k = x.K == K.Var ? ps.FindIndex(p => p.Equals(x.T, StringComparison.OrdinalIgnoreCase)) : -1;
+            if (k < 0) { rep.Add(x); continue; }
+            rep.Add(new Tok(K.Op, "(")); rep.AddRange(args[k]); rep.Add(new Tok(K.Op, ")"));
+        }
+        rep.Add(new Tok(K.Op, ")"));
+        Replace(t, i, cl + 1, rep);
+    }
+
+    static string Aff(string type)
+    {
+        var n = Regex.Replace(type.ToLowerInvariant(), @"\(.*", "").Trim();
+        return n switch
+        {
+            "int" or "integer" or "smallint" or "tinyint" or "bigint" or "bit" => "INTEGER",
+            "decimal" or "numeric" or "money" or "smallmoney" or "float" or "real" => "REAL",
+            "varbinary" or "binary" or "image" => "BLOB",
+            _ => "TEXT"
+        };
+    }
+
+    bool Stringy(List<Tok> t, int i, bool left, Ctx c)
+    {
+        var x = t[i];
+        if (x.K == K.Str) return true;
+        if (x.K == K.Var) return c.Vars.TryGetValue(x.T, out var v) && v is string || c.Types.TryGetValue(x.T, out var ty) && ty.IsString;
+        if (left && x.IsOp(")"))
+        {
+            int d = 0, o = i;
+            for (; o >= 0; o--) { if (t[o].IsOp(")")) d++; else if (t[o].IsOp("(") && --d == 0) break; }
+            return o >= 0 && StringyCall(t, o, i);
+        }
+        if (!left && x.IsOp("(")) return StringyCall(t, i, Lex.Close(t, i));
+        if (x.IsId && !left && i + 1 < t.Count && t[i + 1].IsOp("(")) return StringyCall(t, i + 1, Lex.Close(t, i + 1));
+        if (x.IsId && !left && i + 2 < t.Count && t[i + 1].IsOp(".")) return StringCol(t[i + 2].T);
+        return x.IsId && !Kw.Contains(x.T) && !x.Is("END") && StringCol(x.T);
+    }
+
+    /// <summary>Whether the parenthesis t[o]..t[cl] (a call when preceded by a name) gives a string.</summary>
+    static bool StringyCall(List<Tok> t, int o, int cl)
+    {
+        string fn = o > 0 && t[o - 1].K == K.Word ? t[o - 1].T : "";
+        if (StrFuncs.Contains(fn)) return true;
+        if (fn.Equals("CAST", StringComparison.OrdinalIgnoreCase)) return t[cl - 1].Is("TEXT");
+        int d = 0;
+        for (int j = o; j <= cl; j++)
+        {
+            if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
+            else if (d == 1 && (t[j].K == K.Str || t[j].IsOp("||"))) return true;
+        }
+        return false;
+    }
+
+    /// <summary>The catalog views that the project queries, built from the data folder, the SQLite schema and __cols/__procs.</summary>
+    List<Tok> Catalog(List<string> parts, bool fromCtx)
+    {
+        if (!fromCtx) return null;
+        var p = parts.Select(x => x.ToLowerInvariant()).ToList();
+        if (p.Count == 3) p.RemoveAt(0);
+        string key = string.Join(".", p.Where(x => x != "dbo" && x != ""));
+        const string userObjects = "SELECT name, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS t FROM sqlite_master WHERE type IN ('table','view') " +
+            "AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' UNION ALL SELECT name, kind FROM __procs";
+        string Lit(string s) => "'" + s.Replace("'", "''") + "'";
+        string sql;
+        switch (key)
+        {
+            case "sys.objects": case "sysobjects": case "sys.tables": case "sys.views": case "sys.procedures":
+                sql = $"SELECT name, name AS object_id, name AS id, t AS type, t AS xtype, 1 AS schema_id FROM ({userObjects})" +
+                    (key == "sys.tables" ? " WHERE t = 'U'" : key == "sys.views" ? " WHERE t = 'V'" : key == "sys.procedures" ? " WHERE t = 'P'" : "");
+                break;
+            case "sys.databases": case "sysdatabases": case "sys.master_files": case "sysaltfiles":
+                sql = string.Join(" UNION ALL ", Db.Names().Select((n, i) =>
+                    $"SELECT {Lit(n)} AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} AS physical_name, " +
+                    "1 AS file_id, 1 AS groupid, 'ROWS' AS type_desc, 'ONLINE' AS state_desc"));
+                break;
+            case "sysfilegroups": sql = "SELECT 1 AS groupid, 'PRIMARY' AS groupname"; break;
+            case "sysprocesses": case "sys.sysprocesses":
+                lock (Program.Sessions)
+                    sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
+                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} AS program_name, {Lit(s.User)} AS loginame"));
+                break;
+            case "sys.configurations":
+                lock (Program.Config)
+                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
+                break;
+            case "information_schema.tables":
+                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE t WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM ({userObjects}) WHERE t IN ('U','V')";
+                break;
+            case "information_schema.columns":
+                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl AS TABLE_NAME, col AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
+                    "CASE WHEN instr(type, '(') > 0 THEN substr(type, 1, instr(type, '(') - 1) ELSE type END AS DATA_TYPE, 'YES' AS IS_NULLABLE FROM __cols";
+                break;
+            case "information_schema.routines":
+                sql = "SELECT name AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
+                break;
+            default: return null;
+        }
+        var r = new List<Tok> { new Tok(K.Op, "(") };
+        r.AddRange(Lex.Tokens(sql));
+        r.Add(new Tok(K.Op, ")"));
+        return r;
+    }
+}
