@@ -30,11 +30,11 @@ namespace selneRix.Services.Sql
             if (obj == null)
             {
                 obj = new T();
-                var list = Controlo.GetDefault(codigo_);
+                var list = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
                 if (list != null)
                 {
                     obj = new T();
-                    obj.ano = list.ano;
+                    obj.ano = datatrabalho_ == null ? list.ano : datatrabalho_.ano();
                     obj.posto_id = posto_id_;
                     obj.codigo = list.codigo;
                     obj.nome = list.nome;
@@ -54,11 +54,11 @@ namespace selneRix.Services.Sql
             if (obj == null)
             {
                 obj = new T();
-                var list = Controlo.GetDefault(codigo_);
+                var list = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
                 if (list != null)
                 {
                     obj = new T();
-                    obj.ano = list.ano;
+                    obj.ano = ano_;
                     obj.posto_id = posto_id_;
                     obj.codigo = list.codigo;
                     obj.nome = list.nome;
