@@ -41,7 +41,7 @@ namespace daldeVik
             if (source2print != null)
             {
                 if (string.IsNullOrWhiteSpace(printerName_))
-                    reportProcessor.PrintReport(source2print, daldeVik.Helpers.PrinterHelper.SelectPrinter());
+                    Print(source2print, daldeVik.Helpers.PrinterHelper.SelectPrinter());
                 else
                     reportProcessor.PrintReport(source2print, daldeVik.Helpers.PrinterHelper.GetPrinter(printerName_));
             }
@@ -59,7 +59,7 @@ namespace daldeVik
 
             InstanceReportSource source2print = instanceReportSource_ as InstanceReportSource;
 
-            if (source2print != null)
+            if (source2print != null && printerSettings_ != null)
                 reportProcessor.PrintReport(source2print, printerSettings_);
         }
 
@@ -76,7 +76,9 @@ namespace daldeVik
 
             if (source2print != null)
             {
-                reportProcessor.PrintReport(source2print, daldeVik.Helpers.PrinterHelper.SelectPrinter());
+                var preview = new FileInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf"));
+                exportToPDF(source2print, preview);
+                System.Diagnostics.Process.Start(preview.FullName);
             }
         }
 

@@ -46,7 +46,7 @@ namespace daldeVik
 
             printer.DefaultPageSettings.PaperSize.RawKind = (int)System.Drawing.Printing.PaperKind.Custom;
             printer.DefaultPageSettings.Margins = new System.Drawing.Printing.Margins(0, 0, 0, 0);
-            printer.DefaultPageSettings.PaperSize = new System.Drawing.Printing.PaperSize("Custom", 40, 25);
+            printer.DefaultPageSettings.PaperSize = new System.Drawing.Printing.PaperSize("Custom", 157, 98); // 40x25 mm em centésimas de polegada
 
             reportSourceAndPrinter.PrinterSettings = printer;
             return reportSourceAndPrinter;
