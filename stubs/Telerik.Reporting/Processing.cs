@@ -51,9 +51,8 @@ namespace Telerik.Reporting.Processing
                 int page = 0;
                 doc.PrintPage += (s, e) =>
                 {
-                    e.Graphics.PageUnit = GraphicsUnit.Millimeter;
-                    foreach (var l in pages[page])
-                        e.Graphics.DrawString(l.Text, font, Brushes.Black, (float)l.X, (float)l.Y);
+                    foreach (var l in pages[page]) // printer page units: 1/100 in
+                        e.Graphics.DrawString(l.Text, font, Brushes.Black, (float)(l.X / 0.254), (float)(l.Y / 0.254));
                     e.HasMorePages = ++page < pages.Count;
                 };
                 doc.Print();
