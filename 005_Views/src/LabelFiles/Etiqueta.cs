@@ -11,7 +11,6 @@ namespace daldeVik.LabelFiles
     {
         protected Etiqueta(int colunas_, int linhas_, double largura_ = 210, double altura_ = 297, double margem_ = 10, bool logo_ = true)
         {
-            Name = GetType().Name;
             PageSettings.PaperSize = new SizeU(Unit.Mm(largura_), Unit.Mm(altura_));
             PageSettings.Margins = new MarginsU { Top = Unit.Mm(margem_), Bottom = Unit.Mm(margem_), Left = Unit.Mm(margem_), Right = Unit.Mm(margem_) };
             PageSettings.ColumnCount = colunas_;

@@ -10,7 +10,6 @@ namespace daldeVik.ReportFiles
     {
         public FolhaObraAuto()
         {
-            Name = "FolhaObraAuto";
             PageSettings.Margins = new MarginsU { Top = Unit.Mm(10), Bottom = Unit.Mm(10), Left = Unit.Mm(10), Right = Unit.Mm(10) };
 
             ReportParameters.Add(new ReportParameter { Name = "pTotMercadoria" });
