@@ -560,7 +560,9 @@ partial class Session
             Top(0xFE, () =>
             {
                 var c = new Ctx { InProc = true };
-                int status = CallProc(proc, ps, c);
+                bool nc = nocount;
+                int status;
+                try { status = CallProc(proc, ps, c); } finally { nocount = nc; }
                 w.B(0x79); w.I32(status);
                 for (int i = 0; i < ps.Count; i++)
                 {

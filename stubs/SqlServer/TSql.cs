@@ -32,7 +32,7 @@ readonly record struct Tok(K K, string T)
     public bool IsOp(string o) => K == K.Op && T == o;
     public bool IsId => K == K.Word || K == K.QId;
     public string Up => T.ToUpperInvariant();
-    public string Sql => K switch { K.QId => "\"" + T.Replace("\"", "\"\"") + "\"", K.Str => "'" + T.Replace("'", "''") + "'", _ => T };
+    public string Sql => K switch { K.QId => "`" + T.Replace("`", "``") + "`", K.Str => "'" + T.Replace("'", "''") + "'", _ => T };
 }
 
 static class Lex
@@ -48,7 +48,7 @@ static class Lex
             if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; continue; }
             if (c == '/' && i + 1 < n && s[i + 1] == '*') { int e = s.IndexOf("*/", i + 2); i = e < 0 ? n : e + 2; continue; }
             if ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'') { i++; c = '\''; }
-            if (c == '\'' || c == '[' || c == '"')
+            if (c == '\'' || c == '[' || c == '"' || c == '`')
             {
                 char close = c == '[' ? ']' : c;
                 var sb = new StringBuilder();
@@ -472,6 +472,7 @@ partial class Session
         {
             w.I32(0); w.U16(1); w.TypeInfo(types[i]);
             string name = rd.GetName(i);
+            if (schema.Rows[i]["BaseColumnName"] is DBNull && !Regex.IsMatch(name, @"^[\p{L}_@#][\p{L}\d_@#$]*$")) name = "";
             w.BVar(name.Length > 128 ? name.Substring(0, 128) : name);
         }
         foreach (var r in rows)
@@ -577,7 +578,9 @@ partial class Session
             p.Value = val.Count == 1 && val[0].Is("DEFAULT") ? Default : Eval(val, c);
             ps.Add(p);
         }
-        int status = CallProc(name, ps, new Ctx { InProc = true });
+        bool nc = nocount;
+        int status;
+        try { status = CallProc(name, ps, new Ctx { InProc = true }); } finally { nocount = nc; }
         foreach (var o in outVars) SetVar(c, o.Value, ps[o.Key].Value);
         if (retVar != null) SetVar(c, retVar, (long)status);
     }
@@ -630,18 +633,19 @@ partial class Session
         var body = Proc(name, "P") ?? throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
         var t = Lex.Tokens(body);
         int k = t.FindIndex(x => x.Is("PROC") || x.Is("PROCEDURE")) + 2;
-        while (t[k - 1].IsOp(".")) k += 2;
+        while (k < t.Count && t[k].IsOp(".")) k += 2;
         int asAt = k, d = 0;
         for (; asAt < t.Count; asAt++)
         {
             if (t[asAt].IsOp("(")) d++; else if (t[asAt].IsOp(")")) d--;
             else if (d == 0 && t[asAt].Is("AS")) break;
         }
+        int pe = t.FindIndex(k, asAt - k, x => x.Is("WITH"));
+        if (pe < 0) pe = asAt;
+        if (t[k].IsOp("(") && Lex.Close(t, k) == pe - 1) { k++; pe--; }
         var decls = new List<(string name, bool output)>();
-        foreach (var p in Lex.Split(t, k, asAt))
+        foreach (var q in Lex.Split(t, k, pe))
         {
-            var q = p.Where(x => !(x.IsOp("(") || x.IsOp(")")) || p.IndexOf(x) > 1).ToList();
-            if (q.Count > 0 && q[0].IsOp("(")) q.RemoveAt(0);
             if (q.Count == 0 || q[0].K != K.Var) continue;
             int eq = q.FindIndex(x => x.IsOp("="));
             bool output = q.Any(x => x.Is("OUTPUT") || x.Is("OUT"));
@@ -955,6 +959,7 @@ partial class Session
         var saved = db;
         var mem = new SqliteConnection("Data Source=:memory:");
         mem.Open();
+        mem.CreateCollation("CI", (a, b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
         try
         {
             using (var cmd = mem.CreateCommand())
@@ -1134,8 +1139,12 @@ partial class Session
                 var cat = Catalog(new List<string> { x.T }, true);
                 if (cat != null) { Alias(t, i + 1, cat, x.T); Replace(t, i, i + 1, cat); continue; }
             }
+            if (x.Is("WITH") && i + 2 < t.Count && t[i + 1].IsOp("(") && Hints.Contains(t[i + 2].T))
+            {
+                t.RemoveRange(i, Lex.Close(t, i + 1) - i + 1); i--; continue;
+            }
             bool call = i + 1 < t.Count && t[i + 1].IsOp("(");
-            if (call && x.IsId)
+            if (call && x.IsId && (!Kw.Contains(x.T) || x.Is("LEFT") || x.Is("RIGHT")))
             {
                 int cl = Lex.Close(t, i + 1);
                 switch (x.K == K.Word ? x.Up : "")
@@ -1203,10 +1212,6 @@ partial class Session
                 continue;
             }
             if (x.Is("CURRENT_TIMESTAMP")) { t[i] = W("getdate ( )"); continue; }
-            if (x.Is("WITH") && i + 2 < t.Count && t[i + 1].IsOp("(") && Hints.Contains(t[i + 2].T))
-            {
-                t.RemoveRange(i, Lex.Close(t, i + 1) - i + 1); i--; continue;
-            }
             if (x.IsOp("(") && i > 0 && t[i - 1].IsId && i + 2 < t.Count && Hints.Contains(t[i + 1].T) && (t[i + 2].IsOp(")") || t[i + 2].IsOp(",")))
             {
                 t.RemoveRange(i, Lex.Close(t, i) - i + 1); i--; continue;
@@ -1218,7 +1223,8 @@ partial class Session
     { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
       "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
       "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
-      "replicate", "space", "floor", "ceiling", "datalength", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or" };
+      "replicate", "space", "floor", "ceiling", "datalength", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
+      "as", "when", "then", "else", "case", "is", "like", "between", "default", "check", "primary", "key", "unique", "references" };
 
     static void Alias(List<Tok> t, int next, List<Tok> cat, string name)
     {
