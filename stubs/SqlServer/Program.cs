@@ -10,6 +10,7 @@ static class Program
 {
     public static string Folder;
     public static readonly List<Session> Sessions = new();
+    public static readonly object Gate = new();
     public static readonly Dictionary<string, long> Config = new(StringComparer.OrdinalIgnoreCase) { ["clr enabled"] = 0 };
 
     static void Main(string[] args)
@@ -359,6 +360,10 @@ partial class Session
                 var (type, status, data) = ReadMessage();
                 if (data == null) break;
                 w = new TdsWriter();
+                Monitor.Enter(Program.Gate);
+                current = this;
+                try
+                {
                 if ((status & 0x08) != 0) Reset();
                 switch (type)
                 {
@@ -376,6 +381,8 @@ partial class Session
                     case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
                     default: w.Error(50000, "pedido TDS não suportado: " + type, 16); w.Done(0xFD, 2, 0, 0); break;
                 }
+                }
+                finally { Monitor.Exit(Program.Gate); }
                 Send();
             }
         }
@@ -383,7 +390,7 @@ partial class Session
         catch (Exception e) { Console.Error.WriteLine(e); }
         finally
         {
-            try { db?.Dispose(); } catch { }
+            lock (Program.Gate) try { if (tran) TranRollback(""); } catch { }
             lock (Program.Sessions) Program.Sessions.Remove(this);
             client.Close();
         }
@@ -489,7 +496,7 @@ partial class Session
 
     void Reset()
     {
-        if (tran) { Sql("ROLLBACK"); tran = false; }
+        if (tran) TranRollback("");
         nocount = false;
     }
 
@@ -510,27 +517,33 @@ partial class Session
     void TranBegin(string name)
     {
         if (tran) { savepoints.Clear(); return; }
-        Sql("BEGIN");
+        tranSp = sh.Depth == 0 ? null : "tran" + (tranCounter + 1);
+        Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
+        sh.Depth++;
         tran = true; tranName = name; savepoints.Clear();
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }
 
+    void TranEnd(string sql, string spSql, byte env)
+    {
+        try { Sql(tranSp == null ? sql : spSql); } catch (Microsoft.Data.Sqlite.SqliteException) when (tranSp != null) { }
+        sh.Depth = tranSp == null ? 0 : Math.Max(0, sh.Depth - 1);
+        tran = false;
+        w.EnvChange(env, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+    }
+
     void TranCommit()
     {
         if (!tran) throw new SqlErr(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-        Sql("COMMIT");
-        tran = false;
-        w.EnvChange(9, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+        TranEnd("COMMIT", $"RELEASE {tranSp}", 9);
     }
 
     void TranRollback(string name)
     {
         if (!tran) throw new SqlErr(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
         if (!string.IsNullOrEmpty(name) && savepoints.Contains(name)) { Sql($"ROLLBACK TO \"{name}\""); return; }
-        Sql("ROLLBACK");
-        tran = false;
-        w.EnvChange(10, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+        TranEnd("ROLLBACK", $"ROLLBACK TO {tranSp}; RELEASE {tranSp}", 10);
     }
 
     void TranSave(string name)

@@ -167,39 +167,44 @@ static class Db
 
 partial class Session
 {
-    SqliteConnection db;
+    /// <summary>One SQLite connection per database, shared by all sessions; requests run one at a time (Program.Gate),
+    /// and a transaction begun while another is open on the same database nests in it as a savepoint.</summary>
+    class Shared { public SqliteConnection C; public string Name; public int Depth; public HashSet<string> Attached = new(StringComparer.OrdinalIgnoreCase); }
+    static readonly Dictionary<string, Shared> shared = new(StringComparer.OrdinalIgnoreCase);
+    static Session current;
+    Shared sh;
+    SqliteConnection db => sh.C;
     bool tran, nocount;
-    string tranName = "";
+    string tranName = "", tranSp;
     readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
-    readonly HashSet<string> attached = new(StringComparer.OrdinalIgnoreCase);
 
     void Open(string name)
     {
-        db?.Dispose();
-        attached.Clear();
         DbName = name;
-        db = new SqliteConnection($"Data Source={Db.PathOf(name)};Default Timeout=10;Pooling=False");
-        db.Open();
-        db.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
-        db.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
-        db.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
-        db.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
-        db.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
-        db.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
+        if (shared.TryGetValue(name, out sh)) return;
+        var c = new SqliteConnection($"Data Source={Db.PathOf(name)};Default Timeout=10;Pooling=False");
+        c.Open();
+        sh = shared[name] = new Shared { C = c, Name = name };
+        c.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
+        c.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
+        c.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
+        c.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
+        c.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
+        c.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
             (long)(Conv.ToStr(a[1]).IndexOf(Conv.ToStr(a[0]), a.Length > 2 ? (int)Math.Max(0, Conv.ToLong(a[2]) - 1) : 0, StringComparison.OrdinalIgnoreCase) + 1));
-        db.CreateFunction("getdate", () => DateTime.Now.ToString(Conv.DateFmt, Conv.Inv), false);
-        db.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(Conv.DateFmt, Conv.Inv), false);
-        db.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
-        db.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
-        db.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
-        db.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
-        db.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
-        db.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
-        db.CreateFunction("floor", (double d) => Math.Floor(d));
-        db.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
-        db.CreateFunction("db_name", (object[] a) => DbName);
-        db.CreateFunction("suser_sname", (object[] a) => User);
-        db.CreateFunction("object_id", (string n) => ObjectId(n), false);
+        c.CreateFunction("getdate", () => DateTime.Now.ToString(Conv.DateFmt, Conv.Inv), false);
+        c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(Conv.DateFmt, Conv.Inv), false);
+        c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        c.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
+        c.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
+        c.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
+        c.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
+        c.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
+        c.CreateFunction("floor", (double d) => Math.Floor(d));
+        c.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
+        c.CreateFunction("db_name", (object[] a) => name);
+        c.CreateFunction("suser_sname", (object[] a) => current?.User);
+        c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
     }
 
@@ -207,7 +212,7 @@ partial class Session
     {
         string f = Db.Find(name) ?? throw new SqlErr(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly.");
         if (f.Equals(DbName, StringComparison.OrdinalIgnoreCase)) return "main";
-        if (attached.Add(f)) Sql($"ATTACH DATABASE '{Db.PathOf(f).Replace("'", "''")}' AS \"{f}\"");
+        if (sh.Attached.Add(f)) Sql($"ATTACH DATABASE '{Db.PathOf(f).Replace("'", "''")}' AS \"{f}\"");
         return f;
     }
 
@@ -486,15 +491,17 @@ partial class Session
 
     long rowcount;
 
+    static readonly Regex DateLike = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$");
+
     static SqlT Infer(List<object[]> rows, int i)
     {
-        bool str = false, bin = false, dbl = false, big = false, any = false;
+        bool str = false, bin = false, dbl = false, big = false, any = false, date = true;
         int scale = 0;
         foreach (var r in rows)
         {
             switch (r[i])
             {
-                case string: str = true; break;
+                case string v: str = true; date &= DateLike.IsMatch(v); break;
                 case byte[]: bin = true; break;
                 case double d:
                     dbl = true;
@@ -504,7 +511,7 @@ partial class Session
                 case long l: any = true; if (l > int.MaxValue || l < int.MinValue) big = true; break;
             }
         }
-        if (str) return SqlT.Parse("nvarchar");
+        if (str) return SqlT.Parse(date ? "datetime" : "nvarchar");
         if (bin) return SqlT.Parse("varbinary");
         if (dbl) return SqlT.Dec(38, scale);
         return SqlT.Parse(big ? "bigint" : any ? "int" : "nvarchar");
@@ -723,7 +730,8 @@ partial class Session
             if (k == "DROP")
             {
                 string f = Db.Find(s[i + 1].T) ?? throw new SqlErr(3701, $"Cannot drop the database '{s[i + 1].T}', because it does not exist or you do not have permission.");
-                SqliteConnection.ClearAllPools();
+                if (shared.Remove(f, out var old)) old.C.Dispose();
+                foreach (var o in shared.Values) if (o.Attached.Remove(f)) Sql($"DETACH DATABASE \"{f}\"");
                 foreach (var ext in new[] { "", "-wal", "-shm" }) File.Delete(Db.PathOf(f) + ext);
                 return true;
             }
@@ -956,7 +964,7 @@ partial class Session
     /// <summary>The SQLite column definition of a one-column CREATE TABLE, built in a throwaway in-memory table.</summary>
     string CreateTableDef(List<Tok> tmp, Ctx c, out string decl)
     {
-        var saved = db;
+        var saved = sh;
         var mem = new SqliteConnection("Data Source=:memory:");
         mem.Open();
         mem.CreateCollation("CI", (a, b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
@@ -967,7 +975,7 @@ partial class Session
                 cmd.CommandText = "CREATE TABLE __cols(tbl TEXT, col TEXT, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col))";
                 cmd.ExecuteNonQuery();
             }
-            db = mem;
+            sh = new Shared { C = mem, Name = "__t" };
             CreateTable(tmp, c);
             using var q = mem.CreateCommand();
             q.CommandText = "SELECT (SELECT sql FROM sqlite_master WHERE name = '__t'), (SELECT type FROM __cols WHERE tbl = '__t')";
@@ -978,7 +986,7 @@ partial class Session
             int o = sql.IndexOf('(');
             return sql.Substring(o + 1, sql.LastIndexOf(')') - o - 1);
         }
-        finally { db = saved; mem.Dispose(); Db.Changed("__t"); }
+        finally { sh = saved; mem.Dispose(); Db.Changed("__t"); }
     }
 }
 
