@@ -36,6 +36,7 @@ namespace ixreFen
         public string ATDocNumero { get; set; } = "";
         public string EnvelopeFile { get; set; } = "";
         public string ResponseFile { get; set; } = "";
+        public string ATServicoUrl { get; set; } = "https://servicos.portaldasfinancas.gov.pt:{0}";   //endereço dos serviços da AT; {0} = porto
 
         public claSendDoc_AT(AplicacaoBase myApp, EmpresaDatabase myEmp, Assembly assembly=null)
         {
@@ -118,7 +119,7 @@ namespace ixreFen
                     observ = observ + resposta.ItemsElementName[i].ToString() + ":  " + resposta.Items[i].ToString() + "\n";
                 }
 
-                ctAtSaft atSaft = new ctAtSaft(_myEmp.SqlConnectionTransaction, getIdFileFromFile(fileToSend));
+                ctAtSaft atSaft = new ctAtSaft(_myEmp.SqlConnectionTransaction, fileToSend);
                 if (atSaft.IsNew)
                 {
                     atSaft.aplicacao = _myApp.NameVersion;
@@ -141,7 +142,7 @@ namespace ixreFen
             }
             catch (Exception ex)
             {
-                ctAtSaft atSaft = new ctAtSaft(_myEmp.SqlConnectionTransaction, getIdFileFromFile(fileToSend));
+                ctAtSaft atSaft = new ctAtSaft(_myEmp.SqlConnectionTransaction, fileToSend);
                 if (atSaft.IsNew)
                 {
                     atSaft.aplicacao = _myApp.NameVersion;
@@ -170,7 +171,7 @@ namespace ixreFen
             Uri uri;
             string uriPass = "";
 
-            uriPass = CryptografiaHelper.StringDecrypt("<ENCRYPTED_CERTIFICATE_PASSWORD>", Encoding.Unicode, "<DECRYPTION_KEY>");
+            if (_myEmp.modoexecucao <= 0) uriPass = CryptografiaHelper.StringDecrypt("<ENCRYPTED_CERTIFICATE_PASSWORD>", Encoding.Unicode, "<DECRYPTION_KEY>");
             if (_myEmp.modoexecucao > 0)
             {
                 uriPass = "TESTEwebservice";
@@ -191,11 +192,11 @@ namespace ixreFen
             {
                 if (_myEmp.modoexecucao > 0)
                 {
-                    uri = new Uri("https://servicos.portaldasfinancas.gov.pt:700/fews/faturas");
+                    uri = new Uri(string.Format(ATServicoUrl, 700) + "/fews/faturas");
                 }
                 else
                 {
-                    uri = new Uri("https://servicos.portaldasfinancas.gov.pt:400/fews/faturas");
+                    uri = new Uri(string.Format(ATServicoUrl, 400) + "/fews/faturas");
                 }
                 soapAction = "http://servicos.portaldasfinancas.gov.pt/faturas/RegisterInvoice";
             }
@@ -203,11 +204,11 @@ namespace ixreFen
             {
                 if (_myEmp.modoexecucao > 0)
                 {
-                    uri = new Uri("https://servicos.portaldasfinancas.gov.pt:701/sgdtws/documentosTransporte");
+                    uri = new Uri(string.Format(ATServicoUrl, 701) + "/sgdtws/documentosTransporte");
                 }
                 else
                 {
-                    uri = new Uri("https://servicos.portaldasfinancas.gov.pt:401/sgdtws/documentosTransporte");
+                    uri = new Uri(string.Format(ATServicoUrl, 401) + "/sgdtws/documentosTransporte");
                 }
                 soapAction = "https://servicos.portaldasfinancas.gov.pt/sgdtws/documentosTransporte/";
             }
@@ -346,7 +347,7 @@ namespace ixreFen
                     {
                         serializationHeader += "<InternationalCustomerTaxID>";
                         serializationHeader += "<TaxIDNumber>" + NIFHelper.NifNumero(GlobalHelper.toString(lDataSet["forclinipc"])) + "</TaxIDNumber>";
-                        serializationHeader += "<TaxIDCountry>" + NIFHelper.NifNumero(GlobalHelper.toString(lDataSet["forclinipc"])) + "</TaxIDCountry>";
+                        serializationHeader += "<TaxIDCountry>" + NIFHelper.NifPais(GlobalHelper.toString(lDataSet["forclinipc"]), "PT") + "</TaxIDCountry>";
                         serializationHeader += "</InternationalCustomerTaxID>";
                     }
 
@@ -360,6 +361,7 @@ namespace ixreFen
                     serializationHeader += "</S:Body>";
 
                     serializationHeader = getSoapEnvelopeHeader_FT().Replace("<S:Body/>",serializationHeader);
+                    docTypeAndNum = docTypeAndNum + myDocTyeNumber.Replace(" ", "_").Replace("/", "_");
                 }
                 else if (docTypeAndNum == "MG")
                 {
@@ -518,11 +520,11 @@ namespace ixreFen
                     serializationDocLines += "<ns2:TaxType>" + GlobalHelper.toString(lDataSet["tipoimposto"]) + "</ns2:TaxType>";
                     serializationDocLines += "<ns2:TaxCountryRegion>" + GlobalHelper.toString(lDataSet["TaxCountryRegion"]) + "</ns2:TaxCountryRegion>";
                     serializationDocLines += "<ns2:TaxPercentage>" + GlobalHelper.toString(lDataSet["ivatx"], new System.Globalization.CultureInfo("en-US")) + "</ns2:TaxPercentage>";
+                    serializationDocLines += "</ns2:Tax>";
                     if (!string.IsNullOrEmpty(GlobalHelper.toString(lDataSet["taxaimotivo"])))
                     {
                         serializationDocLines += "<ns2:TaxExemptionReason>" + GlobalHelper.toString(lDataSet["taxaimotivo"]) + "</ns2:TaxExemptionReason>";
                     }
-                    serializationDocLines += "</ns2:Tax>";
                     serializationDocLines += "</Line>";
                 }
             }
@@ -754,7 +756,7 @@ namespace ixreFen
                 byte[] rawdata = new byte[certStream.Length];
                 for (int i = 0; i < certStream.Length; i++) { rawdata[i] = (byte)certStream.ReadByte(); }
                 X509Certificate2 c = new X509Certificate2();
-                c.Import(rawdata);
+                c = new X509Certificate2(rawdata);
                 certPublicKey = c.PublicKey.Key.ToXmlString(false); //we just need public key;
 
             }
