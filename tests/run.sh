@@ -3,6 +3,13 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build Enterprise.sln -nologo -v q -clp:NoSummary || exit 1
+# AT stand-in (stubs/AT, built by stubs/AT/build.sh) on ENTERPRISE_AT_URL, stopped on exit
+export ENTERPRISE_AT_URL=${ENTERPRISE_AT_URL:-http://127.0.0.1:14380/}
+if [ -f stubs/AT/bin/Debug/net10.0/AT.dll ]; then
+  dotnet stubs/AT/bin/Debug/net10.0/AT.dll "$ENTERPRISE_AT_URL" stubs/AT/Certificados/chaves/ChavePrivadaAT.pem 599999993/0037=testes1234 >/dev/null &
+  at_pid=$!; trap 'kill $at_pid 2>/dev/null' EXIT
+  at_port=${ENTERPRISE_AT_URL##*:}; for i in $(seq 50); do (echo >/dev/tcp/127.0.0.1/${at_port%%/*}) 2>/dev/null && break; sleep 0.2; done
+fi
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
 mono "$runner" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noappdomain "$@" | tee "$out"
