@@ -1,0 +1,165 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Reflection;
+using ixreFen;
+using selneRix.Helpers;
+using symeNex.Enumerators;
+using symeNex.Models;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    // claSendDoc_AT against the AT stand-ins (stubs/AT) started by tests/run.sh, on a company database made by DatabaseHelper.Create
+    public class SendDocATTests
+    {
+        static readonly string Pasta = Path.GetDirectoryName(typeof(SendDocATTests).Assembly.Location);
+        static readonly Assembly Certificados = Assembly.LoadFrom(Path.Combine(Pasta, "ATCertificados.dll"));
+        static readonly string Yy = DateTime.Today.ToString("yy");
+        static readonly string Hoje = DateTime.Today.ToString("yyyy-MM-dd");
+
+        static EmpresaDatabase Empresa(string nomeBase, string atpassword = "testes1234")
+        {
+            string cs = (Environment.GetEnvironmentVariable("ENTERPRISE_SQL") ?? "Data Source=tcp:127.0.0.1,14330;User ID=sa;Password=sa") + ";Initial Catalog=" + nomeBase + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Assert.True(DatabaseHelper.Create(cs) >= 0);
+            Sql(cs, "INSERT INTO [documentos] ([ano],[documento],[classe],[ntc],[seriedocori]) VALUES ('" + Yy + "','FT','FT',0,''),('" + Yy + "','GT','GT',0,'')");
+            Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1)");
+            Sql(cs, "INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + Yy + "','01','01','IVA','PT','','NOR','')");
+            return new EmpresaDatabase
+            {
+                ConnectionString = cs, DataTrabalho = DateTime.Today, nif = "599999993", nome = "Empresa Teste", rua = "Rua A", porta = "1", localidade = "Lisboa",
+                codpostal = "1000-100", pais = "PT", atusername = "599999993/0037", atpassword = atpassword,
+                pathat = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "at_" + Guid.NewGuid().ToString("N"))), modoexecucao = ModoExecucao.Desenvolvimento
+            };
+        }
+
+        static void Sql(string cs, string sql)
+        {
+            using (SqlConnection cn = new SqlConnection(cs)) { cn.Open(); new SqlCommand(sql, cn).ExecuteNonQuery(); }
+        }
+
+        static object Valor(EmpresaDatabase emp, string sql)
+        {
+            using (SqlConnection cn = new SqlConnection(emp.ConnectionString)) { cn.Open(); return new SqlCommand(sql, cn).ExecuteScalar(); }
+        }
+
+        // one document of one line (2 units, 23% VAT); returns its id
+        static int Documento(EmpresaDatabase emp, string documento, int numero, decimal liquido, decimal total)
+        {
+            Sql(emp.ConnectionString, "INSERT INTO [" + Yy + "doccab] ([documento],[numero],[serie],[data],[forclinipc],[tipo],[totimp],[totliq],[total],[docsituacao],[moeda],[cargarua],[lcarga],[cargacodp],[cargapais],[dtcarga],[dtdescarga],[mexp]) "
+                + "VALUES ('" + documento + "'," + numero + ",'A','" + Hoje + "','PT999999990','S'," + (liquido * 0.23m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "," + liquido + "," + total + ",'N',1,'Rua da Carga','Lisboa','1000-100','PT','" + Hoje + " 23:00:00','" + Hoje + " 23:30:00','AA-00-00')");
+            int id = Convert.ToInt32(Valor(emp, "SELECT MAX([id]) FROM [" + Yy + "doccab]"));
+            Sql(emp.ConnectionString, "INSERT INTO [" + Yy + "doclin] ([docid],[linha],[artigo],[desig1],[desig2],[linhatipo],[unimed],[quant],[liquido],[ivatx],[cliva]) VALUES (" + id + ",1,'A1','Artigo','','','UN',2," + liquido + ",23,'0101')");
+            return id;
+        }
+
+        static claSendDoc_AT Envio(EmpresaDatabase emp)
+        {
+            return new claSendDoc_AT(new AplicacaoBase { NameVersion = "Testes 1.0", UtilizadorNome = "testes" }, emp, Certificados)
+            {
+                ATServicoUrl = (Environment.GetEnvironmentVariable("ENTERPRISE_AT_URL") ?? "http://127.0.0.1:14380").TrimEnd('/')
+            };
+        }
+
+        [Fact]
+        public void SendDocumento_fatura_aceite_fica_em_atdoc_e_a_resposta_guardada_le_se_de_novo()
+        {
+            EmpresaDatabase emp = Empresa("atfat");
+            int id = Documento(emp, "FT", 1, 100m, 123m);
+            claSendDoc_AT envio = Envio(emp);
+
+            envio.SendDocumento(DateTime.Today, id);
+
+            Assert.Equal(0, envio.CodigoRetorno);
+            Assert.Equal("P", Valor(emp, "SELECT [atsendsit] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
+            string resposta = Path.Combine(emp.pathat.FullName, "eComunicacoes", DateTime.Today.Year.ToString(), envio.ResponseFile);
+            Assert.Equal(envio.MensagemRetorno, Envio(emp).readSoapEnvelopeResponseFile(resposta));
+            Assert.Contains("Documento registado com sucesso.", envio.MensagemRetorno);
+        }
+
+        [Fact]
+        public void SendDocumento_fatura_com_totais_que_nao_somam_guarda_a_recusa_em_atdoc()
+        {
+            EmpresaDatabase emp = Empresa("atfat");
+            int id = Documento(emp, "FT", 2, 100m, 130m);
+            claSendDoc_AT envio = Envio(emp);
+
+            envio.SendDocumento(DateTime.Today, id);
+
+            Assert.Equal(-9, envio.CodigoRetorno);
+            Assert.Equal("-9", Valor(emp, "SELECT [atreturnid] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
+            Assert.Contains("GrossTotal", (string)Valor(emp, "SELECT [observ] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
+        }
+
+        [Fact]
+        public void SendDocumento_guia_de_transporte_recebe_ATDocCodeID_que_volta_no_reenvio()
+        {
+            EmpresaDatabase emp = Empresa("atgt");
+            int id = Documento(emp, "GT", 7, 3m, 3.69m);
+
+            claSendDoc_AT envio = Envio(emp);
+            envio.SendDocumento(DateTime.Today, id);
+            claSendDoc_AT reenvio = Envio(emp);
+            reenvio.SendDocumento(DateTime.Today, id);
+
+            Assert.Equal(0, envio.CodigoRetorno);
+            Assert.Equal("GT A/7", envio.ATDocNumero);
+            Assert.Matches("^[0-9]{9}$", envio.ATDocCodeID);
+            Assert.Equal(0, reenvio.CodigoRetorno);
+            Assert.Equal(envio.ATDocCodeID, reenvio.ATDocCodeID);
+        }
+
+        [Fact]
+        public void SendDocumento_guia_com_senha_errada_guarda_o_erro_do_servico()
+        {
+            EmpresaDatabase emp = Empresa("atgt", "errada");
+            int id = Documento(emp, "GT", 8, 3m, 3.69m);
+            claSendDoc_AT envio = Envio(emp);
+
+            envio.SendDocumento(DateTime.Today, id);
+
+            Assert.Equal(-500, envio.CodigoRetorno);
+            Assert.Contains("Autenticação falhou", envio.MensagemRetorno);
+            Assert.Equal("-500", Valor(emp, "SELECT [atreturnid] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
+        }
+
+        static string FicheiroSaft(int mes)
+        {
+            string ficheiro = Path.Combine(Path.GetTempPath(), "saft_" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(ficheiro, "<?xml version=\"1.0\" encoding=\"utf-8\"?><AuditFile xmlns=\"urn:OECD:StandardAuditFile-Tax:PT_1.04_01\"><Header><TaxRegistrationNumber>599999993</TaxRegistrationNumber>"
+                + "<FiscalYear>2024</FiscalYear><StartDate>2024-0" + mes + "-01</StartDate><EndDate>2024-0" + mes + "-28</EndDate></Header><SourceDocuments><SalesInvoices><NumberOfEntries>1</NumberOfEntries>"
+                + "<TotalDebit>0.00</TotalDebit><TotalCredit>100.00</TotalCredit><Invoice><InvoiceNo>FT A/1</InvoiceNo></Invoice></SalesInvoices></SourceDocuments></AuditFile>");
+            return ficheiro;
+        }
+
+        [Fact]
+        public void sendSAFT_envia_pelo_jar_e_regista_o_envio_em_atsaft()
+        {
+            EmpresaDatabase emp = Empresa("atsaft");
+            string ficheiro = FicheiroSaft(3);
+
+            Envio(emp).sendSAFT(new DateTime(2024, 3, 31), ficheiro, ficheiro + ".resposta.xml", Certificados);
+
+            Assert.Equal("A", Valor(emp, "SELECT [atenviotipo] FROM [atsaft] WHERE [ficheiro]='" + ficheiro + "'"));
+            Assert.Contains("totalFaturas:  1", (string)Valor(emp, "SELECT [observ] FROM [atsaft] WHERE [ficheiro]='" + ficheiro + "'"));
+        }
+
+        [Fact]
+        public void sendSAFT_de_outro_mes_que_o_do_ficheiro_e_recusado_e_registado()
+        {
+            EmpresaDatabase emp = Empresa("atsaft");
+            string ficheiro = FicheiroSaft(3);
+
+            Exception erro = Assert.ThrowsAny<Exception>(() => Envio(emp).sendSAFT(new DateTime(2024, 4, 30), ficheiro, ficheiro + ".resposta.xml", Certificados));
+
+            Assert.Contains("2024-04", erro.Message);
+            Assert.Equal("-1", Valor(emp, "SELECT [atreturnid] FROM [atsaft] WHERE [ficheiro]='" + ficheiro + "'"));
+        }
+
+        [Fact]
+        public void readSoapEnvelopeResponseFile_sem_ficheiro_diz_que_nao_o_encontrou()
+        {
+            Assert.Equal("Ficheiro de resposta não localizado.", Envio(new EmpresaDatabase()).readSoapEnvelopeResponseFile(Path.Combine(Pasta, "nao-existe_R.xml")));
+        }
+    }
+}
