@@ -55,7 +55,7 @@ namespace Enterprise.Tests
 
         static claSendDoc_AT Envio(EmpresaDatabase emp)
         {
-            return new claSendDoc_AT(new AplicacaoBase { NameVersion = "Testes 1.0", UtilizadorNome = "testes" }, emp, Certificados)
+            return new claSendDoc_AT(new AplicacaoBase { Name = "Testes", Version = "1.0" }, emp, Certificados)
             {
                 ATServicoUrl = (Environment.GetEnvironmentVariable("ENTERPRISE_AT_URL") ?? "http://127.0.0.1:14380").TrimEnd('/')
             };
