@@ -90,13 +90,12 @@ namespace symeNex.Helpers
             return Enum.IsDefined(typeof(T), e_) ? (T)e_ : default_;
         }
         /// <summary>
-        /// Valor para SqlParameter: null passa a DBNull, enum ao seu número, VisualSettings ao seu XML
+        /// Valor para SqlParameter: null passa a DBNull, enum ao seu número
         /// </summary>
         public static object toDBValue(this object value_)
         {
             if (isNullObject(value_)) return DBNull.Value;
             if (value_ is Enum) return Convert.ToInt32(value_);
-            if (value_ is VisualSettings v_) return VisualSettingsHelper.ToXmlString(v_);
             return value_;
         }
         public static object toDBDateTime(this object value_)
