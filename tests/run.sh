@@ -3,6 +3,15 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build Enterprise.sln -nologo -v q -clp:NoSummary || exit 1
+# SQL Server stand-in on 127.0.0.1:14333 with a temporary data folder, unless ENTERPRISE_SQLSERVER points elsewhere
+if [ -z "${ENTERPRISE_SQLSERVER:-}" ]; then
+  dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -clp:NoSummary || exit 1
+  sqldata=$(mktemp -d)
+  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14333 "$sqldata" >/dev/null 2>&1 &
+  sqlpid=$!
+  trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"' EXIT
+  for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
+fi
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
 mono "$runner" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noappdomain "$@" | tee "$out"

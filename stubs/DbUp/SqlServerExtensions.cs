@@ -8,22 +8,24 @@ using DbUp.Builder;
 using DbUp.Engine;
 using DbUp.Engine.Output;
 using DbUp.Engine.Transactions;
+using DbUp;
 using DbUp.Support;
+
+// as in the package, the extension class is in the global namespace
+public static class SqlServerExtensions
+{
+    public static UpgradeEngineBuilder SqlDatabase(this SupportedDatabases supported, string connectionString)
+    {
+        var builder = new UpgradeEngineBuilder();
+        builder.Configure(c => c.ConnectionManager = new SqlConnectionManager(connectionString));
+        builder.Configure(c => c.Journal = new SqlTableJournal(() => c.ConnectionManager, () => c.Log));
+        builder.Configure(c => c.ScriptExecutor = new SqlScriptExecutor(() => c.ConnectionManager, () => c.Log, () => c.VariablesEnabled, c.ScriptPreprocessors, () => c.Journal));
+        return builder;
+    }
+}
 
 namespace DbUp
 {
-    public static class SqlServerExtensions
-    {
-        public static UpgradeEngineBuilder SqlDatabase(this SupportedDatabases supported, string connectionString)
-        {
-            var builder = new UpgradeEngineBuilder();
-            builder.Configure(c => c.ConnectionManager = new SqlConnectionManager(connectionString));
-            builder.Configure(c => c.Journal = new SqlTableJournal(() => c.ConnectionManager, () => c.Log));
-            builder.Configure(c => c.ScriptExecutor = new SqlScriptExecutor(() => c.ConnectionManager, () => c.Log, () => c.VariablesEnabled, c.ScriptPreprocessors, () => c.Journal));
-            return builder;
-        }
-    }
-
     class SqlObjectNameParser : SqlObjectParser
     {
         public SqlObjectNameParser() : base("[", "]") { }

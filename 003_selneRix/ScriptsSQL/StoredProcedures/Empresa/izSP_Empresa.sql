@@ -1,7 +1,7 @@
 IF OBJECT_ID(N'[dbo].[izSP_CCMOVACT]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_CCMOVACT]
 GO
 -- lança o movimento da conta corrente: fica em aberto ('N'), liquidado logo quando é de autoliquidação
-CREATE PROCEDURE [dbo].[izSP_CCMOVACT] @tData datetime, @nCcMov int
+CREATE PROCEDURE [izSP_CCMOVACT] @tData datetime, @nCcMov int
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'UPDATE [' + @ano + N'ccmov] SET [situacao] = ISNULL([situacao], N''N''), [sitdt] = ISNULL([sitdt], GETDATE()), [valorliqd] = CASE WHEN ISNULL([autoliquida], 0) <> 0 THEN [valor] - ISNULL([irsval], 0) - ISNULL([desconto], 0) ELSE ISNULL([valorliqd], 0) END WHERE [movimento] = @nCcMov; '
@@ -11,7 +11,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_CCMOVLIQ]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_CCMOVLIQ]
 GO
 -- regista a liquidação do movimento @nLiquidadoMov pelo movimento @nLiquidacaoMov
-CREATE PROCEDURE [dbo].[izSP_CCMOVLIQ] @tData datetime, @nLiquidacaoMov int, @nLiquidadoMov int, @nLiquidacaoValor decimal(18,4), @nDescontoValor decimal(18,4), @nRetencaoValor decimal(18,4)
+CREATE PROCEDURE [izSP_CCMOVLIQ] @tData datetime, @nLiquidacaoMov int, @nLiquidadoMov int, @nLiquidacaoValor decimal(18,4), @nDescontoValor decimal(18,4), @nRetencaoValor decimal(18,4)
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'INSERT INTO [' + @ano + N'ccliq] ([data], [movimento], [liqmov], [liqvalor], [desconto], [retencao]) VALUES (@tData, @nLiquidadoMov, @nLiquidacaoMov, @nLiquidacaoValor, @nDescontoValor, @nRetencaoValor); '
@@ -22,7 +22,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_STOMOVACT]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_STOMOVACT]
 GO
 -- acumulados do artigo do movimento de stock: @nMetodo 2 marca o movimento como integrado, 1 recalcula a existência; devolve 0
-CREATE PROCEDURE [dbo].[izSP_STOMOVACT] @tMovData datetime, @nMovID int, @nMetodo int OUTPUT
+CREATE PROCEDURE [izSP_STOMOVACT] @tMovData datetime, @nMovID int, @nMetodo int OUTPUT
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tMovData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'UPDATE [' + @ano + N'histsto] SET [integrado] = 1, [atualizadodt] = GETDATE() WHERE [movimento] = @nMovID AND @nMetodo = 2; '
@@ -33,7 +33,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_DOCACT]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_DOCACT]
 GO
 -- lança o documento: movimentos de stock das linhas (documentos.sto), movimento da conta corrente (documentos.cc), existências; devolve quantos gerou
-CREATE PROCEDURE [dbo].[izSP_DOCACT] @tDocData datetime, @nDocId int
+CREATE PROCEDURE [izSP_DOCACT] @tDocData datetime, @nDocId int
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tDocData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'INSERT INTO [' + @ano + N'histsto] ([data], [docid], [docdt], [doccod], [docnum], [docserie], [docabrev], [docdesig], [doctipo], [artigo], [desig1], [desig2], [familia], [unimed], [quant], [prunit], [iliquido], [descvalor], [liquido], [impcl], [imptx], [impval], [vendedor], [arme], [arms], [cliente], [fornecedor], [art], [for], [ven], [cli], [sart], [sfor], [sven], [scli], [origem], [situacao]) '
@@ -53,7 +53,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_DOCDEL]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_DOCDEL]
 GO
 -- anula o documento (@nMetodo 1): documento, movimentos de stock e da conta corrente ficam anulados ('A'), existências recalculadas
-CREATE PROCEDURE [dbo].[izSP_DOCDEL] @tDocData datetime, @nDocId int, @nMetodo int, @tAnulaData datetime, @cAnulaJustifica nvarchar(255), @cAnulaUser nvarchar(128)
+CREATE PROCEDURE [izSP_DOCDEL] @tDocData datetime, @nDocId int, @nMetodo int, @tAnulaData datetime, @cAnulaJustifica nvarchar(255), @cAnulaUser nvarchar(128)
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tDocData) AS nvarchar(4)), 2)
 DECLARE @cUser nvarchar(128) = ISNULL(NULLIF(@cAnulaUser, N''), [dbo].[izUDF_UserName]())
@@ -66,7 +66,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_STOARTBAR]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_STOARTBAR]
 GO
 -- código de barras por omissão do artigo: EAN-13 interno "2" + id do artigo + dígito de controlo; devolvido em @cArtigo
-CREATE PROCEDURE [dbo].[izSP_STOARTBAR] @tDataTrab datetime, @cArtigo nvarchar(20) OUTPUT
+CREATE PROCEDURE [izSP_STOARTBAR] @tDataTrab datetime, @cArtigo nvarchar(20) OUTPUT
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tDataTrab) AS nvarchar(4)), 2)
 DECLARE @cBarras nvarchar(20)
@@ -81,7 +81,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_STOARTCODNEW]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_STOARTCODNEW]
 GO
 -- código de artigo novo: @cArtCod se ainda não existe, senão o primeiro número livre (@bFirstAvailable = 1) ou o maior + 1
-CREATE PROCEDURE [dbo].[izSP_STOARTCODNEW] @tData datetime, @cArtCod nvarchar(20), @bFirstAvailable bit
+CREATE PROCEDURE [izSP_STOARTCODNEW] @tData datetime, @cArtCod nvarchar(20), @bFirstAvailable bit
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'SELECT CASE WHEN ISNULL(@cArtCod, N'''') <> N'''' AND NOT EXISTS (SELECT 1 FROM [' + @ano + N'artigos] WHERE [artigo] = @cArtCod) THEN @cArtCod '
@@ -92,7 +92,7 @@ GO
 IF OBJECT_ID(N'[dbo].[izSP_STOARTTAMQTARM]') IS NOT NULL DROP PROCEDURE [dbo].[izSP_STOARTTAMQTARM]
 GO
 -- stock do artigo por armazém: entradas (arme) menos saídas (arms) dos movimentos de stock não anulados, mínimo e máximo do artigo
-CREATE PROCEDURE [dbo].[izSP_STOARTTAMQTARM] @tData datetime, @cArtigo nvarchar(20)
+CREATE PROCEDURE [izSP_STOARTTAMQTARM] @tData datetime, @cArtigo nvarchar(20)
 AS
 DECLARE @ano nvarchar(2) = RIGHT(CAST(YEAR(@tData) AS nvarchar(4)), 2)
 DECLARE @sql nvarchar(max) = N'SELECT T1.[armazem], T2.[artigo], T2.[tamanho], T1.[descricao], 0 AS [ein], '
