@@ -3,12 +3,21 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build Enterprise.sln -nologo -v q -clp:NoSummary || exit 1
-# AT stand-in (stubs/AT, built by stubs/AT/build.sh) on ENTERPRISE_AT_URL, stopped on exit
+pids=(); dirs=()
+trap 'kill ${pids[@]} 2>/dev/null; rm -rf ${dirs[@]}' EXIT
+waitport() { for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null && break; sleep 0.2; done; }
+# SQL Server stand-in on 127.0.0.1:14333 with a temporary data folder, unless ENTERPRISE_SQLSERVER points elsewhere
+if [ -z "${ENTERPRISE_SQLSERVER:-}" ]; then
+  dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -clp:NoSummary || exit 1
+  sqldata=$(mktemp -d); dirs+=("$sqldata")
+  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14333 "$sqldata" >/dev/null 2>&1 &
+  pids+=($!); waitport 14333
+fi
+# AT stand-in (stubs/AT, built by stubs/AT/build.sh) on ENTERPRISE_AT_URL
 export ENTERPRISE_AT_URL=${ENTERPRISE_AT_URL:-http://127.0.0.1:14380/}
 if [ -f stubs/AT/bin/Debug/net10.0/AT.dll ]; then
   dotnet stubs/AT/bin/Debug/net10.0/AT.dll "$ENTERPRISE_AT_URL" stubs/AT/Certificados/chaves/ChavePrivadaAT.pem 599999993/0037=testes1234 >/dev/null &
-  at_pid=$!; trap 'kill $at_pid 2>/dev/null' EXIT
-  at_port=${ENTERPRISE_AT_URL##*:}; for i in $(seq 50); do (echo >/dev/tcp/127.0.0.1/${at_port%%/*}) 2>/dev/null && break; sleep 0.2; done
+  pids+=($!); at_port=${ENTERPRISE_AT_URL##*:}; waitport ${at_port%%/*}
 fi
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
