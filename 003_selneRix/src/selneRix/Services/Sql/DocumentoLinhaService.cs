@@ -222,9 +222,12 @@ namespace selneRix.Services.Sql
                 cmd.Connection = connection_.Connection;
                 cmd.Transaction = connection_.Transaction;
 
-                cmd.CommandText = "INSERT INTO [" + GlobalHelper.ano(objT_.data, 2) + "doclin] ([docid], [linha], [linhatipo], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desccltx], [descclval], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [arredval], [liquido], [cliva], [ivatx], [ivaval], [irstx], [irsval], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [faturadadt], [faturadaqt], [arme], [arms], [mesa_id], [mesaconta], [obra_id], [seccao_id], [docrefdt], [docrefid], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador]) "
-                                + "VALUES (@pdocid, @plinha, @plinhatipo, @partigo, @pdesig1, @pdesig2, @pquant, @ppreco, @piliquido, @pdesccl, @pdesccltx, @pdescclval, @pdesc1tx, @pdesc1val, @pdesc2tx, @pdesc2val, @pdesc3tx, @pdesc3val, @pdescvalor, @pdescfval, @parredval, @pliquido, @pcliva, @pivatx, @pivaval, @pirstx, @pirsval, @pvendedor, @pcomcl, @pcomtx, @pcomval, @punimed, @pftconv, @pvar1val, @pvar2val, @pvar3val, @pvarcalc, @pofertarazao, @pcustovenda, @ppedidodt, @ppedidoqt, @pentregadt, @pentregaqt, @pfaturadadt, @pfaturadaqt, @parme, @parms, @pmesa_id, @pmesaconta, @pobra_id, @pseccao_id, @pdocrefdt, @pdocrefid, @pdocreflin, @pdocref, @pdocrefob, @parttipo, @pfamilia, @pedicao, @pvalidade, @pfornecedor, @pcliente, @pcliobserv, @putilizador)"
+                cmd.CommandText = "INSERT INTO [" + GlobalHelper.ano(objT_.data, 2) + "doclin] ([data], [docid], [linha], [linhatipo], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desccltx], [descclval], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [arredval], [liquido], [ivasituacao], [cliva], [ivatx], [ivaval], [ivaimotivo], [irstx], [irsval], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [faturadadt], [faturadaqt], [arme], [arms], [mesa_id], [mesaconta], [obra_id], [seccao_id], [docrefdt], [docrefid], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador]) "
+                                + "VALUES (@pdata, @pdocid, @plinha, @plinhatipo, @partigo, @pdesig1, @pdesig2, @pquant, @ppreco, @piliquido, @pdesccl, @pdesccltx, @pdescclval, @pdesc1tx, @pdesc1val, @pdesc2tx, @pdesc2val, @pdesc3tx, @pdesc3val, @pdescvalor, @pdescfval, @parredval, @pliquido, @pivasituacao, @pcliva, @pivatx, @pivaval, @pivaimotivo, @pirstx, @pirsval, @pvendedor, @pcomcl, @pcomtx, @pcomval, @punimed, @pftconv, @pvar1val, @pvar2val, @pvar3val, @pvarcalc, @pofertarazao, @pcustovenda, @ppedidodt, @ppedidoqt, @pentregadt, @pentregaqt, @pfaturadadt, @pfaturadaqt, @parme, @parms, @pmesa_id, @pmesaconta, @pobra_id, @pseccao_id, @pdocrefdt, @pdocrefid, @pdocreflin, @pdocref, @pdocrefob, @parttipo, @pfamilia, @pedicao, @pvalidade, @pfornecedor, @pcliente, @pcliobserv, @putilizador)"
                                 + " SELECT @@IDENTITY";
+                cmd.Parameters.AddWithValue("@pdata", objT_.data);
+                cmd.Parameters.AddWithValue("@pivasituacao", objT_.ivasituacao);
+                cmd.Parameters.AddWithValue("@pivaimotivo", objT_.ivaimotivo.toDBValue());
                 cmd.Parameters.AddWithValue("@pdocid", objT_.docid);
                 cmd.Parameters.AddWithValue("@plinha", objT_.linha);
                 cmd.Parameters.AddWithValue("@plinhatipo", objT_.linhatipo);
@@ -750,7 +753,7 @@ namespace selneRix.Services.Sql
                 using (SqlCommand cmd = new SqlCommand())
                 {
                     cmd.Connection = conn;
-                    cmd.CommandText = "SELECT [id], [docid], [linha], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [liquido], [cliva], [ivatx], [ivaval], [irstx], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [faturadadt], [faturadaqt], [arme], [arms], [mesa_id], [obra_id], [seccao_id], [docrefdt], [docrefid], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador], [linhatipo] FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "doclin]";
+                    cmd.CommandText = "SELECT [id], [docid], [linha], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [liquido], [cliva], [ivatx], [ivaval], [irstx], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [faturadadt], [faturadaqt], [arme], [arms], [mesa_id], [obra_id], [seccao_id], [docrefdt], [docrefid], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador], [linhatipo], [data], [mesaconta], [desccltx], [descclval], [arredval], [ivasituacao], [ivaimotivo], [irsval] FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "doclin]";
 
                     if (!string.IsNullOrEmpty(where_))
                     {
@@ -828,6 +831,14 @@ namespace selneRix.Services.Sql
                             objT.cliobserv = myReader.IsDBNull(myReader.GetOrdinal("cliobserv")) ? "" : myReader.GetString(myReader.GetOrdinal("cliobserv"));
                             objT.utilizador = myReader.IsDBNull(myReader.GetOrdinal("utilizador")) ? "" : myReader.GetString(myReader.GetOrdinal("utilizador"));
                             objT.linhatipo = myReader.IsDBNull(myReader.GetOrdinal("linhatipo")) ? "" : myReader.GetString(myReader.GetOrdinal("linhatipo"));
+                            objT.data = myReader.IsDBNull(myReader.GetOrdinal("data")) ? datatrabalho_ : myReader.GetDateTime(myReader.GetOrdinal("data"));
+                            objT.mesaconta = GlobalHelper.toInt(myReader["mesaconta"]);
+                            objT.desccltx = GlobalHelper.toDecimal(myReader["desccltx"]);
+                            objT.descclval = GlobalHelper.toDecimal(myReader["descclval"]);
+                            objT.arredval = GlobalHelper.toDecimal(myReader["arredval"]);
+                            objT.ivasituacao = GlobalHelper.toShort(myReader["ivasituacao"]);
+                            objT.ivaimotivo = GlobalHelper.toString(myReader["ivaimotivo"]);
+                            objT.irsval = GlobalHelper.toDecimal(myReader["irsval"]);
 
                             lista.Add(objT);
                         }

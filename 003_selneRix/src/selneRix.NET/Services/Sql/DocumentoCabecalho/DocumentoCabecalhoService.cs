@@ -1703,7 +1703,8 @@ namespace selneRix.Services.Sql {
                 connection_.Open();
                 cmd.Connection = connection_.Connection;
                 cmd.Transaction = connection_.Transaction;
-                cmd.CommandText = "DELETE FROM [mpagmov] WHERE [origem]='FT' AND [origem_id] = @pid";
+                cmd.CommandText = "DELETE FROM [mpagmov] WHERE [ano]=@pano AND [origem]='FT' AND [origem_id] = @pid";
+                cmd.Parameters.AddWithValue("@pano", GlobalHelper.ano(objT_.data, 2));
                 cmd.Parameters.AddWithValue("@pid", objT_.id);
                 cmd.ExecuteNonQuery();
             }
