@@ -89,5 +89,22 @@ namespace Enterprise.Tests
             Assert.Equal(0.5m, lido.linhas.Single().irsval);
             Assert.Equal(2, MPagMovService.GetList(cs, "WHERE [origem_id]=" + doc.id).Count);
         }
+    
+
+        [Fact]
+        public void Linha_de_fornecedor_guarda_o_fornecedor_e_a_taxa_de_iva()
+        {
+            var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DLF"));
+            var conn = new SqlConnectionTransaction(cs);
+            new Fornecedor { fornecedor = "F1", nome = "Fornecedor", cliva = "01", cldes = "00" }.Save(conn);
+            new ClasseImposto { ano = ano, tipoimposto = "IVA", artcl = "02", entcl = "01", taxa = 6 }.Save(conn, hoje);
+
+            var linha = new DocumentoLinha { data = hoje, ivacl = "0200" };
+            linha.FillWithEntidade(cs, "F1", "F");
+
+            Assert.Equal("F1", linha.fornecedor);
+            Assert.Equal("", linha.cliente);
+            Assert.Equal(6m, linha.ivatx);
+        }
     }
 }

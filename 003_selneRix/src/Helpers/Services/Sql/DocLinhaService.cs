@@ -376,7 +376,7 @@ namespace selneRix.Services.Sql
 
 		public static void FillWithArtigo(this DocLinha objT_, string connectionString_, string artigoOrBarras_)
 		{
-			Artigo _item_ = ArtigoService.Get<Artigo>(connectionString_, objT_.data, artigoOrBarras_);
+			Artigo _item_ = ArtigoService.Get<Artigo>(connectionString_, objT_.data, artigoOrBarras_, true);
 			FillWithArtigo(objT_, connectionString_, _item_);
 		}
 
@@ -427,7 +427,7 @@ namespace selneRix.Services.Sql
 			objT_.comcl = objT_.comcl.left(2).whenEmpty("00") + "00";
 			objT_.comtx = 0M;
 			objT_.comval = 0M;
-			if (objT_.vendedor == null) { objT_.vendedor = vendedor_; }
+			if (string.IsNullOrEmpty(objT_.vendedor)) { objT_.vendedor = vendedor_; }
 			if (string.IsNullOrEmpty(objT_.vendedor)) { return; }
 
 			using (SqlConnection _connection_ = new SqlConnection(connectionString_))
@@ -436,7 +436,7 @@ namespace selneRix.Services.Sql
 				using (SqlCommand _command_ = new SqlCommand())
 				{
 					_command_.Connection = _connection_;
-					_command_.CommandText = "SELECT [vendedor],[comcl],[comtx] FROM [vendedores] WHERE [vendedor]=@pvendedor";
+					_command_.CommandText = "SELECT [vendedor],[clcom] FROM [vendedores] WHERE [vendedor]=@pvendedor";
 					_command_.Parameters.AddWithValue("@pvendedor", objT_.vendedor.Trim());
 					using (SqlDataReader _reader_ = _command_.ExecuteReader())
 					{
@@ -444,8 +444,7 @@ namespace selneRix.Services.Sql
 						{
 							_reader_.Read();
 							objT_.vendedor = _reader_["vendedor"].toString();
-							objT_.comcl = objT_.comcl.left(2) + _reader_["comcl"].toString("00");
-							objT_.comtx = _reader_["comtx"].toDecimal();
+							objT_.comcl = objT_.comcl.left(2) + _reader_["clcom"].toString("00");
 						}
 					}
 				}
@@ -467,7 +466,7 @@ namespace selneRix.Services.Sql
 			objT_.desc2tx = 0M;
 			objT_.desc3tx = 0M;
 			objT_.ivacl = objT_.ivacl.left(2).whenEmpty("00") + "00";
-			if (objT_.cliente == null) { objT_.cliente = cliente_; }
+			if (string.IsNullOrEmpty(objT_.cliente)) { objT_.cliente = cliente_; }
 			if (string.IsNullOrEmpty(objT_.cliente)) { return; }
 
 			using (SqlConnection _connection_ = new SqlConnection(connectionString_))
@@ -567,7 +566,7 @@ namespace selneRix.Services.Sql
 				using (SqlCommand _command_ = new SqlCommand())
 				{
 					_command_.Connection = _connection_;
-					_command_.CommandText = "SELECT [id], [data], [doc_id], [obra_id], [tarefa_id], [posto_id], [mesa_id], [mesaconta], [linha], [linhatipo], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desccltx], [descclval], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [liquido], [ivasituacao], [ivacl], [ivatx], [ivaval], [irstx], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [devolvidadt], [devolvidaqt], [faturadadt], [faturadaqt], [arme], [arms], [seccao_id], [docrefdt], [docref_id], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador], [moeda] FROM [doclin]";
+					_command_.CommandText = "SELECT [id], [data], [doc_id], [obra_id], [tarefa_id], [posto_id], [mesa_id], [mesaconta], [linha], [linhatipo], [artigo], [desig1], [desig2], [quant], [preco], [iliquido], [desccl], [desccltx], [descclval], [desc1tx], [desc1val], [desc2tx], [desc2val], [desc3tx], [desc3val], [descvalor], [descfval], [liquido], [ivasituacao], [ivacl], [ivatx], [ivaval], [irstx], [vendedor], [comcl], [comtx], [comval], [unimed], [ftconv], [var1val], [var2val], [var3val], [varcalc], [ofertarazao], [custovenda], [pedidodt], [pedidoqt], [entregadt], [entregaqt], [devolvidadt], [devolvidaqt], [faturadadt], [faturadaqt], [arme], [arms], [seccao_id], [docrefdt], [docref_id], [docreflin], [docref], [docrefob], [arttipo], [familia], [edicao], [validade], [fornecedor], [cliente], [cliobserv], [utilizador], [moeda], [arredval], [irsval], [ivaimotivo], [docrefsit], [docrefsitdt], [docrefsitmot], [docrefsituser] FROM [doclin]";
 					if (!string.IsNullOrEmpty(where_)) { _command_.CommandText += " " + where_; }
 					if (!string.IsNullOrEmpty(order_)) { _command_.CommandText += " " + order_; }
 					//
@@ -647,6 +646,13 @@ namespace selneRix.Services.Sql
 							_item_.cliobserv = (rrr.IsDBNull(rrr.GetOrdinal("cliobserv"))) ? "" : rrr.GetString(rrr.GetOrdinal("cliobserv"));
 							_item_.utilizador = (rrr.IsDBNull(rrr.GetOrdinal("utilizador"))) ? "" : rrr.GetString(rrr.GetOrdinal("utilizador"));
 							_item_.moeda = (rrr.IsDBNull(rrr.GetOrdinal("moeda"))) ? "" : rrr.GetString(rrr.GetOrdinal("moeda"));
+							_item_.arredval = rrr["arredval"].toDecimal();
+							_item_.irsval = rrr["irsval"].toDecimal();
+							_item_.ivaimotivo = rrr["ivaimotivo"].toString();
+							_item_.docrefsit = rrr["docrefsit"].toString();
+							_item_.docrefsitdt = rrr.IsDBNull(rrr.GetOrdinal("docrefsitdt")) ? (DateTime?)null : rrr.GetDateTime(rrr.GetOrdinal("docrefsitdt"));
+							_item_.docrefsitmot = rrr["docrefsitmot"].toString();
+							_item_.docrefsituser = rrr["docrefsituser"].toString();
 							
 							_list_.Add( _item_);
 						}

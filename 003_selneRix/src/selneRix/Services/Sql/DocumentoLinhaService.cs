@@ -557,7 +557,7 @@ namespace selneRix.Services.Sql
             objT_.comtx = 0.0M;
             objT_.comval = 0.0M;
 
-            if (objT_.vendedor == null)
+            if (string.IsNullOrEmpty(objT_.vendedor))
             {
                 objT_.vendedor = vendedor_;
             }
@@ -610,7 +610,7 @@ namespace selneRix.Services.Sql
             objT_.desc3tx = 0.0M;
             objT_.ivacl = GlobalHelper.whenEmpty(GlobalHelper.left(objT_.ivacl, 2, 0), "00") + "00";
 
-            if (objT_.cliente == null)
+            if (string.IsNullOrEmpty(objT_.cliente))
             {
                 objT_.cliente = cliente_;
             }
@@ -704,7 +704,8 @@ namespace selneRix.Services.Sql
                         if (myReader.HasRows)
                         {
                             myReader.Read();
-                            objT_.cliente = GlobalHelper.toString(myReader["Entidade"]);
+                            if (entidade_id_ == "F") objT_.fornecedor = GlobalHelper.toString(myReader["Entidade"]);
+                            else objT_.cliente = GlobalHelper.toString(myReader["Entidade"]);
                             objT_.desccl = GlobalHelper.left(objT_.desccl, 2, 0) + GlobalHelper.toString(myReader["cldes"], "00");
                             objT_.desc1tx = GlobalHelper.toDecimal(myReader["desc1"]);
                             objT_.desc2tx = GlobalHelper.toDecimal(myReader["desc2"]);
