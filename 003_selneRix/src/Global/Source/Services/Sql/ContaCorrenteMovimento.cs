@@ -11,9 +11,9 @@ namespace selneRix.Services.Sql
 {
     public static class ContaCorrenteMovimentoService
     {
-        public static T New<T>(string connectionString_, int movimento_) where T : ContaCorrenteMovimento, new()
+        public static T New<T>(string connectionString_, DateTime datatrabalho_, int movimento_) where T : ContaCorrenteMovimento, new()
         {
-            T objT = Get<T>(connectionString_, movimento_);
+            T objT = Get<T>(connectionString_, datatrabalho_, movimento_);
             if (objT == null)
             {
                 objT = new T();
@@ -21,7 +21,7 @@ namespace selneRix.Services.Sql
             return objT;
         }
 
-        public static T Get<T>(string connectionString_, int movimento_) where T : ContaCorrenteMovimento, new()
+        public static T Get<T>(string connectionString_, DateTime datatrabalho_, int movimento_) where T : ContaCorrenteMovimento, new()
         {
             if ((string.IsNullOrWhiteSpace(connectionString_)) || (movimento_ <= 0)) return null;
             T objT = null;
@@ -31,7 +31,7 @@ namespace selneRix.Services.Sql
                 using (SqlCommand sqlCommand = new SqlCommand())
                 {
                     sqlCommand.Connection = sqlConnection;
-                    sqlCommand.CommandText = "SELECT [movimento], [data], [origem], [movtipo], [movdesig], [docdata], [vencdt], [docid], [doccod], [docserie], [docnum], [docabrev], [docdesig], [emitido], [radical], [entidade], [vendedor], [tipo], [caixa], [cxsessao_id], [cxdbcr], [cxmov_id], [turnoid], [autoliquida], [autofatura], [integ], [dbcr], [docvalor], [descval], [liqval], [ivaval], [liqirsval], [irsval], [irsvalliqd], [valor], [desconto], [valorliqd], [docrefdt], [docrefid], [docref], [situacao], [sitdt], [sitmot], [situser], [observ], [consol] FROM [19ccmov] WHERE [movimento] = @pmovimento";
+                    sqlCommand.CommandText = "SELECT [movimento], [data], [origem], [movtipo], [movdesig], [docdata], [vencdt], [docid], [doccod], [docserie], [docnum], [docabrev], [docdesig], [emitido], [radical], [entidade], [vendedor], [tipo], [caixa], [cxsessao_id], [cxdbcr], [cxmov_id], [turnoid], [autoliquida], [autofatura], [integ], [dbcr], [docvalor], [descval], [liqval], [ivaval], [liqirsval], [irsval], [irsvalliqd], [valor], [desconto], [valorliqd], [docrefdt], [docrefid], [docref], [situacao], [sitdt], [sitmot], [situser], [observ], [consol] FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "ccmov] WHERE [movimento] = @pmovimento";
                     sqlCommand.Parameters.AddWithValue("@pmovimento", movimento_);
                     using (SqlDataReader dataReaderResult = sqlCommand.ExecuteReader())
                     {
