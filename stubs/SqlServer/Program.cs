@@ -11,6 +11,7 @@ static class Program
     public static string Folder;
     public static readonly List<Session> Sessions = new();
     public static readonly object Gate = new();
+    public static readonly HashSet<string> Logins = new(StringComparer.OrdinalIgnoreCase) { "sa" };
     public static readonly Dictionary<string, long> Config = new(StringComparer.OrdinalIgnoreCase) { ["clr enabled"] = 0 };
 
     static void Main(string[] args)
@@ -301,6 +302,8 @@ static class Conv
 {
     public static readonly System.Globalization.CultureInfo Inv = System.Globalization.CultureInfo.InvariantCulture;
     public const string DateFmt = "yyyy-MM-dd HH:mm:ss.fff";
+    /// <summary>Stored form of a datetime: milliseconds only when not zero, so that it compares equal to 'yyyy-MM-dd HH:mm:ss' literals.</summary>
+    public static string Date(DateTime d) => d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : DateFmt, Inv);
     static readonly string[] DateFmts = { DateFmt, "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ss.fff", "yyyy-MM-dd HH:mm:ss.FFFFFFF" };
 
     public static long ToLong(object v) => v switch
@@ -325,12 +328,12 @@ static class Conv
     public static string ToStr(object v) => v switch
     {
         string s => s, double d => d.ToString("0.###############", Inv), decimal m => m.ToString(Inv),
-        DateTime dt => dt.ToString(DateFmt, Inv), byte[] b => Encoding.UTF8.GetString(b), _ => Convert.ToString(v, Inv)
+        DateTime dt => Date(dt), byte[] b => Encoding.UTF8.GetString(b), _ => Convert.ToString(v, Inv)
     };
     /// <summary>CLR value from the client as it is stored in SQLite.</summary>
     public static object ToDb(object v) => v switch
     {
-        null => DBNull.Value, DBNull => DBNull.Value, bool b => b ? 1L : 0L, DateTime d => d.ToString(DateFmt, Inv),
+        null => DBNull.Value, DBNull => DBNull.Value, bool b => b ? 1L : 0L, DateTime d => Date(d),
         TimeSpan t => t.ToString(), Guid g => g.ToString().ToUpperInvariant(), decimal m => (double)m,
         byte x => (long)x, short s => (long)s, int i => (long)i, _ => v
     };
@@ -471,6 +474,7 @@ partial class Session
         int ps = BitConverter.ToInt32(d, 8);
         string Str(int at) { int ib = BitConverter.ToUInt16(d, at), cc = BitConverter.ToUInt16(d, at + 2); return Encoding.Unicode.GetString(d, ib, cc * 2); }
         User = Str(40); App = Str(48);
+        lock (Program.Logins) Program.Logins.Add(User);
         string dbReq = Str(68);
         if (dbReq == "") dbReq = "master";
         string found = Db.Find(dbReq);

@@ -192,8 +192,8 @@ partial class Session
         c.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
         c.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
             (long)(Conv.ToStr(a[1]).IndexOf(Conv.ToStr(a[0]), a.Length > 2 ? (int)Math.Max(0, Conv.ToLong(a[2]) - 1) : 0, StringComparison.OrdinalIgnoreCase) + 1));
-        c.CreateFunction("getdate", () => DateTime.Now.ToString(Conv.DateFmt, Conv.Inv), false);
-        c.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(Conv.DateFmt, Conv.Inv), false);
+        c.CreateFunction("getdate", () => Conv.Date(DateTime.Now), false);
+        c.CreateFunction("getutcdate", () => Conv.Date(DateTime.UtcNow), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
         c.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
         c.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
@@ -204,6 +204,9 @@ partial class Session
         c.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
         c.CreateFunction("db_name", (object[] a) => name);
         c.CreateFunction("suser_sname", (object[] a) => current?.User);
+        c.CreateFunction("app_name", () => current?.App);
+        c.CreateFunction("schema_id", (object[] a) => a.Length == 0 || "dbo".Equals(a[0] as string, StringComparison.OrdinalIgnoreCase) ? 1L : (long?)null);
+        c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
     }
@@ -472,6 +475,10 @@ partial class Session
             string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
             types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
         }
+        var main = w;
+        w = new TdsWriter();
+        try
+        {
         w.B(0x81); w.U16(cols);
         for (int i = 0; i < cols; i++)
         {
@@ -487,11 +494,14 @@ partial class Session
         }
         rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
         w.Done(done, nocount ? 1 : 0x11, cur == 0 ? 0xC1 : cur, rowcount);
+        main.Bytes(w.Ms.ToArray());
+        }
+        finally { w = main; }
     }
 
     long rowcount;
 
-    static readonly Regex DateLike = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$");
+    static readonly Regex DateLike = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d{1,3})?$");
 
     static SqlT Infer(List<object[]> rows, int i)
     {
@@ -604,7 +614,16 @@ partial class Session
         {
             case "sp_executesql":
                 {
-                    for (int i = 2; i < ps.Count; i++) { c.Vars[ps[i].Name] = ps[i].Value; if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type; }
+                    var decl = Lex.Tokens(Conv.ToStr(Arg(1)) ?? "");
+                    var declared = Lex.Split(decl, 0, decl.Count).Where(d => d.Count > 1 && d[0].K == K.Var).ToList();
+                    for (int i = 2; i < ps.Count; i++)
+                    {
+                        var dp = i - 2 < declared.Count ? declared[i - 2] : null;
+                        if (string.IsNullOrEmpty(ps[i].Name)) ps[i].Name = dp?[0].T ?? throw new SqlErr(8178, "The parameterized query expects a parameter which was not supplied.");
+                        c.Vars[ps[i].Name] = ps[i].Value == Default ? null : ps[i].Value;
+                        if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type;
+                        else if (dp != null) c.Types[ps[i].Name] = SqlT.Parse(string.Concat(dp.Skip(1).TakeWhile(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.T)));
+                    }
                     ExecBatch(Conv.ToStr(Arg(0)), c);
                     for (int i = 2; i < ps.Count; i++) if (ps[i].Out) ps[i].Value = c.Vars[ps[i].Name];
                     return 0;
@@ -1231,7 +1250,7 @@ partial class Session
     { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
       "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
       "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
-      "replicate", "space", "floor", "ceiling", "datalength", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
+      "replicate", "space", "floor", "ceiling", "datalength", "app_name", "schema_id", "isnumeric", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
       "as", "when", "then", "else", "case", "is", "like", "between", "default", "check", "primary", "key", "unique", "references" };
 
     static void Alias(List<Tok> t, int next, List<Tok> cat, string name)
@@ -1294,6 +1313,17 @@ partial class Session
             return o >= 0 && StringyCall(t, o, i);
         }
         if (!left && x.IsOp("(")) return StringyCall(t, i, Lex.Close(t, i));
+        if (left && x.Is("END") || !left && x.Is("CASE"))
+        {
+            int d = 0, j = i, step = left ? -1 : 1;
+            for (; j >= 0 && j < t.Count; j += step)
+            {
+                if (t[j].Is(left ? "END" : "CASE")) d++;
+                else if (t[j].Is(left ? "CASE" : "END") && --d == 0) break;
+                else if (d == 1 && t[j].K == K.Str && (t[j - 1].Is("THEN") || t[j - 1].Is("ELSE"))) return true;
+            }
+            return false;
+        }
         if (x.IsId && !left && i + 1 < t.Count && t[i + 1].IsOp("(")) return StringyCall(t, i + 1, Lex.Close(t, i + 1));
         if (x.IsId && !left && i + 2 < t.Count && t[i + 1].IsOp(".")) return StringCol(t[i + 2].T);
         return x.IsId && !Kw.Contains(x.T) && !x.Is("END") && StringCol(x.T);
@@ -1302,14 +1332,21 @@ partial class Session
     /// <summary>Whether the parenthesis t[o]..t[cl] (a call when preceded by a name) gives a string.</summary>
     static bool StringyCall(List<Tok> t, int o, int cl)
     {
-        string fn = o > 0 && t[o - 1].K == K.Word ? t[o - 1].T : "";
+        string fn = o > 0 && t[o - 1].K == K.Word ? t[o - 1].T.ToLowerInvariant() : "";
         if (StrFuncs.Contains(fn)) return true;
-        if (fn.Equals("CAST", StringComparison.OrdinalIgnoreCase)) return t[cl - 1].Is("TEXT");
+        if (fn == "cast") return t[cl - 1].Is("TEXT");
+        if (fn is not ("" or "ifnull" or "coalesce" or "nullif" or "iif")) return false;
         int d = 0;
         for (int j = o; j <= cl; j++)
         {
             if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
-            else if (d == 1 && (t[j].K == K.Str || t[j].IsOp("||"))) return true;
+            else if (d == 1 && t[j].IsOp("||")) return true;
+            else if (d == 1 && t[j].K == K.Str)
+            {
+                var p = t[j - 1]; var n = t[j + 1];
+                if ((p.IsOp("(") || p.IsOp(",") || p.IsOp("+") || p.Is("THEN") || p.Is("ELSE")) &&
+                    (n.IsOp(")") || n.IsOp(",") || n.IsOp("+") || n.Is("END") || n.Is("WHEN") || n.Is("ELSE"))) return true;
+            }
         }
         return false;
     }
@@ -1341,6 +1378,10 @@ partial class Session
                 lock (Program.Sessions)
                     sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
                         $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} AS program_name, {Lit(s.User)} AS loginame"));
+                break;
+            case "sys.server_principals": case "sys.syslogins": case "syslogins":
+                lock (Program.Logins)
+                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)
