@@ -11,6 +11,7 @@ static class Program
     public static string Folder;
     public static readonly List<Session> Sessions = new();
     public static readonly object Gate = new();
+    public static readonly bool Log = Environment.GetEnvironmentVariable("SQLSTANDIN_LOG") == "1";
     public static readonly HashSet<string> Logins = new(StringComparer.OrdinalIgnoreCase) { "sa" };
     public static readonly Dictionary<string, long> Config = new(StringComparer.OrdinalIgnoreCase) { ["clr enabled"] = 0 };
 
@@ -448,6 +449,7 @@ partial class Session
         catch (Exception e)
         {
             var (num, msg, cls) = SqlErr.From(e);
+            if (Program.Log) Console.WriteLine($"  error {num}: {msg}");
             w.Error(num, msg, cls);
             w.Done(doneToken, 0x02, 0, 0);
         }

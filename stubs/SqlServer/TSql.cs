@@ -434,6 +434,7 @@ partial class Session
     {
         var cmd = db.CreateCommand();
         cmd.CommandText = rw.Sql;
+        if (Program.Log) Console.WriteLine($"[{DbName}] {rw.Sql}");
         foreach (var v in rw.Vars)
         {
             if (!c.Vars.TryGetValue(v, out var val)) throw new SqlErr(137, $"Must declare the scalar variable \"{v}\".", 15);
