@@ -205,10 +205,30 @@ partial class Session
         c.CreateFunction("db_name", (object[] a) => name);
         c.CreateFunction("suser_sname", (object[] a) => current?.User);
         c.CreateFunction("app_name", () => current?.App);
+        c.CreateFunction("like", (string p, string v) => p != null && v != null && Like(p).IsMatch(v));
         c.CreateFunction("schema_id", (object[] a) => a.Length == 0 || "dbo".Equals(a[0] as string, StringComparison.OrdinalIgnoreCase) ? 1L : (long?)null);
         c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
+    }
+
+    static readonly Dictionary<string, Regex> likes = new();
+
+    /// <summary>LIKE as SQL Server has it: case-insensitive, with [set] and [^set] classes.</summary>
+    static Regex Like(string p)
+    {
+        if (likes.TryGetValue(p, out var r)) return r;
+        var sb = new StringBuilder("^");
+        for (int i = 0; i < p.Length; i++)
+        {
+            char ch = p[i];
+            int close = ch == '[' ? p.IndexOf(']', i + 1) : -1;
+            if (ch == '%') sb.Append(".*");
+            else if (ch == '_') sb.Append('.');
+            else if (close > i + 1) { sb.Append('[').Append(p, i + 1, close - i - 1).Append(']'); i = close; }
+            else sb.Append(Regex.Escape(ch.ToString()));
+        }
+        return likes[p] = new Regex(sb.Append('$').ToString(), RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant);
     }
 
     string Attach(string name)
