@@ -573,10 +573,10 @@ namespace selneRix.Services.Sql
                 using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand())
                 {
                     cmd.Connection = conn;
-                    cmd.CommandText = "SELECT TOP 1 ISNULL([id],0) FROM [cxsessoes] WHERE [fecho] IS NULL AND [posto_id] = @pposto_id";
+                    cmd.CommandText = "SELECT TOP 1 ISNULL([id],0) FROM [sessoes] WHERE [fecho] IS NULL AND [posto_id] = @pposto_id AND [origem] = @porigem";
                     if (origem_id_ > 0)
                     {
-                        cmd.CommandText += " AND [origem] = @porigem AND [origem_id] = @porigem_id";
+                        cmd.CommandText += " AND [origem_id] = @porigem_id";
                     }
                     cmd.CommandText += " ORDER BY [id]";
                     cmd.Parameters.AddWithValue("@porigem", origem_);

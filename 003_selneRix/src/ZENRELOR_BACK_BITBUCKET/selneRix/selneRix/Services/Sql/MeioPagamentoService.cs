@@ -289,7 +289,7 @@ namespace selneRix.Services.Sql
                 comm.Connection = connection_.Connection;
                 comm.Transaction = connection_.Transaction;
 
-                comm.CommandText = "UPDATE [meiospagamento] SET [descricao] = @pdescricao, [tipo] = @ptipo, [cheque] = @pcheque, [troco] = @ptroco, [trocodocs] = @ptrocodocs, [caixa] = @pcaixa, [soma] = @psoma, [taxa] = @ptaxa, [iddocbanco] = @piddocbanco, [icon] = @picon, [ordem] = @pordem WHERE [id] = @pid";
+                comm.CommandText = "UPDATE [meiospagamento] SET [descricao] = @pdescricao, [tipo] = @ptipo, [cheque] = @pcheque, [troco] = @ptroco, [trocodocs] = @ptrocodocs, [caixa] = @pcaixa, [soma] = @psoma, [taxa] = @ptaxa, [iddocbanco] = @piddocbanco, [icon] = @picon, [ordem] = @pordem WHERE [codigo] = @pcodigo AND [moeda] = @pmoeda";
                 comm.Parameters.AddWithValue("@pid", ((object)objT.Id).toDBValue());
                 comm.Parameters.AddWithValue("@pcodigo", objT.Codigo.toDBValue());
                 comm.Parameters.AddWithValue("@pmoeda", objT.Moeda.toDBValue());
