@@ -881,9 +881,19 @@ partial class Session
             string decl = type.Length > 0 ? type.ToString() : "sql_variant";
             var rest = new List<Tok>();
             bool isIdentity = false;
+            string tail = null;
             for (; j < d.Count; j++)
             {
                 var x = d[j];
+                // PRIMARY KEY [CLUSTERED] (cols) after a column: a table constraint written without its comma, as SQL Server accepts
+                if (x.Is("PRIMARY") && d.Skip(j).Take(4).Any(t => t.IsOp("(")))
+                {
+                    var q = d.GetRange(j, d.Count - j);
+                    int o = q.FindIndex(t => t.IsOp("("));
+                    pkCols = Lex.Split(q, o + 1, Lex.Close(q, o)).Select(t => t[0].T).ToList();
+                    tail = Clean(q, c);
+                    break;
+                }
                 if (x.Is("IDENTITY")) { isIdentity = true; if (j + 1 < d.Count && d[j + 1].IsOp("(")) j = Lex.Close(d, j + 1); continue; }
                 if (x.Is("CONSTRAINT")) { j++; continue; }
                 if (x.Is("COLLATE")) { j++; continue; }
@@ -917,6 +927,7 @@ partial class Session
                 outDefs.Add($"\"{col}\" {aff}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
             }
             cols.Add((col, decl));
+            if (tail != null) outDefs.Add(tail);
         }
         if (identity != null)
         {
@@ -1386,7 +1397,7 @@ partial class Session
         switch (key)
         {
             case "sys.objects": case "sysobjects": case "sys.tables": case "sys.views": case "sys.procedures":
-                sql = $"SELECT name, name AS object_id, name AS id, t AS type, t AS xtype, 1 AS schema_id FROM ({userObjects})" +
+                sql = $"SELECT name, name AS object_id, name AS id, t AS type, t AS xtype, 1 AS schema_id, NULL AS crdate FROM ({userObjects})" +
                     (key == "sys.tables" ? " WHERE t = 'U'" : key == "sys.views" ? " WHERE t = 'V'" : key == "sys.procedures" ? " WHERE t = 'P'" : "");
                 break;
             case "sys.databases": case "sysdatabases": case "sys.master_files": case "sysaltfiles":
