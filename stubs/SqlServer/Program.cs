@@ -377,10 +377,10 @@ partial class Session
                         {
                             var r = new TdsReader(data); r.SkipAllHeaders();
                             string sql = Encoding.Unicode.GetString(data, r.P, data.Length - r.P);
-                            Top(0xFD, () => { ExecBatch(sql, new Ctx()); w.Done(0xFD, 0, 0, 0); });
+                            Top(0xFD, () => { TranStart(); ExecBatch(sql, new Ctx()); w.Done(0xFD, 0, 0, 0); });
                             break;
                         }
-                    case 0x03: Rpc(data); break;
+                    case 0x03: TranStart(); Rpc(data); break;
                     case 0x0E: Top(0xFD, () => { Tm(data); w.Done(0xFD, 0, 0, 0); }); break;
                     case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
                     default: w.Error(50000, "pedido TDS não suportado: " + type, 16); w.Done(0xFD, 2, 0, 0); break;
@@ -523,16 +523,25 @@ partial class Session
     void TranBegin(string name)
     {
         if (tran) { savepoints.Clear(); return; }
-        tranSp = sh.Depth == 0 ? null : "tran" + (tranCounter + 1);
-        Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
-        sh.Depth++;
-        tran = true; tranName = name; savepoints.Clear();
+        tran = true; tranPending = true; tranName = name; savepoints.Clear();
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }
 
+    /// <summary>A transaction starts on the shared database at its session's first statement, so that one begun and
+    /// ended without statements does not take in (and roll back) what other sessions wrote meanwhile.</summary>
+    void TranStart()
+    {
+        if (!tranPending) return;
+        tranPending = false;
+        tranSp = sh.Depth == 0 ? null : "tran" + BitConverter.ToInt32(tranId, 0);
+        Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
+        sh.Depth++;
+    }
+
     void TranEnd(string sql, string spSql, byte env)
     {
+        if (tranPending) { tranPending = false; tran = false; w.EnvChange(env, new byte[] { 0 }, TdsWriter.BVarBin(tranId)); return; }
         try { Sql(tranSp == null ? sql : spSql); } catch (Microsoft.Data.Sqlite.SqliteException) when (tranSp != null) { }
         sh.Depth = tranSp == null ? 0 : Math.Max(0, sh.Depth - 1);
         tran = false;
@@ -555,6 +564,7 @@ partial class Session
     void TranSave(string name)
     {
         if (!tran) throw new SqlErr(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
+        TranStart();
         Sql($"SAVEPOINT \"{name}\""); savepoints.Add(name);
     }
 

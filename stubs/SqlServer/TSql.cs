@@ -174,7 +174,7 @@ partial class Session
     static Session current;
     Shared sh;
     SqliteConnection db => sh.C;
-    bool tran, nocount;
+    bool tran, nocount, tranPending;
     string tranName = "", tranSp;
     readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
 
