@@ -103,7 +103,7 @@ namespace selneRix.Services.Sql
 
                     if (_art_ == null)
                     {
-                        if(criaartigos_ && _mov_.codigotipo == ProdutoCodigoTipo.codigo)
+                        if(criaartigos_ && _mov_.codigotipo == ProdutoCodigoTipo.Fornecedor)
                         {
                             _art_ = new ArtigoSmall(stringline_, tipoficheiro_);
                             _art_.observ = "Artigo gerado automáticamente pelo modulo de Importação de Dados Inventário.";
@@ -354,6 +354,7 @@ namespace selneRix.Services.Sql
                                 if (count <= 1)
                                 {
                                     fileToUploadType = FicheiroTextoHelper.GetFicheiroTipo(stringline);
+                                    continue;
                                 }
 
                                 InventarioMovimento inventario = InventarioMovimentoService.FromString(stringline, fileToUploadType);
