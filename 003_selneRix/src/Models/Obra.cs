@@ -51,7 +51,7 @@ namespace selneRix.Models
             }
         }
 
-        private Veiculo _veiculo;
+        private Veiculo _veiculo = new Veiculo();
         public Veiculo veiculo
         {
             get { return _veiculo; }
@@ -843,7 +843,7 @@ namespace selneRix.Models
         public decimal moduloTotal(int modulo, string dbcr = "D")
         {
             string[] allowedStatus = { "D", "C" };
-            return modulosmov.Where(w => allowedStatus.Contains(w.dbcr)).Sum(x => x.valor);
+            return modulosmov.Where(w => allowedStatus.Contains(w.dbcr) && w.obramod_id == modulo && w.dbcr == dbcr).Sum(x => x.valor);
         }
 
         public static string CheckExistencias(decimal _qt, bool _negativopossivel = true, bool _avisasenegativo = false)

@@ -673,7 +673,7 @@ namespace selneRix.Services.Sql
         /// </summary>
         public static void FillFicheiros(this Obra objT, symeNex.Models.SqlConnectionTransaction connection_)
         {
-            objT.ficheiros = new ObservableCollectionWithRemoving<Ficheiro>(FicheiroService.GetList(connection_, "WHERE [id] IN (SELECT [ficheiro_id] FROM [ficheirosrel] WHERE [tabela]='obras' AND [tabela_id]=" + objT.id.toString() + ")", "ORDER BY [id]", null));
+            objT.ficheiros = new ObservableCollectionWithRemoving<Ficheiro>(FicheiroService.GetList(connection_, null, "WHERE [id] IN (SELECT [ficheiro_id] FROM [ficheirosrel] WHERE [tabela]='obras' AND [tabela_id]=" + objT.id.toString() + ")", "ORDER BY [id]"));
         }
 
         /// <summary>
