@@ -149,8 +149,8 @@ namespace selneRix.Services.Sql
             {
                 command.Connection = connection_.Connection;
                 command.Transaction = connection_.Transaction;
-                command.CommandText = "INSERT INTO [veiculos] ([matricula], [matriculadt], [id], [marca], [modelo]) " +
-                                      "VALUES (@pmatricula, @pmatriculadt, @pid, @pmarca, @pmodelo) SELECT @@IDENTITY";
+                command.CommandText = "INSERT INTO [veiculos] ([matricula], [matriculadt], [marca], [modelo]) " +
+                                      "VALUES (@pmatricula, @pmatriculadt, @pmarca, @pmodelo) SELECT @@IDENTITY";
                 command.Parameters.AddWithValue("@pmatricula", objT.matricula.toDBValue());
                 command.Parameters.AddWithValue("@pmatriculadt", objT.matriculadt.toDBDateTime());
                 command.Parameters.AddWithValue("@pid", objT.veiculo_id.toDBValue());

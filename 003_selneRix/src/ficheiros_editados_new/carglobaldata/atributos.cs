@@ -46,7 +46,7 @@ namespace selneRix.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id.GetHashCode();
         }
 
         public int id

@@ -349,7 +349,7 @@ namespace selneRix.Services.Sql {
 
                         cm.Connection = cn;
 
-                        cm.CommandText = "SELECT COUNT(*) FROM [obras] WHERE [id] = @pid";
+                        cm.CommandText = "SELECT COUNT(*) FROM [obras] WHERE [veiculo_id] = @pid";
                         cm.Parameters.AddWithValue("@pid", objT.id);
 
                         return GlobalHelper.toInt(cm.ExecuteScalar());
