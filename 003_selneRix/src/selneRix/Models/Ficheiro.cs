@@ -142,7 +142,6 @@ namespace selneRix.Models
 
                 _name = fileInfo_novo.Name;
                 _url = fileInfo_novo.DirectoryName;
-                _url = "";
             }
         }
     }
