@@ -65,7 +65,7 @@ namespace selneRix.Helpers
                         if (columnNames.Contains(pro.Name))
                         {
                             PropertyInfo pI = objT.GetType().GetProperty(pro.Name);
-                            pro.SetValue(objT, row[pro.Name] == DBNull.Value ? null : Convert.ChangeType(row[pro.Name], pI.PropertyType), null);
+                            pro.SetValue(objT, row[pro.Name] == DBNull.Value ? null : Convert.ChangeType(row[pro.Name], Nullable.GetUnderlyingType(pI.PropertyType) ?? pI.PropertyType), null);
                         }
                     }
                     return objT;
@@ -108,7 +108,7 @@ namespace selneRix.Helpers
         {
             using (System.Data.DataColumn dc = new System.Data.DataColumn(columnName + "_new", newType))
             {
-                if (dt.Columns[columnName].DataType == typeof(String))
+                if (dt.Columns[columnName].DataType == newType)
                     return;
                 else
                 {
