@@ -263,6 +263,7 @@ namespace selneRix.Services.Sql
 
         public static void UpdateVSettings(this Mesa objT, SqlConnectionTransaction connection)
         {
+            connection.Open();
             // Creates command
             using (var cmd = new SqlCommand())
             {

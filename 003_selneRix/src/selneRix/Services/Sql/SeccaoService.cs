@@ -206,7 +206,7 @@ namespace selneRix.Services.Sql
                 cmd.Transaction = connection_.Transaction;
                 cmd.CommandText = "INSERT INTO [seccoes] ([id], [seccao], [descricao], [artigo], [seccaotipo_id], [logo], [icon], [pasta], [email], [vset]) " +
                                   "VALUES (@pid, @pseccao, @pdescricao, @partigo, @pseccaotipo_id, @plogo, @picon, @ppasta, @pemail, @pvset) " +
-                                  "SELECT @@IDENTITY";
+                                  "SELECT @pid";
                 cmd.Parameters.AddWithValue("@pid", objT.id.toDBValue());
                 cmd.Parameters.AddWithValue("@pseccao", objT.codigo.toDBValue());
                 cmd.Parameters.AddWithValue("@pdescricao", objT.descricao.toDBValue());
