@@ -46,7 +46,7 @@ namespace selneRix.Helpers
                 , false);
                 if (instanceKey != null)
                 {
-                    foreach (String sqlinstance in instanceKey.GetValueNames())
+                    foreach (String sqlinstance in (instanceKey.GetValue("InstalledInstances") as string[] ?? new string[0]))
                     {
                         lst.Add(Environment.MachineName + "\\" + sqlinstance);
                     }
