@@ -28,6 +28,7 @@ namespace selneRix.Services.Sql
                     if (controlKey == null) { throw new Exception("Não foi possivel obter chaves de controlo da aplicação. \n\nContate departamento técnico."); }
 
                     TerminalBase objTerminal = selneRix.Services.Sql.TerminalService.Get<TerminalBase>(connection, aplicacao_.Ui, aplicacao_.Terminal.Ui);
+                    bool registado = (objTerminal == null);
                     if (objTerminal == null)
                     {
                         objTerminal = new TerminalBase { AppUi = aplicacao_.Ui, Ui = aplicacao_.Terminal.Ui, Nome = System.Environment.MachineName.ToString() };
@@ -48,7 +49,7 @@ namespace selneRix.Services.Sql
                     aplicacao_.Terminal.Ui = objTerminal.Ui;
                     aplicacao_.Terminal.Nome = objTerminal.Nome;
 
-                    if (((BaseClass)objTerminal).IsNew)
+                    if (registado)
                     {
                         warnings_ = 
                             "O seu terminal foi registado com o SUCESSO. \n\n" + 
