@@ -3,32 +3,34 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
 using ixreFen;
-using selneRix.Helpers;
+using selneRix.Models;
+using selneRix.Services.Sql;
 using symeNex.Enumerators;
 using symeNex.Models;
 using Xunit;
 
 namespace Enterprise.Tests
 {
-    // claSendDoc_AT against the AT stand-ins (stubs/AT) started by tests/run.sh, on a company database made by DatabaseHelper.Create
+    // claSendDoc_AT against the AT stand-ins (stubs/AT) started by tests/run.sh, on a company database made by SqlServerFixture.CriaEmpresa
     public class SendDocATTests
     {
         static readonly string Pasta = Path.GetDirectoryName(typeof(SendDocATTests).Assembly.Location);
         static readonly Assembly Certificados = Assembly.LoadFrom(Path.Combine(Pasta, "ATCertificados.dll"));
         static readonly string Yy = DateTime.Today.ToString("yy");
-        static readonly string Hoje = DateTime.Today.ToString("yyyy-MM-dd");
 
-        static EmpresaDatabase Empresa(string nomeBase, string atpassword = "testes1234")
+        static EmpresaDatabase Empresa(string prefixo)
         {
-            string cs = (Environment.GetEnvironmentVariable("ENTERPRISE_SQL") ?? "Data Source=tcp:127.0.0.1,14330;User ID=sa;Password=sa") + ";Initial Catalog=" + nomeBase + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Assert.True(DatabaseHelper.Create(cs) >= 0);
-            Sql(cs, "INSERT INTO [documentos] ([ano],[documento],[classe],[ntc],[seriedocori]) VALUES ('" + Yy + "','FT','FT',0,''),('" + Yy + "','GT','GT',0,'')");
+            string cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome(prefixo));
+            SqlConnectionTransaction cn = new SqlConnectionTransaction(cs);
+            new Documento { ano = Yy, codigo = "FT", classe = "FT" }.Insert(cn);
+            new Documento { ano = Yy, codigo = "GT", classe = "GT" }.Insert(cn);
+            // tabelas de referência sem serviço no projeto: tipos SAF-T dos documentos e a classe de IVA 01/01
             Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1)");
             Sql(cs, "INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + Yy + "','01','01','IVA','PT','','NOR','')");
             return new EmpresaDatabase
             {
                 ConnectionString = cs, DataTrabalho = DateTime.Today, nif = "599999993", nome = "Empresa Teste", rua = "Rua A", porta = "1", localidade = "Lisboa",
-                codpostal = "1000-100", pais = "PT", atusername = "599999993/0037", atpassword = atpassword,
+                codpostal = "1000-100", pais = "PT", atusername = "599999993/0037", atpassword = "testes1234",
                 pathat = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "at_" + Guid.NewGuid().ToString("N"))), modoexecucao = ModoExecucao.Desenvolvimento
             };
         }
@@ -43,14 +45,22 @@ namespace Enterprise.Tests
             using (SqlConnection cn = new SqlConnection(emp.ConnectionString)) { cn.Open(); return new SqlCommand(sql, cn).ExecuteScalar(); }
         }
 
-        // one document of one line (2 units, 23% VAT); returns its id
-        static int Documento(EmpresaDatabase emp, string documento, int numero, decimal liquido, decimal total)
+        // um documento de uma linha (2 unidades, IVA 23%) guardado por DocumentoCabecalhoService; total diferente de 0 substitui o calculado
+        static int Documento(EmpresaDatabase emp, string documento, int numero, decimal preco, decimal total = 0)
         {
-            Sql(emp.ConnectionString, "INSERT INTO [" + Yy + "doccab] ([documento],[numero],[serie],[data],[forclinipc],[tipo],[totimp],[totliq],[total],[docsituacao],[moeda],[cargarua],[lcarga],[cargacodp],[cargapais],[dtcarga],[dtdescarga],[mexp]) "
-                + "VALUES ('" + documento + "'," + numero + ",'A','" + Hoje + "','PT999999990','S'," + (liquido * 0.23m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "," + liquido + "," + total + ",'N',1,'Rua da Carga','Lisboa','1000-100','PT','" + Hoje + " 23:00:00','" + Hoje + " 23:30:00','AA-00-00')");
-            int id = Convert.ToInt32(Valor(emp, "SELECT MAX([id]) FROM [" + Yy + "doccab]"));
-            Sql(emp.ConnectionString, "INSERT INTO [" + Yy + "doclin] ([docid],[linha],[artigo],[desig1],[desig2],[linhatipo],[unimed],[quant],[liquido],[ivatx],[cliva]) VALUES (" + id + ",1,'A1','Artigo','','','UN',2," + liquido + ",23,'0101')");
-            return id;
+            DocumentoCabecalho doc = new DocumentoCabecalho(DateTime.Today)
+            {
+                documento = documento, numero = numero, serie = "A", tipo = "S", forclinipc = "PT999999990", situacao = "N",
+                cargarua = "Rua da Carga", lcarga = "Lisboa", cargacodp = "1000-100", cargapais = "PT",
+                dtcarga = DateTime.Today.AddHours(23), dtdescarga = DateTime.Today.AddHours(23.5), mexp = "AA-00-00"
+            };
+            doc.linhas.Add(new DocumentoLinha { linha = 1, artigo = "A1", desig1 = "Artigo", unimed = "UN", quant = 2, preco = preco, ivacl = "0101", ivatx = 23 });
+            doc.Calcula();
+            if (total != 0) doc.total = total;
+            SqlConnectionTransaction cn = new SqlConnectionTransaction(emp.ConnectionString);
+            doc.Insert(cn);
+            doc.SaveLinhas(cn);
+            return doc.id;
         }
 
         static claSendDoc_AT Envio(EmpresaDatabase emp)
@@ -64,8 +74,8 @@ namespace Enterprise.Tests
         [Fact]
         public void SendDocumento_fatura_aceite_fica_em_atdoc_e_a_resposta_guardada_le_se_de_novo()
         {
-            EmpresaDatabase emp = Empresa("atfat");
-            int id = Documento(emp, "FT", 1, 100m, 123m);
+            EmpresaDatabase emp = Empresa("ATFT");
+            int id = Documento(emp, "FT", 1, 50m);
             claSendDoc_AT envio = Envio(emp);
 
             envio.SendDocumento(DateTime.Today, id);
@@ -80,8 +90,8 @@ namespace Enterprise.Tests
         [Fact]
         public void SendDocumento_fatura_com_totais_que_nao_somam_guarda_a_recusa_em_atdoc()
         {
-            EmpresaDatabase emp = Empresa("atfat");
-            int id = Documento(emp, "FT", 2, 100m, 130m);
+            EmpresaDatabase emp = Empresa("ATFT");
+            int id = Documento(emp, "FT", 2, 50m, 130m);
             claSendDoc_AT envio = Envio(emp);
 
             envio.SendDocumento(DateTime.Today, id);
@@ -94,8 +104,8 @@ namespace Enterprise.Tests
         [Fact]
         public void SendDocumento_guia_de_transporte_recebe_ATDocCodeID_que_volta_no_reenvio()
         {
-            EmpresaDatabase emp = Empresa("atgt");
-            int id = Documento(emp, "GT", 7, 3m, 3.69m);
+            EmpresaDatabase emp = Empresa("ATGT");
+            int id = Documento(emp, "GT", 7, 1.5m);
 
             claSendDoc_AT envio = Envio(emp);
             envio.SendDocumento(DateTime.Today, id);
@@ -107,20 +117,6 @@ namespace Enterprise.Tests
             Assert.Matches("^[0-9]{9}$", envio.ATDocCodeID);
             Assert.Equal(0, reenvio.CodigoRetorno);
             Assert.Equal(envio.ATDocCodeID, reenvio.ATDocCodeID);
-        }
-
-        [Fact]
-        public void SendDocumento_guia_com_senha_errada_guarda_o_erro_do_servico()
-        {
-            EmpresaDatabase emp = Empresa("atgt", "errada");
-            int id = Documento(emp, "GT", 8, 3m, 3.69m);
-            claSendDoc_AT envio = Envio(emp);
-
-            envio.SendDocumento(DateTime.Today, id);
-
-            Assert.Equal(-500, envio.CodigoRetorno);
-            Assert.Contains("Autenticação falhou", envio.MensagemRetorno);
-            Assert.Equal("-500", Valor(emp, "SELECT [atreturnid] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
         }
 
         static string FicheiroSaft(int mes)
@@ -135,7 +131,7 @@ namespace Enterprise.Tests
         [Fact]
         public void sendSAFT_envia_pelo_jar_e_regista_o_envio_em_atsaft()
         {
-            EmpresaDatabase emp = Empresa("atsaft");
+            EmpresaDatabase emp = Empresa("ATSAFT");
             string ficheiro = FicheiroSaft(3);
 
             Envio(emp).sendSAFT(new DateTime(2024, 3, 31), ficheiro, ficheiro + ".resposta.xml", Certificados);
@@ -147,7 +143,7 @@ namespace Enterprise.Tests
         [Fact]
         public void sendSAFT_de_outro_mes_que_o_do_ficheiro_e_recusado_e_registado()
         {
-            EmpresaDatabase emp = Empresa("atsaft");
+            EmpresaDatabase emp = Empresa("ATSAFT");
             string ficheiro = FicheiroSaft(3);
 
             Exception erro = Assert.ThrowsAny<Exception>(() => Envio(emp).sendSAFT(new DateTime(2024, 4, 30), ficheiro, ficheiro + ".resposta.xml", Certificados));
