@@ -2,6 +2,7 @@
 # Builds everything and runs the tests under Mono; ends with one line "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")/.."
+bash stubs/AT/build.sh || exit 1
 dotnet build Enterprise.sln -nologo -v q -clp:NoSummary || exit 1
 pids=(); dirs=()
 trap 'kill ${pids[@]} 2>/dev/null; rm -rf ${dirs[@]}' EXIT
@@ -13,12 +14,10 @@ if [ -z "${ENTERPRISE_SQLSERVER:-}" ]; then
   dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14333 "$sqldata" >/dev/null 2>&1 &
   pids+=($!); waitport 14333
 fi
-# AT stand-in (stubs/AT, built by stubs/AT/build.sh) on ENTERPRISE_AT_URL
+# AT stand-in on ENTERPRISE_AT_URL
 export ENTERPRISE_AT_URL=${ENTERPRISE_AT_URL:-http://127.0.0.1:14380/}
-if [ -f stubs/AT/bin/Debug/net10.0/AT.dll ]; then
-  dotnet stubs/AT/bin/Debug/net10.0/AT.dll "$ENTERPRISE_AT_URL" stubs/AT/Certificados/chaves/ChavePrivadaAT.pem 599999993/0037=testes1234 >/dev/null &
-  pids+=($!); at_port=${ENTERPRISE_AT_URL##*:}; waitport ${at_port%%/*}
-fi
+dotnet stubs/AT/bin/Debug/net10.0/AT.dll "$ENTERPRISE_AT_URL" stubs/AT/Certificados/chaves/ChavePrivadaAT.pem 599999993/0037=testes1234 >/dev/null &
+pids+=($!); at_port=${ENTERPRISE_AT_URL##*:}; waitport ${at_port%%/*}
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
 mono "$runner" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noappdomain "$@" | tee "$out"
