@@ -87,8 +87,8 @@ namespace selneRix.Services.Sql
                 command.Parameters.AddWithValue("@pisbalcao", objT.isbalcao.toDBValue());
                 command.Parameters.AddWithValue("@pabertadt", objT.abertadt.toDBDateTime());
                 command.Parameters.AddWithValue("@pfechodt", objT.fechodt.toDBDateTime());
-                command.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
-                command.Parameters.AddWithValue("@pmesasvset", objT.mesasvset.toDBValue());
+                command.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
+                command.Parameters.AddWithValue("@pmesasvset", VisualSettingsHelper.ToXmlString(objT.mesasvset).toDBValue());
                 objT.id = command.ExecuteScalar().toInt();
                 objT.IsNew = false;
                 objT.IsEditMode = true;
@@ -116,8 +116,8 @@ namespace selneRix.Services.Sql
                 command.Parameters.AddWithValue("@pisbalcao", objT.isbalcao.toDBValue());
                 command.Parameters.AddWithValue("@pabertadt", objT.abertadt.toDBDateTime());
                 command.Parameters.AddWithValue("@pfechodt", objT.fechodt.toDBDateTime());
-                command.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
-                command.Parameters.AddWithValue("@pmesasvset", objT.mesasvset.toDBValue());
+                command.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
+                command.Parameters.AddWithValue("@pmesasvset", VisualSettingsHelper.ToXmlString(objT.mesasvset).toDBValue());
                 command.ExecuteNonQuery();
                 objT.IsEditMode = true;
                 objT.HasChanges = false;

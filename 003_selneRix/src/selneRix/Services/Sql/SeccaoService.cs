@@ -216,7 +216,7 @@ namespace selneRix.Services.Sql
                 cmd.Parameters.AddWithValue("@picon", objT.icon.toDBValue());
                 cmd.Parameters.AddWithValue("@ppasta", objT.pasta.toDBValue());
                 cmd.Parameters.AddWithValue("@pemail", objT.email.toDBValue());
-                cmd.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
+                cmd.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
 
                 objT.id = cmd.ExecuteScalar().toInt();
                 objT.IsNew = false;
@@ -245,7 +245,7 @@ namespace selneRix.Services.Sql
                 cmd.Parameters.AddWithValue("@picon", objT.icon.toDBValue());
                 cmd.Parameters.AddWithValue("@ppasta", objT.pasta.toDBValue());
                 cmd.Parameters.AddWithValue("@pemail", objT.email.toDBValue());
-                cmd.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
+                cmd.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
                 
                 cmd.ExecuteNonQuery();
                 objT.IsEditMode = true;
