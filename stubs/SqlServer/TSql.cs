@@ -1260,6 +1260,7 @@ partial class Session
                 continue;
             }
             if (x.Is("CURRENT_TIMESTAMP")) { t[i] = W("getdate ( )"); continue; }
+            if (x.Is("SYSTEM_USER")) { t[i] = W("suser_sname ( )"); continue; }
             if (x.IsOp("(") && i > 0 && t[i - 1].IsId && i + 2 < t.Count && Hints.Contains(t[i + 1].T) && (t[i + 2].IsOp(")") || t[i + 2].IsOp(",")))
             {
                 t.RemoveRange(i, Lex.Close(t, i) - i + 1); i--; continue;
