@@ -1,0 +1,87 @@
+using System;
+using System.Collections.ObjectModel;
+using selneRix.Models;
+using selneRix.Services.Sql;
+using symeNex.Models;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class EntidadesServiceTests
+    {
+        static readonly string cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("EMP"));
+
+        [Fact]
+        public void Cliente_is_read_by_code_and_by_nif_with_its_vat_class()
+        {
+            using (var tr = new SqlConnectionTransaction(cs)) new Cliente { cliente = "00000001", nome = "Ana Lopes", contrib = "501964843", cliva = "01" }.Save(tr);
+            var cliente = ClienteService.Get<Cliente>(cs, "00000001");
+            Assert.Equal("Ana Lopes", cliente.nome);
+            Assert.Equal("00000001", ClienteService.Get<Cliente>(cs, "501964843", "N").cliente);
+            Assert.Equal("01", cliente.GetIvaClasse(cs));
+        }
+
+        [Fact]
+        public void Cliente_addresses_and_contacts_with_the_default_of_each_kind()
+        {
+            var cliente = new Cliente { cliente = "00000002", nome = "Rui Sá" };
+            cliente.enderecos = new ObservableCollection<Endereco> { new Endereco { endereco = "Sede", rua = "Rua A", predef = true }, new Endereco { endereco = "Armazém", rua = "Rua B" } };
+            cliente.contatos = new ObservableCollection<Contato> { new Contato { contatotipo_id = 1, contato = "210000001" }, new Contato { contatotipo_id = 10, contato = "rui@example.pt" } };
+            using (var tr = new SqlConnectionTransaction(cs))
+            {
+                cliente.Save(tr);
+                cliente.SaveEnderecosList(tr);
+                cliente.SaveContatosList(tr);
+                cliente.SetContatoDefault(tr, new Contato { contatotipo_id = 2, contato = "210000002" });
+            }
+            cliente.FillEnderecosList(cs);
+            cliente.FillContatosList(cs);
+            Assert.Equal(2, cliente.enderecos.Count);
+            Assert.Equal(3, cliente.contatos.Count);
+            Assert.Equal("Rua A", EnderecoService.Get<Endereco>(cs, "C", "00000002").rua);
+            Assert.Equal("210000002", cliente.GetTelefoneDefault(cs));
+            Assert.Equal("rui@example.pt", cliente.GetEmailDefault(cs));
+            Assert.Equal("210000002", cliente.GetContatoDefault(cs).contato);
+        }
+
+        [Fact]
+        public void Fornecedor_without_contacts_fills_an_empty_list()
+        {
+            var fornecedor = new Fornecedor { fornecedor = "F001", nome = "Ferragens Lda" };
+            using (var tr = new SqlConnectionTransaction(cs)) fornecedor.Save(tr);
+            fornecedor.FillContatosList(cs);
+            Assert.Empty(fornecedor.contatos);
+            Assert.Equal("Ferragens Lda", FornecedorService.Get<Fornecedor>(cs, "F001").nome);
+            using (var tr = new SqlConnectionTransaction(cs)) Assert.Contains(FornecedorService.GetSmallList(tr), f => f.fornecedor == "F001");
+        }
+
+        [Fact]
+        public void Entidade_is_read_by_its_code()
+        {
+            using (var tr = new SqlConnectionTransaction(cs)) new Entidade { codigo = "E01", nome = "Clube", nif = "500000000" }.Save(tr);
+            Assert.Equal("Clube", EntidadeService.Get<Entidade>(cs, "E", "E01").nome);
+        }
+
+        [Fact]
+        public void Contato_is_saved_and_listed()
+        {
+            using (var tr = new SqlConnectionTransaction(cs)) new Contato { entclasse_id = "F", entidade = "F002", contatotipo_id = 7, contato = "910000000" }.Save(tr);
+            Assert.Equal("910000000", Assert.Single(ContatoService.GetList(cs, "WHERE [entidade]='F002'")).contato);
+        }
+
+        [Fact]
+        public void Vendedor_with_its_pos_rights()
+        {
+            var vendedor = new Vendedor { vendedor = "V1", nome = "Carla", clcom = "01" };
+            using (var tr = new SqlConnectionTransaction(cs))
+            {
+                vendedor.Save(tr);
+                new VendedorPos { vendedor_id = vendedor.id, administrador = true, docdescmax = 10 }.Save(tr);
+            }
+            var lido = VendedorService.Get<Vendedor>(cs, "V1");
+            lido.FillVendedorPos(cs);
+            Assert.True(lido.pos.administrador);
+            Assert.Equal("Carla", VendedorSmallService.Get<VendedorSmall>(cs, lido.id).nome);
+        }
+    }
+}
