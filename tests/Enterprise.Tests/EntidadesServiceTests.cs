@@ -58,8 +58,8 @@ namespace Enterprise.Tests
         [Fact]
         public void Entidade_is_read_by_its_code()
         {
-            using (var tr = new SqlConnectionTransaction(cs)) new Entidade { codigo = "E01", nome = "Clube", nif = "500000000" }.Save(tr);
-            Assert.Equal("Clube", EntidadeService.Get<Entidade>(cs, "E", "E01").nome);
+            using (var tr = new SqlConnectionTransaction(cs)) new Entidade { codigo = "00000101", nome = "Clube", nif = "500000000" }.Save(tr);
+            Assert.Equal("Clube", EntidadeService.Get<Entidade>(cs, "E", "101").nome);
         }
 
         [Fact]

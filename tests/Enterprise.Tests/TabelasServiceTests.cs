@@ -77,7 +77,7 @@ namespace Enterprise.Tests
                 classe.taxa = 22;
                 classe.Save(tr, dt);
             }
-            Assert.Equal(22, ClasseImpostoService.Get<ClasseImposto>(cs, dt, "02", "01").taxa);
+            Assert.Equal(22, ClasseImpostoService.Get<ClasseImposto>(cs, dt, "02", "01", "IVA").taxa);
             Assert.Single(ClasseImpostoService.GetList(cs, "WHERE [artigo]='02' AND [forcli]='01'"));
         }
 
