@@ -48,7 +48,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Default_barcode_comes_from_the_procedure()
+        public void Default_barcode_and_new_code_come_from_the_procedures()
         {
             var artigo = new Artigo { artigo = "7001", desig1 = "Anilha" };
             using (var tr = new SqlConnectionTransaction(cs))
@@ -58,6 +58,8 @@ namespace Enterprise.Tests
             }
             Assert.Equal(13, artigo.barras.Length);
             Assert.Equal("7001", ArtigoService.GetCodigoFromBarCode(cs, dt, artigo.barras).artigo);
+            Assert.Equal("7002", ArtigoService.GetNovoCodigo(cs, dt, false));
+            Assert.Equal("B9", ArtigoService.CheckNovoCodigo(cs, dt, "B9"));
         }
 
         [Fact]
