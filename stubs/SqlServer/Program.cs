@@ -10,6 +10,9 @@ static class Program
 {
     public static string Folder;
     public static readonly List<Session> Sessions = new();
+    public static readonly object Gate = new();
+    public static readonly bool Log = Environment.GetEnvironmentVariable("SQLSTANDIN_LOG") == "1";
+    public static readonly HashSet<string> Logins = new(StringComparer.OrdinalIgnoreCase) { "sa" };
     public static readonly Dictionary<string, long> Config = new(StringComparer.OrdinalIgnoreCase) { ["clr enabled"] = 0 };
 
     static void Main(string[] args)
@@ -300,6 +303,8 @@ static class Conv
 {
     public static readonly System.Globalization.CultureInfo Inv = System.Globalization.CultureInfo.InvariantCulture;
     public const string DateFmt = "yyyy-MM-dd HH:mm:ss.fff";
+    /// <summary>Stored form of a datetime: milliseconds only when not zero, so that it compares equal to 'yyyy-MM-dd HH:mm:ss' literals.</summary>
+    public static string Date(DateTime d) => d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : DateFmt, Inv);
     static readonly string[] DateFmts = { DateFmt, "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ss.fff", "yyyy-MM-dd HH:mm:ss.FFFFFFF" };
 
     public static long ToLong(object v) => v switch
@@ -324,12 +329,12 @@ static class Conv
     public static string ToStr(object v) => v switch
     {
         string s => s, double d => d.ToString("0.###############", Inv), decimal m => m.ToString(Inv),
-        DateTime dt => dt.ToString(DateFmt, Inv), byte[] b => Encoding.UTF8.GetString(b), _ => Convert.ToString(v, Inv)
+        DateTime dt => Date(dt), byte[] b => Encoding.UTF8.GetString(b), _ => Convert.ToString(v, Inv)
     };
     /// <summary>CLR value from the client as it is stored in SQLite.</summary>
     public static object ToDb(object v) => v switch
     {
-        null => DBNull.Value, DBNull => DBNull.Value, bool b => b ? 1L : 0L, DateTime d => d.ToString(DateFmt, Inv),
+        null => DBNull.Value, DBNull => DBNull.Value, bool b => b ? 1L : 0L, DateTime d => Date(d),
         TimeSpan t => t.ToString(), Guid g => g.ToString().ToUpperInvariant(), decimal m => (double)m,
         byte x => (long)x, short s => (long)s, int i => (long)i, _ => v
     };
@@ -359,6 +364,10 @@ partial class Session
                 var (type, status, data) = ReadMessage();
                 if (data == null) break;
                 w = new TdsWriter();
+                Monitor.Enter(Program.Gate);
+                current = this;
+                try
+                {
                 if ((status & 0x08) != 0) Reset();
                 switch (type)
                 {
@@ -376,6 +385,8 @@ partial class Session
                     case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
                     default: w.Error(50000, "pedido TDS não suportado: " + type, 16); w.Done(0xFD, 2, 0, 0); break;
                 }
+                }
+                finally { Monitor.Exit(Program.Gate); }
                 Send();
             }
         }
@@ -383,7 +394,7 @@ partial class Session
         catch (Exception e) { Console.Error.WriteLine(e); }
         finally
         {
-            try { db?.Dispose(); } catch { }
+            lock (Program.Gate) try { if (tran) TranRollback(""); } catch { }
             lock (Program.Sessions) Program.Sessions.Remove(this);
             client.Close();
         }
@@ -438,6 +449,7 @@ partial class Session
         catch (Exception e)
         {
             var (num, msg, cls) = SqlErr.From(e);
+            if (Program.Log) Console.WriteLine($"  error {num}: {msg}");
             w.Error(num, msg, cls);
             w.Done(doneToken, 0x02, 0, 0);
         }
@@ -464,6 +476,7 @@ partial class Session
         int ps = BitConverter.ToInt32(d, 8);
         string Str(int at) { int ib = BitConverter.ToUInt16(d, at), cc = BitConverter.ToUInt16(d, at + 2); return Encoding.Unicode.GetString(d, ib, cc * 2); }
         User = Str(40); App = Str(48);
+        lock (Program.Logins) Program.Logins.Add(User);
         string dbReq = Str(68);
         if (dbReq == "") dbReq = "master";
         string found = Db.Find(dbReq);
@@ -489,7 +502,7 @@ partial class Session
 
     void Reset()
     {
-        if (tran) { Sql("ROLLBACK"); tran = false; }
+        if (tran) TranRollback("");
         nocount = false;
     }
 
@@ -510,27 +523,33 @@ partial class Session
     void TranBegin(string name)
     {
         if (tran) { savepoints.Clear(); return; }
-        Sql("BEGIN");
+        tranSp = sh.Depth == 0 ? null : "tran" + (tranCounter + 1);
+        Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
+        sh.Depth++;
         tran = true; tranName = name; savepoints.Clear();
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }
 
+    void TranEnd(string sql, string spSql, byte env)
+    {
+        try { Sql(tranSp == null ? sql : spSql); } catch (Microsoft.Data.Sqlite.SqliteException) when (tranSp != null) { }
+        sh.Depth = tranSp == null ? 0 : Math.Max(0, sh.Depth - 1);
+        tran = false;
+        w.EnvChange(env, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+    }
+
     void TranCommit()
     {
         if (!tran) throw new SqlErr(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-        Sql("COMMIT");
-        tran = false;
-        w.EnvChange(9, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+        TranEnd("COMMIT", $"RELEASE {tranSp}", 9);
     }
 
     void TranRollback(string name)
     {
         if (!tran) throw new SqlErr(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
         if (!string.IsNullOrEmpty(name) && savepoints.Contains(name)) { Sql($"ROLLBACK TO \"{name}\""); return; }
-        Sql("ROLLBACK");
-        tran = false;
-        w.EnvChange(10, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
+        TranEnd("ROLLBACK", $"ROLLBACK TO {tranSp}; RELEASE {tranSp}", 10);
     }
 
     void TranSave(string name)

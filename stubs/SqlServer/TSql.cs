@@ -167,39 +167,47 @@ static class Db
 
 partial class Session
 {
-    SqliteConnection db;
+    /// <summary>One SQLite connection per database, shared by all sessions; requests run one at a time (Program.Gate),
+    /// and a transaction begun while another is open on the same database nests in it as a savepoint.</summary>
+    class Shared { public SqliteConnection C; public string Name; public int Depth; public HashSet<string> Attached = new(StringComparer.OrdinalIgnoreCase); }
+    static readonly Dictionary<string, Shared> shared = new(StringComparer.OrdinalIgnoreCase);
+    static Session current;
+    Shared sh;
+    SqliteConnection db => sh.C;
     bool tran, nocount;
-    string tranName = "";
+    string tranName = "", tranSp;
     readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
-    readonly HashSet<string> attached = new(StringComparer.OrdinalIgnoreCase);
 
     void Open(string name)
     {
-        db?.Dispose();
-        attached.Clear();
         DbName = name;
-        db = new SqliteConnection($"Data Source={Db.PathOf(name)};Default Timeout=10;Pooling=False");
-        db.Open();
-        db.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
-        db.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
-        db.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
-        db.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
-        db.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
-        db.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
+        if (shared.TryGetValue(name, out sh)) return;
+        var c = new SqliteConnection($"Data Source={Db.PathOf(name)};Default Timeout=10;Pooling=False");
+        c.Open();
+        sh = shared[name] = new Shared { C = c, Name = name };
+        c.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
+        c.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
+        c.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
+        c.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
+        c.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
+        c.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
             (long)(Conv.ToStr(a[1]).IndexOf(Conv.ToStr(a[0]), a.Length > 2 ? (int)Math.Max(0, Conv.ToLong(a[2]) - 1) : 0, StringComparison.OrdinalIgnoreCase) + 1));
-        db.CreateFunction("getdate", () => DateTime.Now.ToString(Conv.DateFmt, Conv.Inv), false);
-        db.CreateFunction("getutcdate", () => DateTime.UtcNow.ToString(Conv.DateFmt, Conv.Inv), false);
-        db.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
-        db.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
-        db.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
-        db.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
-        db.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
-        db.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
-        db.CreateFunction("floor", (double d) => Math.Floor(d));
-        db.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
-        db.CreateFunction("db_name", (object[] a) => DbName);
-        db.CreateFunction("suser_sname", (object[] a) => User);
-        db.CreateFunction("object_id", (string n) => ObjectId(n), false);
+        c.CreateFunction("getdate", () => Conv.Date(DateTime.Now), false);
+        c.CreateFunction("getutcdate", () => Conv.Date(DateTime.UtcNow), false);
+        c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
+        c.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
+        c.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
+        c.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
+        c.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
+        c.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
+        c.CreateFunction("floor", (double d) => Math.Floor(d));
+        c.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
+        c.CreateFunction("db_name", (object[] a) => name);
+        c.CreateFunction("suser_sname", (object[] a) => current?.User);
+        c.CreateFunction("app_name", () => current?.App);
+        c.CreateFunction("schema_id", (object[] a) => a.Length == 0 || "dbo".Equals(a[0] as string, StringComparison.OrdinalIgnoreCase) ? 1L : (long?)null);
+        c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
+        c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
     }
 
@@ -207,7 +215,7 @@ partial class Session
     {
         string f = Db.Find(name) ?? throw new SqlErr(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly.");
         if (f.Equals(DbName, StringComparison.OrdinalIgnoreCase)) return "main";
-        if (attached.Add(f)) Sql($"ATTACH DATABASE '{Db.PathOf(f).Replace("'", "''")}' AS \"{f}\"");
+        if (sh.Attached.Add(f)) Sql($"ATTACH DATABASE '{Db.PathOf(f).Replace("'", "''")}' AS \"{f}\"");
         return f;
     }
 
@@ -426,6 +434,7 @@ partial class Session
     {
         var cmd = db.CreateCommand();
         cmd.CommandText = rw.Sql;
+        if (Program.Log) Console.WriteLine($"[{DbName}] {rw.Sql}");
         foreach (var v in rw.Vars)
         {
             if (!c.Vars.TryGetValue(v, out var val)) throw new SqlErr(137, $"Must declare the scalar variable \"{v}\".", 15);
@@ -467,6 +476,10 @@ partial class Session
             string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
             types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
         }
+        var main = w;
+        w = new TdsWriter();
+        try
+        {
         w.B(0x81); w.U16(cols);
         for (int i = 0; i < cols; i++)
         {
@@ -482,19 +495,24 @@ partial class Session
         }
         rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
         w.Done(done, nocount ? 1 : 0x11, cur == 0 ? 0xC1 : cur, rowcount);
+        main.Bytes(w.Ms.ToArray());
+        }
+        finally { w = main; }
     }
 
     long rowcount;
 
+    static readonly Regex DateLike = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d{1,3})?$");
+
     static SqlT Infer(List<object[]> rows, int i)
     {
-        bool str = false, bin = false, dbl = false, big = false, any = false;
+        bool str = false, bin = false, dbl = false, big = false, any = false, date = true;
         int scale = 0;
         foreach (var r in rows)
         {
             switch (r[i])
             {
-                case string: str = true; break;
+                case string v: str = true; date &= DateLike.IsMatch(v); break;
                 case byte[]: bin = true; break;
                 case double d:
                     dbl = true;
@@ -504,7 +522,7 @@ partial class Session
                 case long l: any = true; if (l > int.MaxValue || l < int.MinValue) big = true; break;
             }
         }
-        if (str) return SqlT.Parse("nvarchar");
+        if (str) return SqlT.Parse(date ? "datetime" : "nvarchar");
         if (bin) return SqlT.Parse("varbinary");
         if (dbl) return SqlT.Dec(38, scale);
         return SqlT.Parse(big ? "bigint" : any ? "int" : "nvarchar");
@@ -597,7 +615,16 @@ partial class Session
         {
             case "sp_executesql":
                 {
-                    for (int i = 2; i < ps.Count; i++) { c.Vars[ps[i].Name] = ps[i].Value; if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type; }
+                    var decl = Lex.Tokens(Conv.ToStr(Arg(1)) ?? "");
+                    var declared = Lex.Split(decl, 0, decl.Count).Where(d => d.Count > 1 && d[0].K == K.Var).ToList();
+                    for (int i = 2; i < ps.Count; i++)
+                    {
+                        var dp = i - 2 < declared.Count ? declared[i - 2] : null;
+                        if (string.IsNullOrEmpty(ps[i].Name)) ps[i].Name = dp?[0].T ?? throw new SqlErr(8178, "The parameterized query expects a parameter which was not supplied.");
+                        c.Vars[ps[i].Name] = ps[i].Value == Default ? null : ps[i].Value;
+                        if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type;
+                        else if (dp != null) c.Types[ps[i].Name] = SqlT.Parse(string.Concat(dp.Skip(1).TakeWhile(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.T)));
+                    }
                     ExecBatch(Conv.ToStr(Arg(0)), c);
                     for (int i = 2; i < ps.Count; i++) if (ps[i].Out) ps[i].Value = c.Vars[ps[i].Name];
                     return 0;
@@ -723,7 +750,8 @@ partial class Session
             if (k == "DROP")
             {
                 string f = Db.Find(s[i + 1].T) ?? throw new SqlErr(3701, $"Cannot drop the database '{s[i + 1].T}', because it does not exist or you do not have permission.");
-                SqliteConnection.ClearAllPools();
+                if (shared.Remove(f, out var old)) old.C.Dispose();
+                foreach (var o in shared.Values) if (o.Attached.Remove(f)) Sql($"DETACH DATABASE \"{f}\"");
                 foreach (var ext in new[] { "", "-wal", "-shm" }) File.Delete(Db.PathOf(f) + ext);
                 return true;
             }
@@ -956,7 +984,7 @@ partial class Session
     /// <summary>The SQLite column definition of a one-column CREATE TABLE, built in a throwaway in-memory table.</summary>
     string CreateTableDef(List<Tok> tmp, Ctx c, out string decl)
     {
-        var saved = db;
+        var saved = sh;
         var mem = new SqliteConnection("Data Source=:memory:");
         mem.Open();
         mem.CreateCollation("CI", (a, b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
@@ -967,7 +995,7 @@ partial class Session
                 cmd.CommandText = "CREATE TABLE __cols(tbl TEXT, col TEXT, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col))";
                 cmd.ExecuteNonQuery();
             }
-            db = mem;
+            sh = new Shared { C = mem, Name = "__t" };
             CreateTable(tmp, c);
             using var q = mem.CreateCommand();
             q.CommandText = "SELECT (SELECT sql FROM sqlite_master WHERE name = '__t'), (SELECT type FROM __cols WHERE tbl = '__t')";
@@ -978,7 +1006,7 @@ partial class Session
             int o = sql.IndexOf('(');
             return sql.Substring(o + 1, sql.LastIndexOf(')') - o - 1);
         }
-        finally { db = saved; mem.Dispose(); Db.Changed("__t"); }
+        finally { sh = saved; mem.Dispose(); Db.Changed("__t"); }
     }
 }
 
@@ -1223,7 +1251,7 @@ partial class Session
     { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
       "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
       "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
-      "replicate", "space", "floor", "ceiling", "datalength", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
+      "replicate", "space", "floor", "ceiling", "datalength", "app_name", "schema_id", "isnumeric", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
       "as", "when", "then", "else", "case", "is", "like", "between", "default", "check", "primary", "key", "unique", "references" };
 
     static void Alias(List<Tok> t, int next, List<Tok> cat, string name)
@@ -1286,6 +1314,17 @@ partial class Session
             return o >= 0 && StringyCall(t, o, i);
         }
         if (!left && x.IsOp("(")) return StringyCall(t, i, Lex.Close(t, i));
+        if (left && x.Is("END") || !left && x.Is("CASE"))
+        {
+            int d = 0, j = i, step = left ? -1 : 1;
+            for (; j >= 0 && j < t.Count; j += step)
+            {
+                if (t[j].Is(left ? "END" : "CASE")) d++;
+                else if (t[j].Is(left ? "CASE" : "END") && --d == 0) break;
+                else if (d == 1 && t[j].K == K.Str && (t[j - 1].Is("THEN") || t[j - 1].Is("ELSE"))) return true;
+            }
+            return false;
+        }
         if (x.IsId && !left && i + 1 < t.Count && t[i + 1].IsOp("(")) return StringyCall(t, i + 1, Lex.Close(t, i + 1));
         if (x.IsId && !left && i + 2 < t.Count && t[i + 1].IsOp(".")) return StringCol(t[i + 2].T);
         return x.IsId && !Kw.Contains(x.T) && !x.Is("END") && StringCol(x.T);
@@ -1294,14 +1333,21 @@ partial class Session
     /// <summary>Whether the parenthesis t[o]..t[cl] (a call when preceded by a name) gives a string.</summary>
     static bool StringyCall(List<Tok> t, int o, int cl)
     {
-        string fn = o > 0 && t[o - 1].K == K.Word ? t[o - 1].T : "";
+        string fn = o > 0 && t[o - 1].K == K.Word ? t[o - 1].T.ToLowerInvariant() : "";
         if (StrFuncs.Contains(fn)) return true;
-        if (fn.Equals("CAST", StringComparison.OrdinalIgnoreCase)) return t[cl - 1].Is("TEXT");
+        if (fn == "cast") return t[cl - 1].Is("TEXT");
+        if (fn is not ("" or "ifnull" or "coalesce" or "nullif" or "iif")) return false;
         int d = 0;
         for (int j = o; j <= cl; j++)
         {
             if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
-            else if (d == 1 && (t[j].K == K.Str || t[j].IsOp("||"))) return true;
+            else if (d == 1 && t[j].IsOp("||")) return true;
+            else if (d == 1 && t[j].K == K.Str)
+            {
+                var p = t[j - 1]; var n = t[j + 1];
+                if ((p.IsOp("(") || p.IsOp(",") || p.IsOp("+") || p.Is("THEN") || p.Is("ELSE")) &&
+                    (n.IsOp(")") || n.IsOp(",") || n.IsOp("+") || n.Is("END") || n.Is("WHEN") || n.Is("ELSE"))) return true;
+            }
         }
         return false;
     }
@@ -1333,6 +1379,10 @@ partial class Session
                 lock (Program.Sessions)
                     sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
                         $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} AS program_name, {Lit(s.User)} AS loginame"));
+                break;
+            case "sys.server_principals": case "sys.syslogins": case "syslogins":
+                lock (Program.Logins)
+                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)
