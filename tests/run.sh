@@ -7,12 +7,12 @@ dotnet build Enterprise.sln -nologo -v q -clp:NoSummary || exit 1
 pids=(); dirs=()
 trap 'kill ${pids[@]} 2>/dev/null; rm -rf ${dirs[@]}' EXIT
 waitport() { for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null && break; sleep 0.2; done; }
-# SQL Server stand-in on 127.0.0.1:14333 with a temporary data folder, unless ENTERPRISE_SQLSERVER points elsewhere
+# SQL Server stand-in on 127.0.0.1:$SQL_PORT (default 14333) with a temporary data folder, unless ENTERPRISE_SQLSERVER points elsewhere
 if [ -z "${ENTERPRISE_SQLSERVER:-}" ]; then
   dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -clp:NoSummary || exit 1
-  sqldata=$(mktemp -d); dirs+=("$sqldata")
-  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14333 "$sqldata" >/dev/null 2>&1 &
-  pids+=($!); waitport 14333
+  sqldata=$(mktemp -d); dirs+=("$sqldata"); SQL_PORT=${SQL_PORT:-14333}
+  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll $SQL_PORT "$sqldata" >/dev/null 2>&1 &
+  pids+=($!); waitport $SQL_PORT; export ENTERPRISE_SQLSERVER=127.0.0.1,$SQL_PORT
 fi
 # AT stand-in on ENTERPRISE_AT_URL
 export ENTERPRISE_AT_URL=${ENTERPRISE_AT_URL:-http://127.0.0.1:14380/}
