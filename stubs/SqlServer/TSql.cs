@@ -1379,8 +1379,8 @@ partial class Session
         var p = parts.Select(x => x.ToLowerInvariant()).ToList();
         if (p.Count == 3) p.RemoveAt(0);
         string key = string.Join(".", p.Where(x => x != "dbo" && x != ""));
-        const string userObjects = "SELECT name, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS t FROM sqlite_master WHERE type IN ('table','view') " +
-            "AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' UNION ALL SELECT name, kind FROM __procs";
+        const string userObjects = "SELECT name COLLATE CI AS name, CASE type WHEN 'table' THEN 'U' ELSE 'V' END COLLATE CI AS t FROM sqlite_master WHERE type IN ('table','view') " +
+            "AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' UNION ALL SELECT name COLLATE CI, kind COLLATE CI FROM __procs";
         string Lit(string s) => "'" + s.Replace("'", "''") + "'";
         string sql;
         switch (key)
@@ -1391,32 +1391,32 @@ partial class Session
                 break;
             case "sys.databases": case "sysdatabases": case "sys.master_files": case "sysaltfiles":
                 sql = string.Join(" UNION ALL ", Db.Names().Select((n, i) =>
-                    $"SELECT {Lit(n)} AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} AS physical_name, " +
+                    $"SELECT {Lit(n)} COLLATE CI AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} COLLATE CI AS physical_name, " +
                     "1 AS file_id, 1 AS groupid, 'ROWS' AS type_desc, 'ONLINE' AS state_desc"));
                 break;
             case "sysfilegroups": sql = "SELECT 1 AS groupid, 'PRIMARY' AS groupname"; break;
             case "sysprocesses": case "sys.sysprocesses":
                 lock (Program.Sessions)
                     sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
-                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} AS program_name, {Lit(s.User)} AS loginame"));
+                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} COLLATE CI AS program_name, {Lit(s.User)} AS loginame"));
                 break;
             case "sys.server_principals": case "sys.syslogins": case "syslogins":
                 lock (Program.Logins)
-                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
+                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)
-                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
+                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} COLLATE CI AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
                 break;
             case "information_schema.tables":
                 sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE t WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM ({userObjects}) WHERE t IN ('U','V')";
                 break;
             case "information_schema.columns":
-                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl AS TABLE_NAME, col AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
+                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl COLLATE CI AS TABLE_NAME, col COLLATE CI AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
                     "CASE WHEN instr(type, '(') > 0 THEN substr(type, 1, instr(type, '(') - 1) ELSE type END AS DATA_TYPE, 'YES' AS IS_NULLABLE FROM __cols";
                 break;
             case "information_schema.routines":
-                sql = "SELECT name AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
+                sql = "SELECT name COLLATE CI AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
                 break;
             default: return null;
         }
