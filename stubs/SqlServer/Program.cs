@@ -89,7 +89,6 @@ class TdsWriter
     public void I64(long v) { for (int i = 0; i < 8; i++) B((byte)(v >> (8 * i))); }
     public void BVar(string s) { s ??= ""; B((byte)s.Length); Bytes(Encoding.Unicode.GetBytes(s)); }
     public void UsVar(string s) { s ??= ""; U16(s.Length); Bytes(Encoding.Unicode.GetBytes(s)); }
-    public long Pos => Ms.Position;
 
     public void TypeInfo(SqlT t)
     {
@@ -364,30 +363,10 @@ partial class Session
                 var (type, status, data) = ReadMessage();
                 if (data == null) break;
                 w = new TdsWriter();
-                Monitor.Enter(Program.Gate);
-                current = this;
-                try
-                {
-                if ((status & 0x08) != 0) Reset();
-                switch (type)
-                {
-                    case 0x12: PreLogin(); break;
-                    case 0x10: if (!Login(data)) { Send(); return; } break;
-                    case 0x01:
-                        {
-                            var r = new TdsReader(data); r.SkipAllHeaders();
-                            string sql = Encoding.Unicode.GetString(data, r.P, data.Length - r.P);
-                            Top(0xFD, () => { ExecBatch(sql, new Ctx()); w.Done(0xFD, 0, 0, 0); });
-                            break;
-                        }
-                    case 0x03: Rpc(data); break;
-                    case 0x0E: Top(0xFD, () => { Tm(data); w.Done(0xFD, 0, 0, 0); }); break;
-                    case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
-                    default: w.Error(50000, "pedido TDS não suportado: " + type, 16); w.Done(0xFD, 2, 0, 0); break;
-                }
-                }
-                finally { Monitor.Exit(Program.Gate); }
+                bool open;
+                lock (Program.Gate) { current = this; open = Handle(type, status, data); }
                 Send();
+                if (!open) return;
             }
         }
         catch (IOException) { }
@@ -398,6 +377,28 @@ partial class Session
             lock (Program.Sessions) Program.Sessions.Remove(this);
             client.Close();
         }
+    }
+
+    bool Handle(byte type, byte status, byte[] data)
+    {
+        if ((status & 0x08) != 0) Reset();
+        switch (type)
+        {
+            case 0x12: PreLogin(); break;
+            case 0x10: return Login(data);
+            case 0x01:
+                {
+                    var r = new TdsReader(data); r.SkipAllHeaders();
+                    string sql = Encoding.Unicode.GetString(data, r.P, data.Length - r.P);
+                    Top(0xFD, () => { ExecBatch(sql, new Ctx()); w.Done(0xFD, 0, 0, 0); });
+                    break;
+                }
+            case 0x03: Rpc(data); break;
+            case 0x0E: Top(0xFD, () => { Tm(data); w.Done(0xFD, 0, 0, 0); }); break;
+            case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
+            default: w.Error(50000, "pedido TDS não suportado: " + type, 16); w.Done(0xFD, 2, 0, 0); break;
+        }
+        return true;
     }
 
     (byte, byte, byte[]) ReadMessage()
@@ -444,7 +445,6 @@ partial class Session
     /// <summary>Runs one request; an error becomes an ERROR token and a closing DONE/DONEPROC with the error flag.</summary>
     void Top(byte doneToken, Action a)
     {
-        long mark = w.Pos;
         try { a(); }
         catch (Exception e)
         {
@@ -512,21 +512,21 @@ partial class Session
         int req = r.U16();
         switch (req)
         {
-            case 5: r.B(); TranBegin(r.More ? r.Ucs2(r.B() / 2) : ""); break;
-            case 7: { string n = r.More ? r.Ucs2(r.B() / 2) : ""; int f = r.More ? r.B() : 0; TranCommit(); if ((f & 1) != 0) TranBegin(""); break; }
-            case 8: { string n = r.More ? r.Ucs2(r.B() / 2) : ""; int f = r.More ? r.B() : 0; TranRollback(n); if ((f & 1) != 0) TranBegin(""); break; }
+            case 5: r.B(); TranBegin(); break;
+            case 7: { if (r.More) r.P += r.B(); int f = r.More ? r.B() : 0; TranCommit(); if ((f & 1) != 0) TranBegin(); break; }
+            case 8: { string n = r.More ? r.Ucs2(r.B() / 2) : ""; int f = r.More ? r.B() : 0; TranRollback(n); if ((f & 1) != 0) TranBegin(); break; }
             case 9: TranSave(r.Ucs2(r.B() / 2)); break;
             default: throw new SqlErr(50000, "pedido de transação não suportado: " + req);
         }
     }
 
-    void TranBegin(string name)
+    void TranBegin()
     {
         if (tran) { savepoints.Clear(); return; }
         tranSp = sh.Depth == 0 ? null : "tran" + (tranCounter + 1);
         Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
         sh.Depth++;
-        tran = true; tranName = name; savepoints.Clear();
+        tran = true; savepoints.Clear();
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }

@@ -175,7 +175,7 @@ partial class Session
     Shared sh;
     SqliteConnection db => sh.C;
     bool tran, nocount;
-    string tranName = "", tranSp;
+    string tranSp;
     readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
 
     void Open(string name)
@@ -365,7 +365,7 @@ partial class Session
                     c.Vars[d[0].T] = eq < 0 ? null : Eval(d.GetRange(eq + 1, d.Count - eq - 1), c);
                 }
                 return;
-            case "BEGIN": TranBegin(s.Count > 2 ? s[2].T : ""); return;
+            case "BEGIN": TranBegin(); return;
             case "COMMIT": TranCommit(); return;
             case "ROLLBACK": TranRollback(s.Count > 2 ? s[2].T : ""); return;
             case "SAVE": TranSave(s[2].T); return;
