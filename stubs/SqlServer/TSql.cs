@@ -186,6 +186,7 @@ partial class Session
         c.Open();
         sh = shared[name] = new Shared { C = c, Name = name };
         c.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
+        c.CreateCollation("DT", DateCompare);
         c.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
         c.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
         c.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
@@ -210,6 +211,13 @@ partial class Session
         c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
+    }
+
+    /// <summary>Datetime columns compare as dates, so that '2024-03-01' equals '2024-03-01 00:00:00'.</summary>
+    static int DateCompare(string a, string b)
+    {
+        try { return Conv.ToDate(a).CompareTo(Conv.ToDate(b)); }
+        catch (FormatException) { return string.CompareOrdinal(a, b); }
     }
 
     static readonly Dictionary<string, Regex> likes = new();
@@ -495,6 +503,8 @@ partial class Session
             if (rw.Out != null && i < rw.Out.Count) { bt = rw.Out[i].Item1; bc = rw.Out[i].Item2; }
             string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
             types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
+            var hint = decl == null && rw.Items != null && i < rw.Items.Count ? rw.Items[i] : null;
+            if (hint != null && (types[i].Tds is 0x26 or 0x6A || hint.Tds == 0x6F)) types[i] = hint;
         }
         var main = w;
         w = new TdsWriter();
@@ -574,6 +584,35 @@ partial class Session
         foreach (var d in dbs)
             if (ColsOf(d).TryGetValue(table, out var t) && t.TryGetValue(col, out var decl)) return decl;
         return null;
+    }
+
+    /// <summary>SQL Server types of select items that aggregate a declared column: SUM/ISNULL/... of a decimal column
+    /// stay decimal with its scale, MAX/MIN keep the column's type.</summary>
+    static readonly HashSet<string> AggItem = new(StringComparer.OrdinalIgnoreCase) { "sum", "avg", "max", "min", "ifnull", "coalesce", "case" };
+
+    List<SqlT> ItemTypes(List<Tok> t)
+    {
+        int from = t.Count, d = 0;
+        for (int j = 1; j < t.Count; j++)
+        {
+            if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
+            else if (d == 0 && (t[j].Is("FROM") || t[j].Is("UNION") || t[j].Is("ORDER") || t[j].Is("LIMIT"))) { from = j; break; }
+        }
+        var r = new List<SqlT>();
+        foreach (var item in Lex.Split(t, t[1].Is("DISTINCT") ? 2 : 1, from))
+        {
+            SqlT hint = null;
+            if (item.Count > 1 && (item[0].IsOp("(") || item[0].K == K.Word && AggItem.Contains(item[0].T)))
+                foreach (var x in item.Where((x, k) => x.IsId && (k + 1 == item.Count || !item[k + 1].IsOp("(") && !item[k + 1].IsOp("."))))
+                {
+                    string decl = ColsOf(DbName).Values.Select(c => c.GetValueOrDefault(x.T)).FirstOrDefault(v => v != null);
+                    var st = decl == null ? null : SqlT.Parse(decl);
+                    if (st?.Tds == 0x6A) { hint = SqlT.Dec(38, st.Scale); break; }
+                    if (st != null && st.Tds is 0x26 or 0x68 or 0x6F && (item[0].Is("max") || item[0].Is("min"))) { hint = st; break; }
+                }
+            r.Add(hint);
+        }
+        return r;
     }
 
     bool StringCol(string col)
@@ -913,8 +952,9 @@ partial class Session
             else
             {
                 string aff = Regex.Replace(decl, @"\(.*", "");
-                bool str = SqlT.Parse(decl).IsString || decl.StartsWith("uniqueidentifier", StringComparison.OrdinalIgnoreCase);
-                outDefs.Add($"\"{col}\" {aff}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
+                var st = SqlT.Parse(decl);
+                bool str = st.IsString || st.Tds == 0x24;
+                outDefs.Add($"\"{col}\" {(st.Tds == 0x6F ? "TEXT COLLATE DT" : aff)}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
             }
             cols.Add((col, decl));
         }
@@ -1008,6 +1048,7 @@ partial class Session
         var mem = new SqliteConnection("Data Source=:memory:");
         mem.Open();
         mem.CreateCollation("CI", (a, b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
+        mem.CreateCollation("DT", DateCompare);
         try
         {
             using (var cmd = mem.CreateCommand())
@@ -1030,7 +1071,7 @@ partial class Session
     }
 }
 
-class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; }
+class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; public List<SqlT> Items; }
 
 /// <summary>T-SQL to SQLite rewriting of one statement.</summary>
 partial class Session
@@ -1055,6 +1096,7 @@ partial class Session
         for (int i = 1; i + 1 < t.Count; i++)
             if (t[i].IsOp("+") && (Stringy(t, i - 1, true, c) || Stringy(t, i + 1, false, c))) t[i] = new Tok(K.Op, "||");
         rw.Sql = Lex.Text(t);
+        if (t.Count > 1 && t[0].Is("SELECT")) rw.Items = ItemTypes(t);
         return rw;
     }
 
