@@ -470,7 +470,7 @@ partial class Session
             string cat = schema.Columns.Contains("BaseCatalogName") ? schema.Rows[i]["BaseCatalogName"] as string : null;
             if (rw.Out != null && i < rw.Out.Count) { bt = rw.Out[i].Item1; bc = rw.Out[i].Item2; }
             string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
-            types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
+            types[i] = decl != null ? SqlT.Parse(decl) : rw.Sum.TryGetValue(i, out var sum) ? sum : Infer(rows, i);
         }
         w.B(0x81); w.U16(cols);
         for (int i = 0; i < cols; i++)
@@ -990,7 +990,7 @@ partial class Session
     }
 }
 
-class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; }
+class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; public Dictionary<int, SqlT> Sum = new(); }
 
 /// <summary>T-SQL to SQLite rewriting of one statement.</summary>
 partial class Session
@@ -1009,6 +1009,7 @@ partial class Session
     {
         var t = new List<Tok>(src);
         var rw = new Rw();
+        SumTypes(t, rw);
         OutputClause(t, rw);
         TopClause(t);
         Names(t, c, rw);
@@ -1019,6 +1020,26 @@ partial class Session
     }
 
     static Tok W(string s) => new(K.Word, s);
+
+    // SUM(...) and ISNULL(SUM(...), 0) over a decimal column are decimal on SQL Server, whole or zero values included
+    void SumTypes(List<Tok> t, Rw rw)
+    {
+        if (t.Count == 0 || !t[0].Is("SELECT")) return;
+        int from = 1, d = 0;
+        for (; from < t.Count; from++) { if (t[from].IsOp("(")) d++; else if (t[from].IsOp(")")) d--; else if (d == 0 && t[from].Is("FROM")) break; }
+        var items = Lex.Split(t, 1, from);
+        for (int i = 0; i < items.Count; i++)
+        {
+            var it = items[i];
+            if (it.Count < 3 || !(it[0].Is("SUM") || it[0].Is("ISNULL") && it[2].Is("SUM"))) continue;
+            foreach (var x in it)
+            {
+                if (!x.IsId) continue;
+                var decl = ColsOf(DbName).Values.Select(c => c.TryGetValue(x.T, out var dc) ? dc : null).Where(dc => dc != null).ToList();
+                if (decl.Count > 0 && decl.All(dc => SqlT.Parse(dc).Tds == 0x6A)) { rw.Sum[i] = SqlT.Dec(38, SqlT.Parse(decl[0]).Scale); break; }
+            }
+        }
+    }
 
     static void OutputClause(List<Tok> t, Rw rw)
     {
