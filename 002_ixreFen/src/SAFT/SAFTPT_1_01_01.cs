@@ -154,6 +154,7 @@ namespace SAFTPT_1_01_01
     {
         public string Reference { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
     }
 
     [XmlType(AnonymousType = true, Namespace = "urn:OECD:StandardAuditFile-Tax:PT_1.01_01")]

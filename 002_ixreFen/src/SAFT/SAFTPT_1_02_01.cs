@@ -167,6 +167,7 @@ namespace SAFTPT_1_02_01
     {
         public string Reference { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
     }
 
     [XmlType(AnonymousType = true, Namespace = "urn:OECD:StandardAuditFile-Tax:PT_1.02_01")]
@@ -210,6 +211,7 @@ namespace SAFTPT_1_02_01
         public InvoiceStatus InvoiceStatus { get; set; }
         public DateTime InvoiceStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SourceBilling SourceBilling { get; set; }
     }
@@ -274,6 +276,7 @@ namespace SAFTPT_1_02_01
         public MovementStatus MovementStatus { get; set; }
         public DateTime MovementStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SourceBilling SourceBilling { get; set; }
     }
@@ -335,6 +338,7 @@ namespace SAFTPT_1_02_01
         public WorkStatus WorkStatus { get; set; }
         public DateTime WorkStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
     }
 

@@ -215,6 +215,7 @@ namespace SAFTPT_1_03_01
         public InvoiceStatus InvoiceStatus { get; set; }
         public DateTime InvoiceStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SAFTPTSourceBilling SourceBilling { get; set; }
     }
@@ -281,6 +282,7 @@ namespace SAFTPT_1_03_01
         public ixreFen.MovementStatus MovementStatus { get; set; }
         public DateTime MovementStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SAFTPTSourceBilling SourceBilling { get; set; }
     }
@@ -342,6 +344,7 @@ namespace SAFTPT_1_03_01
         public WorkStatus WorkStatus { get; set; }
         public DateTime WorkStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SAFTPTSourceBilling SourceBilling { get; set; }
     }
@@ -403,6 +406,7 @@ namespace SAFTPT_1_03_01
         public PaymentStatus PaymentStatus { get; set; }
         public DateTime PaymentStatusDate { get; set; }
         public string Reason { get; set; }
+        public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
         public string SourceID { get; set; }
         public SAFTPTSourcePayment SourcePayment { get; set; }
     }

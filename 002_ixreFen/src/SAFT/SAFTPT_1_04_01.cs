@@ -227,6 +227,7 @@ namespace ixreFen
             public InvoiceStatus InvoiceStatus { get; set; }
             public DateTime InvoiceStatusDate { get; set; }
             public string Reason { get; set; }
+            public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
             public string SourceID { get; set; }
             public SAFTPTSourceBilling SourceBilling { get; set; }
         }
@@ -295,6 +296,7 @@ namespace ixreFen
             public MovementStatus MovementStatus { get; set; }
             public DateTime MovementStatusDate { get; set; }
             public string Reason { get; set; }
+            public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
             public string SourceID { get; set; }
             public SAFTPTSourceBilling SourceBilling { get; set; }
         }
@@ -358,6 +360,7 @@ namespace ixreFen
             public WorkStatus WorkStatus { get; set; }
             public DateTime WorkStatusDate { get; set; }
             public string Reason { get; set; }
+            public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
             public string SourceID { get; set; }
             public SAFTPTSourceBilling SourceBilling { get; set; }
         }
@@ -421,6 +424,7 @@ namespace ixreFen
             public PaymentStatus PaymentStatus { get; set; }
             public DateTime PaymentStatusDate { get; set; }
             public string Reason { get; set; }
+            public bool ShouldSerializeReason() => !string.IsNullOrEmpty(Reason);
             public string SourceID { get; set; }
             public SAFTPTSourcePayment SourcePayment { get; set; }
         }
