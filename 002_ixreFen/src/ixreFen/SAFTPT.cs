@@ -1210,7 +1210,7 @@ namespace ixreFen
                             workDocumentAT.SourceID = GlobalHelper.toString(dr["util"], 30);
                             workDocumentAT.SystemEntryDate = GlobalHelper.toDateTime(dr["data"]);
 
-                            workDocumentAT.CustomerID = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["forcli"]), "00000000");
+                            workDocumentAT.CustomerID = NIFHelper.NifPaisNumero(GlobalHelper.toString(dr["forclinipc"]), "PT");
 
                             #region Work Line
 
