@@ -718,7 +718,7 @@ namespace ixreFen
                             invoiceLineAT.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / invoiceLineAT.Quantity;
                             invoiceLineAT.TaxPointDate = docData;
                             invoiceLineAT.Description = GlobalHelper.toString(dr["desig1"], 200);
-                            invoiceLineAT.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType5.CreditAmount : ItemChoiceType5.DebitAmount;
+                            invoiceLineAT.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType5.DebitAmount : ItemChoiceType5.CreditAmount;
                             invoiceLineAT.Item = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"]));
 
                             invoiceLineAT.Tax = new Tax()
@@ -1057,7 +1057,7 @@ namespace ixreFen
                             sourceDocumentsMovementOfGoodsStockMovementLine.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / sourceDocumentsMovementOfGoodsStockMovementLine.Quantity;
 
                             sourceDocumentsMovementOfGoodsStockMovementLine.Description = GlobalHelper.toString(dr["desig1"], 60);
-                            sourceDocumentsMovementOfGoodsStockMovementLine.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType7.CreditAmount : ItemChoiceType7.DebitAmount;
+                            sourceDocumentsMovementOfGoodsStockMovementLine.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType7.DebitAmount : ItemChoiceType7.CreditAmount;
                             sourceDocumentsMovementOfGoodsStockMovementLine.Item = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"]));
 
                             sourceDocumentsMovementOfGoodsStockMovementLine.Tax = new MovementTax()
@@ -1286,7 +1286,7 @@ namespace ixreFen
                             WorkLineAT.UnitPrice = (decimal)dr["liquido"] / WorkLineAT.Quantity;
                             WorkLineAT.TaxPointDate = docData;
                             WorkLineAT.Description = GlobalHelper.toString(dr["desig1"], 60);
-                            WorkLineAT.ItemElementName = (decimal)dr["liquido"] < 0 ? ItemChoiceType8.CreditAmount : ItemChoiceType8.DebitAmount;
+                            WorkLineAT.ItemElementName = (decimal)dr["liquido"] < 0 ? ItemChoiceType8.DebitAmount : ItemChoiceType8.CreditAmount;
                             WorkLineAT.Item = (decimal)dr["liquido"];
 
                             WorkLineAT.Tax = new Tax()
@@ -1368,10 +1368,10 @@ namespace ixreFen
             }
 
             sqlstr = "SELECT " +
-                        "T1.[id]" +
+                        "T1.[movimento] AS id" +
                         ", [dbo].[izUDF_DocIdFull]([doccod], [docserie], [docnum]) AS DocRefNo" +
                         ", T1.[data]" +
-                        ", T1.[user]" +
+                        ", T1.[situser] AS [user]" +
                         ", T1.[situacao]" +
                         ", T1.[sitdt]" +
                         ", T1.[sitmot]" +
@@ -1393,8 +1393,6 @@ namespace ixreFen
                 {
                     using (SqlDataReader dr = cmd.ExecuteReader())
                     {
-                        docsSAF_ = new SourceDocumentsPayments();
-
                         while (dr.Read())
                         {
                             SourceDocumentsPaymentsPayment paymentAT = new SourceDocumentsPaymentsPayment()
@@ -1430,6 +1428,8 @@ namespace ixreFen
                     }
                 }
             }
+
+            docsSAF_.Payment = paymentsAT.ToArray();
 
             return docsSAF_;
         }
@@ -1596,7 +1596,7 @@ namespace ixreFen
                     "FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 " +
                     "LEFT JOIN [documentos] T2 ON (T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + " AND T2.[documento]=T1.[documento]) " +
                     "LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe])" +
-                    _whereString + " AND T1.[tipo] IN ('S','T','E')";
+                    getWhere() + " AND T1.[tipo] IN ('S','T','E')";
 
             using (SqlConnection cn = new SqlConnection(_myEmp.ConnectionString))
             {
