@@ -53,13 +53,13 @@ namespace ixreFen
         public DateTime DataFrom
         {
             get => _DataFrom;
-            private set => _DataFrom = GlobalHelper.toDateTimeValue(value, Enumerators.DateValue.FirstDayOfDecade);
+            private set => _DataFrom = GlobalHelper.toDateTimeValue(value, Enumerators.DateValue.DataZero);
         }
 
         public DateTime DataTo
         {
             get => _DataTo;
-            private set => _DataTo = GlobalHelper.toDateTimeValue(value, Enumerators.DateValue.LastDayOfDecade);
+            private set => _DataTo = GlobalHelper.toDateTimeValue(value, Enumerators.DateValue.DataFim);
         }
 
         public int UnideID { get; private set; }
@@ -1278,7 +1278,7 @@ namespace ixreFen
             {
                 foreach (string armref in GetListArmazensRef(_myEmp.ConnectionString, GlobalHelper.ano(DataFrom)))
                 {
-                    _FicheiroAGerar = _parametros["Ficheiro"];
+                    _FicheiroAGerar = Path.Combine(Path.GetDirectoryName(_parametros["Ficheiro"]), Path.GetFileNameWithoutExtension(_parametros["Ficheiro"]) + "_" + armref + Path.GetExtension(_parametros["Ficheiro"]));
                     UnideID = getUniqueID();
                     setLog("A Iniciar *** SAFT-PT_1.04_01 (" + UnideID.ToString() + ") ***", false);
                     setLog("A gerar ficheiro " + _FicheiroAGerar, false);
@@ -1320,7 +1320,7 @@ namespace ixreFen
         {
             string sqlQuery = $"SELECT COUNT(*) FROM [{GlobalHelper.ano(DataFrom)}doccab] T1 " +
                 $"LEFT JOIN [documentos] T2 ON (T2.[ano]={GlobalHelper.plicas(GlobalHelper.ano(DataFrom))} AND T2.[documento]=T1.[documento]) " +
-                $"LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe])" + _whereString +
+                $"LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe])" + getWhere() +
                 $" AND T1.[tipo] IN ('S','T','E')";
 
             using (SqlConnection sqlCon = new SqlConnection(_myEmp.ConnectionString))
