@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using ixreFen;
+using selneRix.Models;
+using selneRix.Services.Sql;
+using symeNex.Helpers;
+using symeNex.Models;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>Company database with a customer (PT and foreign), an article and documents saved by the document services, for the SAF-T exports.</summary>
+    public static class SaftEmpresa
+    {
+        static readonly Lazy<EmpresaDatabase> empresa = new Lazy<EmpresaDatabase>(Cria);
+        public static EmpresaDatabase Empresa => empresa.Value;
+        public static AplicacaoBase App => new AplicacaoBase { Name = "Enterprise", Version = "1.0", CertificadoAT = "0000/AT", ConnectionString = Empresa.ConnectionString };
+        public static readonly DateTime Hoje = DateTime.Today;
+
+        public static string Xsd(string ficheiro)
+        {
+            for (var d = new DirectoryInfo(Path.GetDirectoryName(typeof(SaftEmpresa).Assembly.Location)); d != null; d = d.Parent)
+                if (Directory.Exists(Path.Combine(d.FullName, "shared", "spec", "saft-pt"))) return Path.Combine(d.FullName, "shared", "spec", "saft-pt", ficheiro);
+            throw new FileNotFoundException(ficheiro);
+        }
+
+        static void Sql(string cs, string sql)
+        {
+            using (var cn = new SqlConnection(cs)) { cn.Open(); new SqlCommand(sql, cn).ExecuteNonQuery(); }
+        }
+
+        static EmpresaDatabase Cria()
+        {
+            var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("SAFT"));
+            string ano = GlobalHelper.ano(Hoje, 2);
+            string pathat = Path.Combine(Path.GetTempPath(), SqlServerFixture.NovoNome("at"));
+            Sql(cs, "INSERT INTO [empresa] ([id],[nome],[nomecom],[morada],[localidade],[codpostal],[pais],[nif],[pathdados],[pathlogos],[pathimagens],[pathdocs],[pathat],[pathpdt],[modoexecucao]) " +
+                "SELECT NEWID(),'Empresa Teste Lda','Teste','Rua A 1','Lisboa','1000-001','PT','500000000',P,P,P,P,P,P,1 FROM (SELECT '" + pathat + "' AS P) T");
+            // tabelas de configuração: documentos, tipos SAF-T, taxas, moeda, tipos de artigo, meios de pagamento
+            Sql(cs, "INSERT INTO [documentos] ([ano],[documento],[desig],[abrev],[serie],[tipo],[classe],[ntc],[cc],[sto],[art],[sart],[armref],[registado]) VALUES " +
+                "('" + ano + "','FT','Fatura','FT','A','S','FT',0,1,1,1,'-','A1',0),('" + ano + "','GT','Guia de transporte','GT','A','T','GT',0,0,0,0,'','A2',0)," +
+                "('" + ano + "','OR','Orçamento','OR','A','S','OR',0,0,0,0,'','A1',0),('" + ano + "','RC','Recibo','RC','A','S','RG',1,0,0,0,'','A1',0)");
+            Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1),('OR','WD',1),('RG','PD',1)");
+            Sql(cs, "INSERT INTO [cliva] ([ano],[tipoimposto],[artigo],[forcli],[designacao],[taxa],[taxacode],[taxanome],[taxapais],[taxaimotivo]) VALUES ('" + ano + "','IVA','01','00','Normal',23,'NOR','Taxa normal','PT','')");
+            Sql(cs, "INSERT INTO [moedas] ([ano],[codigo],[moeda],[abrev],[descricao]) VALUES ('" + ano + "','EUR','EUR','EUR','Euro')");
+            Sql(cs, "INSERT INTO [artigostipo] ([ano],[tipo],[producttype],[productcategory],[desig]) VALUES ('" + ano + "',1,'P','M','Mercadorias')");
+            Sql(cs, "INSERT INTO [meiospagamento] ([codigo],[pagamento],[descricao],[tipo]) VALUES ('NU','NU','Numerário','NU')");
+
+            using (var cn = new SqlConnectionTransaction(cs))
+            {
+                new Cliente { cliente = "00000001", nome = "Cliente Nacional", contrib = "PT123456789", cliva = "00" }.Save(cn);
+                new Cliente { cliente = "00000002", nome = "Cliente Espanhol", contrib = "B12345678", cliva = "00" }.Save(cn);
+                new Artigo { artigo = "A1", desig1 = "Artigo um", tipo_id = 1, unimed = "UN", cliva = "01" }.Save(cn, Hoje);
+            }
+            Documento(cs, "FT", "00000001", 2, 10m);
+            Documento(cs, "FT", "00000002", 1, 20m);
+            Documento(cs, "GT", "00000001", 3, 10m);
+            Documento(cs, "OR", "00000001", 1, 10m);
+
+            return EmpresaService.Get<EmpresaDatabase>(cs);
+        }
+
+        static void Documento(string cs, string documento, string cliente, decimal quant, decimal preco)
+        {
+            var doc = new DocumentoCabecalho(Hoje);
+            doc.FillWithDocumento(cs, documento);
+            doc.linhas.Add(new DocumentoLinha(Hoje) { artigo = "A1", desig1 = "Artigo um", quant = quant, preco = preco, ivacl = "0100", ivatx = 23, unimed = "UN", liquido = quant * preco, ivaval = quant * preco * 0.23m });
+            doc.FillWithEntidade(cs, "C", cliente);
+            doc.totliq = quant * preco; doc.totimp = quant * preco * 0.23m; doc.total = doc.totliq + doc.totimp;
+            using (var cn = new SqlConnectionTransaction(cs))
+            {
+                doc.SaveNew(cn);
+                doc.situser = "teste";
+                doc.hashstring = Hoje.ToString("yyyy-MM-dd") + ";" + Hoje.ToString("yyyy-MM-ddTHH:mm:ss") + ";" + doc.documento + " " + doc.serie + "/" + doc.numero + ";" + doc.total.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + ";";
+                doc.hash = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(doc.hashstring));
+                doc.Save(cn);
+                doc.SaveLinhas(cn);
+                doc.Atualiza(cn);
+            }
+        }
+    }
+
+    public class SAFTTests
+    {
+        static readonly XNamespace ns103 = "urn:OECD:StandardAuditFile-Tax:PT_1.03_01";
+
+        [Fact]
+        public void SAFT_1_03_01_exporta_faturas_guias_e_orcamentos()
+        {
+            var saft = new claSAFTPT_1_03_01(SaftEmpresa.App, SaftEmpresa.Empresa, typeof(SAFTTests).Assembly) { DataFrom = SaftEmpresa.Hoje, DataTo = SaftEmpresa.Hoje };
+            saft.Criar(false);
+
+            Assert.True(XmlHelper.Validate(saft.Ficheiro, SaftEmpresa.Xsd("SAFTPT1.03_01.xsd")));
+            var xml = XDocument.Load(saft.Ficheiro);
+            Assert.Equal(2, xml.Descendants(ns103 + "Invoice").Count());
+            Assert.Equal(2, xml.Descendants(ns103 + "Invoice").Elements(ns103 + "Line").Elements(ns103 + "CreditAmount").Count());
+            Assert.Single(xml.Descendants(ns103 + "StockMovement"));
+            Assert.Single(xml.Descendants(ns103 + "WorkDocument"));
+        }
+
+        [Fact]
+        public void SAFT_1_04_01_por_armazem_escreve_um_ficheiro_por_armazem()
+        {
+            string ficheiro = Path.Combine(SaftEmpresa.Empresa.pathat.FullName, "SAFT-PT", "armazem.xml");
+            var parametros = new Dictionary<string, string> { ["DataFrom"] = SaftEmpresa.Hoje.ToString("yyyy-MM-dd"), ["DataTo"] = SaftEmpresa.Hoje.ToString("yyyy-MM-dd"), ["PorArmazem"] = "1",
+                ["ProductGroup"] = "0", ["Ficheiro"] = ficheiro, ["FicheiroLogs"] = Path.ChangeExtension(ficheiro, ".log"), ["ValidaSAFT"] = "1" };
+            new claSAFTPT_1_04_01(SaftEmpresa.App, SaftEmpresa.Empresa, parametros, typeof(SAFTTests).Assembly).Criar();
+
+            XNamespace ns = "urn:OECD:StandardAuditFile-Tax:PT_1.04_01";
+            string a1 = ficheiro.Replace(".xml", "_A1.xml"), a2 = ficheiro.Replace(".xml", "_A2.xml");
+            Assert.True(XmlHelper.Validate(a1, SaftEmpresa.Xsd("SAFTPT1.04_01.xsd")));
+            Assert.Equal(2, XDocument.Load(a1).Descendants(ns + "Invoice").Count());
+            Assert.Single(XDocument.Load(a2).Descendants(ns + "StockMovement"));
+        }
+    }
+}
