@@ -107,6 +107,7 @@ namespace ixreFen.Services
 
 					if(line <= 1 && FicheiroTextoHelper.GetFicheiroTipo(lineString) == symeNex.Enumerators.FicheiroTextoTipo.NA)
 						throw new Exception("Tipo de ficheiro texto não suportado!");
+					if (line <= 1) continue;
 
 					string[] values = lineString.Split(';');
 					if (values == null) continue;
