@@ -175,7 +175,7 @@ partial class Session
     Shared sh;
     SqliteConnection db => sh.C;
     bool tran, nocount, tranPending;
-    string tranName = "", tranSp;
+    string tranSp;
     readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
 
     void Open(string name)
@@ -186,6 +186,7 @@ partial class Session
         c.Open();
         sh = shared[name] = new Shared { C = c, Name = name };
         c.CreateCollation("CI", (a, b) => Conv.Inv.CompareInfo.Compare(a, b, System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreWidth));
+        c.CreateCollation("DT", DateCompare);
         c.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
         c.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
         c.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
@@ -210,6 +211,13 @@ partial class Session
         c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
+    }
+
+    /// <summary>Datetime columns compare as dates, so that '2024-03-01' equals '2024-03-01 00:00:00'.</summary>
+    static int DateCompare(string a, string b)
+    {
+        try { return Conv.ToDate(a).CompareTo(Conv.ToDate(b)); }
+        catch (FormatException) { return string.CompareOrdinal(a, b); }
     }
 
     static readonly Dictionary<string, Regex> likes = new();
@@ -365,7 +373,7 @@ partial class Session
                     c.Vars[d[0].T] = eq < 0 ? null : Eval(d.GetRange(eq + 1, d.Count - eq - 1), c);
                 }
                 return;
-            case "BEGIN": TranBegin(s.Count > 2 ? s[2].T : ""); return;
+            case "BEGIN": TranBegin(); return;
             case "COMMIT": TranCommit(); return;
             case "ROLLBACK": TranRollback(s.Count > 2 ? s[2].T : ""); return;
             case "SAVE": TranSave(s[2].T); return;
@@ -495,6 +503,8 @@ partial class Session
             if (rw.Out != null && i < rw.Out.Count) { bt = rw.Out[i].Item1; bc = rw.Out[i].Item2; }
             string decl = bt != null && bc != null ? ColType(cat, bt, bc) : null;
             types[i] = decl != null ? SqlT.Parse(decl) : Infer(rows, i);
+            var hint = decl == null && rw.Items != null && i < rw.Items.Count ? rw.Items[i] : null;
+            if (hint != null && (types[i].Tds is 0x26 or 0x6A || hint.Tds == 0x6F)) types[i] = hint;
         }
         var main = w;
         w = new TdsWriter();
@@ -574,6 +584,35 @@ partial class Session
         foreach (var d in dbs)
             if (ColsOf(d).TryGetValue(table, out var t) && t.TryGetValue(col, out var decl)) return decl;
         return null;
+    }
+
+    /// <summary>SQL Server types of select items that aggregate a declared column: SUM/ISNULL/... of a decimal column
+    /// stay decimal with its scale, MAX/MIN keep the column's type.</summary>
+    static readonly HashSet<string> AggItem = new(StringComparer.OrdinalIgnoreCase) { "sum", "avg", "max", "min", "ifnull", "coalesce", "case" };
+
+    List<SqlT> ItemTypes(List<Tok> t)
+    {
+        int from = t.Count, d = 0;
+        for (int j = 1; j < t.Count; j++)
+        {
+            if (t[j].IsOp("(")) d++; else if (t[j].IsOp(")")) d--;
+            else if (d == 0 && (t[j].Is("FROM") || t[j].Is("UNION") || t[j].Is("ORDER") || t[j].Is("LIMIT"))) { from = j; break; }
+        }
+        var r = new List<SqlT>();
+        foreach (var item in Lex.Split(t, t[1].Is("DISTINCT") ? 2 : 1, from))
+        {
+            SqlT hint = null;
+            if (item.Count > 1 && (item[0].IsOp("(") || item[0].K == K.Word && AggItem.Contains(item[0].T)))
+                foreach (var x in item.Where((x, k) => x.IsId && (k + 1 == item.Count || !item[k + 1].IsOp("(") && !item[k + 1].IsOp("."))))
+                {
+                    string decl = ColsOf(DbName).Values.Select(c => c.GetValueOrDefault(x.T)).FirstOrDefault(v => v != null);
+                    var st = decl == null ? null : SqlT.Parse(decl);
+                    if (st?.Tds == 0x6A) { hint = SqlT.Dec(38, st.Scale); break; }
+                    if (st != null && st.Tds is 0x26 or 0x68 or 0x6F && (item[0].Is("max") || item[0].Is("min"))) { hint = st; break; }
+                }
+            r.Add(hint);
+        }
+        return r;
     }
 
     bool StringCol(string col)
@@ -923,8 +962,9 @@ partial class Session
             else
             {
                 string aff = Regex.Replace(decl, @"\(.*", "");
-                bool str = SqlT.Parse(decl).IsString || decl.StartsWith("uniqueidentifier", StringComparison.OrdinalIgnoreCase);
-                outDefs.Add($"\"{col}\" {aff}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
+                var st = SqlT.Parse(decl);
+                bool str = st.IsString || st.Tds == 0x24;
+                outDefs.Add($"\"{col}\" {(st.Tds == 0x6F ? "TEXT COLLATE DT" : aff)}{(str ? " COLLATE CI" : "")} {Lex.Text(rest)}");
             }
             cols.Add((col, decl));
             if (tail != null) outDefs.Add(tail);
@@ -1019,6 +1059,7 @@ partial class Session
         var mem = new SqliteConnection("Data Source=:memory:");
         mem.Open();
         mem.CreateCollation("CI", (a, b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
+        mem.CreateCollation("DT", DateCompare);
         try
         {
             using (var cmd = mem.CreateCommand())
@@ -1041,7 +1082,7 @@ partial class Session
     }
 }
 
-class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; }
+class Rw { public string Sql; public List<string> Vars = new(); public List<(string, string)> Out; public List<SqlT> Items; }
 
 /// <summary>T-SQL to SQLite rewriting of one statement.</summary>
 partial class Session
@@ -1066,6 +1107,7 @@ partial class Session
         for (int i = 1; i + 1 < t.Count; i++)
             if (t[i].IsOp("+") && (Stringy(t, i - 1, true, c) || Stringy(t, i + 1, false, c))) t[i] = new Tok(K.Op, "||");
         rw.Sql = Lex.Text(t);
+        if (t.Count > 1 && t[0].Is("SELECT")) rw.Items = ItemTypes(t);
         return rw;
     }
 
@@ -1271,6 +1313,7 @@ partial class Session
                 continue;
             }
             if (x.Is("CURRENT_TIMESTAMP")) { t[i] = W("getdate ( )"); continue; }
+            if (x.Is("SYSTEM_USER")) { t[i] = W("suser_sname ( )"); continue; }
             if (x.IsOp("(") && i > 0 && t[i - 1].IsId && i + 2 < t.Count && Hints.Contains(t[i + 1].T) && (t[i + 2].IsOp(")") || t[i + 2].IsOp(",")))
             {
                 t.RemoveRange(i, Lex.Close(t, i) - i + 1); i--; continue;
@@ -1390,8 +1433,8 @@ partial class Session
         var p = parts.Select(x => x.ToLowerInvariant()).ToList();
         if (p.Count == 3) p.RemoveAt(0);
         string key = string.Join(".", p.Where(x => x != "dbo" && x != ""));
-        const string userObjects = "SELECT name, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS t FROM sqlite_master WHERE type IN ('table','view') " +
-            "AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' UNION ALL SELECT name, kind FROM __procs";
+        const string userObjects = "SELECT name COLLATE CI AS name, CASE type WHEN 'table' THEN 'U' ELSE 'V' END COLLATE CI AS t FROM sqlite_master WHERE type IN ('table','view') " +
+            "AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' UNION ALL SELECT name COLLATE CI, kind COLLATE CI FROM __procs";
         string Lit(string s) => "'" + s.Replace("'", "''") + "'";
         string sql;
         switch (key)
@@ -1402,32 +1445,32 @@ partial class Session
                 break;
             case "sys.databases": case "sysdatabases": case "sys.master_files": case "sysaltfiles":
                 sql = string.Join(" UNION ALL ", Db.Names().Select((n, i) =>
-                    $"SELECT {Lit(n)} AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} AS physical_name, " +
+                    $"SELECT {Lit(n)} COLLATE CI AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} COLLATE CI AS physical_name, " +
                     "1 AS file_id, 1 AS groupid, 'ROWS' AS type_desc, 'ONLINE' AS state_desc"));
                 break;
             case "sysfilegroups": sql = "SELECT 1 AS groupid, 'PRIMARY' AS groupname"; break;
             case "sysprocesses": case "sys.sysprocesses":
                 lock (Program.Sessions)
                     sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
-                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} AS program_name, {Lit(s.User)} AS loginame"));
+                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} COLLATE CI AS program_name, {Lit(s.User)} AS loginame"));
                 break;
             case "sys.server_principals": case "sys.syslogins": case "syslogins":
                 lock (Program.Logins)
-                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
+                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)
-                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
+                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} COLLATE CI AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
                 break;
             case "information_schema.tables":
                 sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE t WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM ({userObjects}) WHERE t IN ('U','V')";
                 break;
             case "information_schema.columns":
-                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl AS TABLE_NAME, col AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
+                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl COLLATE CI AS TABLE_NAME, col COLLATE CI AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
                     "CASE WHEN instr(type, '(') > 0 THEN substr(type, 1, instr(type, '(') - 1) ELSE type END AS DATA_TYPE, 'YES' AS IS_NULLABLE FROM __cols";
                 break;
             case "information_schema.routines":
-                sql = "SELECT name AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
+                sql = "SELECT name COLLATE CI AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
                 break;
             default: return null;
         }

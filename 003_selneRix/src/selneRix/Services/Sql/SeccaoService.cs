@@ -206,7 +206,7 @@ namespace selneRix.Services.Sql
                 cmd.Transaction = connection_.Transaction;
                 cmd.CommandText = "INSERT INTO [seccoes] ([id], [seccao], [descricao], [artigo], [seccaotipo_id], [logo], [icon], [pasta], [email], [vset]) " +
                                   "VALUES (@pid, @pseccao, @pdescricao, @partigo, @pseccaotipo_id, @plogo, @picon, @ppasta, @pemail, @pvset) " +
-                                  "SELECT @@IDENTITY";
+                                  "SELECT @pid";
                 cmd.Parameters.AddWithValue("@pid", objT.id.toDBValue());
                 cmd.Parameters.AddWithValue("@pseccao", objT.codigo.toDBValue());
                 cmd.Parameters.AddWithValue("@pdescricao", objT.descricao.toDBValue());
@@ -216,7 +216,7 @@ namespace selneRix.Services.Sql
                 cmd.Parameters.AddWithValue("@picon", objT.icon.toDBValue());
                 cmd.Parameters.AddWithValue("@ppasta", objT.pasta.toDBValue());
                 cmd.Parameters.AddWithValue("@pemail", objT.email.toDBValue());
-                cmd.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
+                cmd.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
 
                 objT.id = cmd.ExecuteScalar().toInt();
                 objT.IsNew = false;
@@ -245,7 +245,7 @@ namespace selneRix.Services.Sql
                 cmd.Parameters.AddWithValue("@picon", objT.icon.toDBValue());
                 cmd.Parameters.AddWithValue("@ppasta", objT.pasta.toDBValue());
                 cmd.Parameters.AddWithValue("@pemail", objT.email.toDBValue());
-                cmd.Parameters.AddWithValue("@pvset", objT.vset.toDBValue());
+                cmd.Parameters.AddWithValue("@pvset", VisualSettingsHelper.ToXmlString(objT.vset).toDBValue());
                 
                 cmd.ExecuteNonQuery();
                 objT.IsEditMode = true;
