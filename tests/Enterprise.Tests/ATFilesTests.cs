@@ -21,7 +21,9 @@ namespace Enterprise.Tests
             Directory.CreateDirectory(pasta);
             File.WriteAllText(csv, ATFilesService.DatatableToCsvString_AT(dt));
 
-            ATFilesService.CsvToXmlFile_AT(csv, xml);
+            ATFilesService.CsvToXmlFile_AT(csv, xml, ATFilesService.GetCabecalho(new DateTime(2024, 12, 31), "500000000"));
+
+            Assert.True(symeNex.Helpers.XmlHelper.Validate(xml, SaftEmpresa.Xsd("Stock_1_2.xsd")));
 
             var stocks = XDocument.Load(xml).Descendants().Where(e => e.Name.LocalName == "Stock").ToList();
             Assert.Equal(new[] { "A1", "A2" }, stocks.Select(s => s.Elements().First(e => e.Name.LocalName == "ProductCode").Value));

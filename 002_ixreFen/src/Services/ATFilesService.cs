@@ -83,7 +83,8 @@ namespace ixreFen.Services
 		/// </summary>
 		/// <param name="csvFile_"></param>
 		/// <param name="xmlFileTo_"></param>
-		public static void CsvToXmlFile_AT(string csvFile_, string xmlFileTo_)
+		/// <param name="stockHeader_">cabeçalho (obrigatório no ficheiro), ver GetCabecalho</param>
+		public static void CsvToXmlFile_AT(string csvFile_, string xmlFileTo_, StockHeader stockHeader_)
         {
 
 			if ( string.IsNullOrWhiteSpace(xmlFileTo_)) throw new Exception("O nome do ficheiro de destino é inválido.");
@@ -125,7 +126,7 @@ namespace ixreFen.Services
 					ListaStocks.Add(stock);
 				}
 				
-				StockFile stockFile = new StockFile();
+				StockFile stockFile = new StockFile() { StockHeader = stockHeader_ };
 				if (ListaStocks != null)
                 {
 					stockFile.Stock = ListaStocks.ToArray();
