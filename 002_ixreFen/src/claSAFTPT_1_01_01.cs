@@ -14,8 +14,8 @@ namespace ixreFen
 {
     public class claSAFTPT_1_01_01
     {
-        private static int hasErrors = 0;
-        private static List<string> msgErrors = new List<string>();
+        private int hasErrors = 0;
+        private List<string> msgErrors = new List<string>();
 
         //
         // Variáveis da Instancia
@@ -266,7 +266,7 @@ namespace ixreFen
                     CTM.AccountID = "Desconhecido";
                     //
                     CTM.CustomerTaxID = reader["contrib"].toString().whenEmpty("999999990");
-                    if (!CTM.CustomerTaxID.NifIsValido())
+                    if (!NIFHelper.NifPaisNumero(CTM.CustomerTaxID, reader["pais"].toString().whenEmpty("PT")).NifIsValido())
                     {
                         setLog("O NIF " + CTM.CustomerTaxID + " do cliente: " + CTM.CustomerID + " é inválido.", true);
                     }
@@ -385,7 +385,7 @@ namespace ixreFen
                     PDT.ProductCode = reader["artigo"].toString();
                     PDT.ProductGroup = reader["familia"].toString().whenEmpty("Geral");
                     PDT.ProductDescription = reader["desig1"].toString(60).whenEmpty("Artigo diverso");
-                    PDT.ProductNumberCode = reader["barras"].toString();
+                    PDT.ProductNumberCode = reader["barras"].toString().whenEmpty(PDT.ProductCode);
                     //
                     myMF.Add(PDT);
                 }

@@ -56,6 +56,7 @@ namespace Enterprise.Tests
                 new Cliente { cliente = "00000002", nome = "Cliente Espanhol", contrib = "B12345678", cliva = "00" }.Save(cn);
                 new Artigo { artigo = "A1", desig1 = "Artigo um", tipo_id = 1, unimed = "UN", cliva = "01" }.Save(cn, Hoje);
             }
+            Sql(cs, "UPDATE [clientes] SET [pais]='ES' WHERE [cliente]='00000002'"); // o serviço de clientes não escreve o país
             Documento(cs, "FT", "00000001", 2, 10m);
             Documento(cs, "FT", "00000002", 1, 20m);
             Documento(cs, "GT", "00000001", 3, 10m);
@@ -89,6 +90,32 @@ namespace Enterprise.Tests
         static readonly XNamespace ns103 = "urn:OECD:StandardAuditFile-Tax:PT_1.03_01";
 
         [Fact]
+        public void SAFT_1_01_01_exporta_faturas()
+        {
+            var saft = new claSAFTPT_1_01_01(SaftEmpresa.App, SaftEmpresa.Empresa) { DataFrom = SaftEmpresa.Hoje, DataTo = SaftEmpresa.Hoje };
+            saft.Criar();
+
+            Assert.True(XmlHelper.Validate(saft.Ficheiro, SaftEmpresa.Xsd("SAFTPT1.01_01.xsd")));
+            XNamespace ns = "urn:OECD:StandardAuditFile-Tax:PT_1.01_01";
+            Assert.Equal(2, XDocument.Load(saft.Ficheiro).Descendants(ns + "Invoice").Count());
+            Assert.Equal(0, saft.HasErrors);
+        }
+
+        [Fact]
+        public void SAFT_1_02_01_exporta_faturas_guias_e_orcamentos()
+        {
+            var saft = new claSAFTPT_1_02_01(SaftEmpresa.App, SaftEmpresa.Empresa, typeof(SAFTTests).Assembly) { DataFrom = SaftEmpresa.Hoje, DataTo = SaftEmpresa.Hoje };
+            saft.Criar(false);
+
+            Assert.True(XmlHelper.Validate(saft.Ficheiro, SaftEmpresa.Xsd("SAFTPT1.02_01.xsd")));
+            XNamespace ns = "urn:OECD:StandardAuditFile-Tax:PT_1.02_01";
+            var xml = XDocument.Load(saft.Ficheiro);
+            Assert.Equal(2, xml.Descendants(ns + "Invoice").Count());
+            Assert.Single(xml.Descendants(ns + "StockMovement"));
+            Assert.Single(xml.Descendants(ns + "WorkDocument"));
+        }
+
+        [Fact]
         public void SAFT_1_03_01_exporta_faturas_guias_e_orcamentos()
         {
             var saft = new claSAFTPT_1_03_01(SaftEmpresa.App, SaftEmpresa.Empresa, typeof(SAFTTests).Assembly) { DataFrom = SaftEmpresa.Hoje, DataTo = SaftEmpresa.Hoje };
@@ -100,6 +127,8 @@ namespace Enterprise.Tests
             Assert.Equal(2, xml.Descendants(ns103 + "Invoice").Elements(ns103 + "Line").Elements(ns103 + "CreditAmount").Count());
             Assert.Single(xml.Descendants(ns103 + "StockMovement"));
             Assert.Single(xml.Descendants(ns103 + "WorkDocument"));
+            Assert.Equal("ES", xml.Descendants(ns103 + "Customer").Single(c => (string)c.Element(ns103 + "CustomerTaxID") == "B12345678").Element(ns103 + "BillingAddress").Element(ns103 + "Country").Value);
+            Assert.Equal(0, saft.HasErrors);
         }
 
         [Fact]

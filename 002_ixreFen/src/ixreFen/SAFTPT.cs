@@ -28,8 +28,8 @@ namespace ixreFen
 
         public const string VersaoSaft = "1.03_01";
 
-        private static Int32 _HasErrors = 0;
-        private static List<String> _MsgErrors = new List<String>();
+        private Int32 _HasErrors = 0;
+        private List<String> _MsgErrors = new List<String>();
 
         private DateTime _DataFrom = GlobalHelper.toDateTimeValue(DateTime.Now, DateValue.FirstDayOfPreviousMonth);
         public DateTime DataFrom
@@ -167,14 +167,14 @@ namespace ixreFen
 
         Customer[] Customers()
         {
-            string sqlstr = "SELECT T0.[forclinipc], MAX(T0.[autofatura]) AS AutoFatura, MAX(T0.[forcli]) as ForCli, MAX(T0.[forclinome]) as ForCliNome, MAX(T0.[forclimor1]) as ForCliMor1, MAX(T0.[forclimor2]) as ForCliMor2, MAX(T0.[forclipost]) as ForCliPost, MAX(T0.[forcliloc]) as ForCliLoc, MAX(Origem) " +
+            string sqlstr = "SELECT T0.[forclinipc], MAX(T0.[autofatura]) AS AutoFatura, MAX(T0.[forcli]) as ForCli, MAX(T0.[forclinome]) as ForCliNome, MAX(T0.[forclimor1]) as ForCliMor1, MAX(T0.[forclimor2]) as ForCliMor2, MAX(T0.[forclipost]) as ForCliPost, MAX(T0.[forcliloc]) as ForCliLoc, MAX(Origem), MAX(T5.[pais]) AS Pais " +
                             "FROM (" +
                              "SELECT T1.[autofatura], REPLACE(T1.[forclinipc], ' ', '') AS forclinipc, T1.[forcli] AS ForCli, T1.[forclinome] AS ForCliNome, T1.[forclimor1] AS ForCliMor1, T1.[forclimor2] AS ForCliMor2, T1.[forclipost] AS ForCliPost, T1.[forcliloc] AS ForCliLoc, 'FT' AS Origem " +
                              "FROM [" + GlobalHelper.ano(_DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T2.[ano] = " + GlobalHelper.plicas(GlobalHelper.ano(_DataFrom, 2)) + "AND T2.[documento] = T1.[documento]) LEFT JOIN [docsaft] T3 ON (T3.[invoicetype] = T2.[classe])" + _whereString + " AND T1.[tipo] IN('S', 'T') " +
                              "UNION " +
                              "SELECT 0 AS AutoFatura, REPLACE(T4.[contrib], ' ', '') AS ForCliNipc, T1.[entidade] AS ForCli, T4.[nome] AS ForCliNome, T4.[morada1] AS ForCliMor1, T4.[morada2] AS ForCliMor2, T4.[postal] AS ForCliPost, T4.[localidade] AS ForCliLoc, 'CC' AS Origem " +
                              "FROM [" + GlobalHelper.ano(_DataFrom, 2) + "ccmov] T1 LEFT JOIN[documentos] T2 ON (T2.[ano] = " + GlobalHelper.plicas(GlobalHelper.ano(_DataFrom, 2)) + " AND T2.[documento] = T1.doccod) LEFT JOIN[docsaft] T3 ON (T3.[invoicetype] = T2.[classe]) " +
-                             "LEFT JOIN [v_clientes] T4 ON (T4.[cliente] = T1.[entidade])" + _whereString + " AND T1.[origem] = 'C' AND T1.[movtipo] = 'M' AND T1.[tipo] = 2 AND LEFT(T1.[radical], 1) = 'C') T0 " +
+                             "LEFT JOIN [v_clientes] T4 ON (T4.[cliente] = T1.[entidade])" + _whereString + " AND T1.[origem] = 'C' AND T1.[movtipo] = 'M' AND T1.[tipo] = 2 AND LEFT(T1.[radical], 1) = 'C') T0 LEFT JOIN [clientes] T5 ON (T5.[cliente] = T0.[ForCli]) " +
                             "GROUP BY T0.[forclinipc] " +
                             "ORDER BY T0.[forclinipc]";
 
@@ -200,8 +200,9 @@ namespace ixreFen
                         while (dr.Read())
                         {
                             string nipc = NIFHelper.NifPaisNumero(GlobalHelper.toString(dr["forclinipc"]), "PT");
+                            string pais = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["pais"]), NIFHelper.NifPais(nipc, "PT"));
 
-                            if (!NIFHelper.NifIsValido(nipc))
+                            if (!NIFHelper.NifIsValido(pais + NIFHelper.NifNumero(nipc)))
                             {
                                 setLog("O NIF " + nipc + " do cliente: " + GlobalHelper.substring(nipc, 2, 8) + " é inválido.", true);
                             }
@@ -240,7 +241,7 @@ namespace ixreFen
                                 custosmerAT.BillingAddress.AddressDetail = GlobalHelper.left(GlobalHelper.whenEmpty(morada, "Desconhecido"), 100, 0);
                                 custosmerAT.BillingAddress.City = GlobalHelper.left(GlobalHelper.toString(dr["ForCliLoc"], "Desconhecido"), 50, 0);
                                 custosmerAT.BillingAddress.PostalCode = GlobalHelper.left(GlobalHelper.toString(dr["ForCliPost"], "Desconhecido"), 20, 0);
-                                custosmerAT.BillingAddress.Country = GlobalHelper.whenEmpty(NIFHelper.NifPais(nipc, "PT"), "Desconhecido");
+                                custosmerAT.BillingAddress.Country = pais;
 
                                 custosmerAT.SelfBillingIndicator = GlobalHelper.toString(dr["autofatura"]);
                             }

@@ -141,7 +141,7 @@ namespace ixreFen
 
         private Customer[] Customers()
         {
-            string sqlQuery = "SELECT T0.[forclinipc], MAX(T0.[autofatura]) AS AutoFatura, MAX(T0.[forcli]) as ForCli, MAX(T0.[forclinome]) as ForCliNome, MAX(T0.[forclimor1]) as ForCliMor1, MAX(T0.[forclimor2]) as ForCliMor2, MAX(T0.[forclipost]) as ForCliPost, MAX(T0.[forcliloc]) as ForCliLoc, MAX(Origem) " +
+            string sqlQuery = "SELECT T0.[forclinipc], MAX(T0.[autofatura]) AS AutoFatura, MAX(T0.[forcli]) as ForCli, MAX(T0.[forclinome]) as ForCliNome, MAX(T0.[forclimor1]) as ForCliMor1, MAX(T0.[forclimor2]) as ForCliMor2, MAX(T0.[forclipost]) as ForCliPost, MAX(T0.[forcliloc]) as ForCliLoc, MAX(Origem), MAX(T5.[pais]) AS Pais " +
                 "FROM (" +
                     "SELECT T1.[autofatura], REPLACE(T1.[forclinipc], ' ', '') AS forclinipc, T1.[forcli] AS ForCli, T1.[forclinome] AS ForCliNome, T1.[forclimor1] AS ForCliMor1, T1.[forclimor2] AS ForCliMor2, T1.[forclipost] AS ForCliPost, T1.[forcliloc] AS ForCliLoc, 'FT' AS Origem " +
                     "FROM [" + GlobalHelper.ano(DataFrom) + "doccab] T1 " +
@@ -153,7 +153,7 @@ namespace ixreFen
                         "LEFT JOIN[documentos] T2 ON (T2.[ano] = " + GlobalHelper.plicas(GlobalHelper.ano(DataFrom)) + " AND T2.[documento] = T1.doccod) " +
                         "LEFT JOIN[docsaft] T3 ON (T3.[invoicetype] = T2.[classe]) " +
                         "LEFT JOIN [v_clientes] T4 ON (T4.[cliente] = T1.[entidade])" + _whereString + " AND T1.[origem] = 'CC' AND T1.[movtipo] = 'M' AND T1.[tipo] = 2 AND LEFT(T1.[radical], 1) = 'C' " +
-                    ") T0 " +
+                    ") T0 LEFT JOIN [clientes] T5 ON (T5.[cliente] = T0.[ForCli]) " +
                 "GROUP BY T0.[forclinipc] " +
                 "ORDER BY T0.[forclinipc]";
             List<Customer> resultado = new List<Customer>();
@@ -176,7 +176,8 @@ namespace ixreFen
                             while (sqlReader.Read())
                             {
                                 string NIF = NIFHelper.NifPaisNumero(GlobalHelper.toString(sqlReader["forclinipc"]), "PT");
-                                if (!NIFHelper.NifIsValido(NIF))
+                                string Pais = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["Pais"]), NIFHelper.NifPais(NIF, "PT"));
+                                if (!NIFHelper.NifIsValido(Pais + NIFHelper.NifNumero(NIF)))
                                 {
                                     setLog("O NIF " + NIF + " do cliente: " + GlobalHelper.substring(NIF, 2, 8) + " é inválido.", true);
                                 }
@@ -209,7 +210,7 @@ namespace ixreFen
                                         AddressDetail = GlobalHelper.left(GlobalHelper.whenEmpty(rua, "Desconhecido"), 210),
                                         City = GlobalHelper.left(GlobalHelper.toString(sqlReader["ForCliLoc"], "Desconhecido"), 50),
                                         PostalCode = GlobalHelper.left(GlobalHelper.toString(sqlReader["ForCliPost"], "Desconhecido"), 20),
-                                        Country = GlobalHelper.whenEmpty(NIFHelper.NifPais(NIF, "PT"), "Desconhecido")
+                                        Country = Pais
                                     };
                                     customer.SelfBillingIndicator = GlobalHelper.toString(sqlReader["autofatura"]);
                                 }

@@ -16,8 +16,8 @@ namespace ixreFen
     public class claSAFTPT_1_02_01
     {
         // Variaveis Globais
-        private static int _HasErrors = 0;
-        private static List<string> msgErrors = new List<string>();
+        private int _HasErrors = 0;
+        private List<string> msgErrors = new List<string>();
 
         private AplicacaoBase _myApp;
         private EmpresaDatabase _myEmp;
@@ -150,10 +150,10 @@ namespace ixreFen
                         ",MAX(T1.[forclimor1]) as ForCliMor1" +
                         ",MAX(T1.[forclimor2]) as ForCliMor2" +
                         ",MAX(T1.[forclipost]) as ForCliPost" +
-                        ",MAX(T1.[forcliloc]) as ForCliLoc" +
+                        ",MAX(T1.[forcliloc]) as ForCliLoc,MAX(T4.[pais]) as Pais" +
                         " FROM [" + GlobalHelper.ano(DataFrom, Enumerators.Year.YY) + "doccab] T1" +
                         " LEFT JOIN [documentos] T2 ON (T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, Enumerators.Year.YY)) + "AND T2.[documento]=T1.[documento])" +
-                        " LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe])" +
+                        " LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe]) LEFT JOIN [clientes] T4 ON (T4.[cliente]=T1.[forcli])" +
                         whereString +
                         " AND T1.[tipo] IN ('S','T') AND T3.[invoicetype]<>'I'" +
                         " GROUP BY REPLACE(T1.[forclinipc],' ',''),T1.[autofatura]" +
@@ -170,7 +170,8 @@ namespace ixreFen
                             while (reader.Read())
                             {
                                 string _nif = NIFHelper.NifPaisNumero(GlobalHelper.toString(reader["forclinipc"]), "PT");
-                                if (!NIFHelper.NifIsValido(_nif))
+                                string _pais = GlobalHelper.whenEmpty(GlobalHelper.toString(reader["pais"]), NIFHelper.NifPais(_nif, "PT"));
+                                if (!NIFHelper.NifIsValido(_pais + NIFHelper.NifNumero(_nif)))
                                 {
                                     setLog("O NIF " + _nif + " do cliente: " + GlobalHelper.substring(_nif, 2, 8) + " é inválido.", true);
                                 }
@@ -203,7 +204,7 @@ namespace ixreFen
                                     c.BillingAddress.AddressDetail = GlobalHelper.left(GlobalHelper.whenEmpty(_address, "Desconhecido"), 100);
                                     c.BillingAddress.City = GlobalHelper.left(GlobalHelper.toString(reader["ForCliLoc"], "Desconhecido"), 50);
                                     c.BillingAddress.PostalCode = GlobalHelper.left(GlobalHelper.toString(reader["ForCliPost"], "Desconhecido"), 20);
-                                    c.BillingAddress.Country = GlobalHelper.left(_nif, 2);
+                                    c.BillingAddress.Country = _pais;
                                     c.SelfBillingIndicator = GlobalHelper.toString(reader["autofatura"]);
                                 }
                                 cs.Add(c);
@@ -966,7 +967,7 @@ namespace ixreFen
                                 wd.DocumentStatus.WorkStatus = GlobalHelper.toEnum<SAFTPT_1_02_01.WorkStatus>(reader["docsituacao"], SAFTPT_1_02_01.WorkStatus.N);
                                 wd.DocumentStatus.WorkStatusDate = GlobalHelper.toDateTime(reader["data"]);
                                 wd.DocumentStatus.Reason = GlobalHelper.toString(reader["anulmot"],50);
-                                wd.DocumentStatus.SourceID = GlobalHelper.toString(reader["anuluser"], 30);
+                                wd.DocumentStatus.SourceID = GlobalHelper.whenEmpty(GlobalHelper.toString(reader["anuluser"], 30), GlobalHelper.toString(reader["util"], 30));
                                 wd.Hash = GlobalHelper.whenEmpty(GlobalHelper.toString(reader["hash"]), "0");
                                 wd.HashControl = GlobalHelper.whenEmpty(GlobalHelper.toString(reader["hashcontrol"]), "0");
                                 wd.Period = ((DateTime)reader["data"]).Month.ToString();
