@@ -431,7 +431,7 @@ namespace ixreFen
                             TTE.TaxExpirationDate = (DateTime)reader["vigenciadt"];
                         }
                         //
-                        TTE.ItemElementName = ItemChoiceType.TaxAmount;
+                        TTE.ItemElementName = (TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA ? ItemChoiceType.TaxPercentage : ItemChoiceType.TaxAmount;
                         if ((TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA)
                         {
                             TTE.Item = (decimal)reader["taxa"];
@@ -569,6 +569,7 @@ namespace ixreFen
                         //
                         if (_myApp.Name.ToLower() == "maxpos xps")
                         {
+                            reader.Close();
                             Instruccao = "INSERT INTO [" + DataFrom.ano() + "doclin] ([docid], [linha], [artigo], [desig1], [quant], [cliva], [ivatx]) VALUES (" +
                                             docId.toString() + ",1,'1','Pao',1,'0100',6)";
                             cmd.CommandText = Instruccao;
@@ -583,7 +584,7 @@ namespace ixreFen
                     SourceDocumentsSalesInvoicesInvoiceLine SDSIIL = null;
                     while (reader.Read())
                     {
-                        if (reader["artigo"].toString().left(1) != "*" && "C".IndexOf(reader["linhatipo"].toString()) <= 0)
+                        if (reader["artigo"].toString().left(1) != "*" && reader["linhatipo"].toString() != "C")
                         {
                             //
                             SDSIIL = new SourceDocumentsSalesInvoicesInvoiceLine();

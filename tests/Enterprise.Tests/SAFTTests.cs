@@ -70,6 +70,7 @@ namespace Enterprise.Tests
             var doc = new DocumentoCabecalho(Hoje);
             doc.FillWithDocumento(cs, documento);
             doc.linhas.Add(new DocumentoLinha(Hoje) { artigo = "A1", desig1 = "Artigo um", quant = quant, preco = preco, ivacl = "0100", ivatx = 23, unimed = "UN", liquido = quant * preco, ivaval = quant * preco * 0.23m });
+            if (documento == "FT") doc.linhas.Add(new DocumentoLinha(Hoje) { linhatipo = "C", desig1 = "Linha de comentário", ivacl = "0100" });
             doc.FillWithEntidade(cs, "C", cliente);
             doc.totliq = quant * preco; doc.totimp = quant * preco * 0.23m; doc.total = doc.totliq + doc.totimp;
             using (var cn = new SqlConnectionTransaction(cs))
@@ -127,6 +128,7 @@ namespace Enterprise.Tests
             Assert.Equal(2, xml.Descendants(ns103 + "Invoice").Elements(ns103 + "Line").Elements(ns103 + "CreditAmount").Count());
             Assert.Single(xml.Descendants(ns103 + "StockMovement"));
             Assert.Single(xml.Descendants(ns103 + "WorkDocument"));
+            Assert.Equal(23m, (decimal)xml.Descendants(ns103 + "TaxTableEntry").Single().Element(ns103 + "TaxPercentage"));
             Assert.Equal("ES", xml.Descendants(ns103 + "Customer").Single(c => (string)c.Element(ns103 + "CustomerTaxID") == "B12345678").Element(ns103 + "BillingAddress").Element(ns103 + "Country").Value);
             Assert.Equal(0, saft.HasErrors);
         }

@@ -425,6 +425,11 @@ namespace ixreFen
                                 taxTableEntryAT.ItemElementName = ItemChoiceType2.TaxAmount;
                                 taxTableEntryAT.Item = (decimal)dr["taxavalor"];
                             }
+                            else
+                            {
+                                taxTableEntryAT.ItemElementName = ItemChoiceType2.TaxPercentage;
+                                taxTableEntryAT.Item = (decimal)dr["taxa"];
+                            }
 
                             taxTableAT.Add(taxTableEntryAT);
                         }
@@ -704,7 +709,7 @@ namespace ixreFen
                     {
                         while (dr.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || "C".IndexOf(GlobalHelper.toString(dr["linhatipo"])) > 0)
+                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || GlobalHelper.toString(dr["linhatipo"]) == "C")
                             {
                                 continue;
                             }
@@ -1041,7 +1046,7 @@ namespace ixreFen
 
                         while (dr.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || "C".IndexOf(GlobalHelper.toString(dr["linhatipo"])) > 0)
+                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || GlobalHelper.toString(dr["linhatipo"]) == "C")
                             {
                                 continue;
                             }
@@ -1272,7 +1277,7 @@ namespace ixreFen
 
                         while (dr.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || "C".IndexOf(GlobalHelper.toString(dr["linhatipo"])) > 0)
+                            if (GlobalHelper.left(GlobalHelper.toString(dr["artigo"]), 1, 0) == "*" || GlobalHelper.toString(dr["linhatipo"]) == "C")
                             {
                                 continue;
                             }

@@ -396,6 +396,11 @@ namespace ixreFen
                                 taxtableentry.ItemElementName = ItemChoiceType2.TaxAmount;
                                 taxtableentry.Item = (decimal)sqlReader["taxavalor"];
                             }
+                            else
+                            {
+                                taxtableentry.ItemElementName = ItemChoiceType2.TaxPercentage;
+                                taxtableentry.Item = (decimal)sqlReader["taxa"];
+                            }
                             resultado.Add(taxtableentry);
                         }
                     }
@@ -591,7 +596,7 @@ namespace ixreFen
                     {
                         while (sqlReader.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" && "C".IndexOf(GlobalHelper.toString(sqlReader["linhatipo"])) <= 0) continue;
+                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" || GlobalHelper.toString(sqlReader["linhatipo"]) == "C") continue;
                             SourceDocumentsSalesInvoicesInvoiceLine SDSICIL = new SourceDocumentsSalesInvoicesInvoiceLine();
                             SDSICIL.LineNumber = GlobalHelper.toString(sqlReader["linha"]);
                             SDSICIL.ProductCode = GlobalHelper.toString(sqlReader["artigo"], 60);
@@ -878,7 +883,7 @@ namespace ixreFen
                         }
                         while (sqlReader.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" || "C".IndexOf(GlobalHelper.toString(sqlReader["linhatipo"])) > 0) continue;
+                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" || GlobalHelper.toString(sqlReader["linhatipo"]) == "C") continue;
                             SourceDocumentsMovementOfGoodsStockMovementLine SDMOGSMLine = new SourceDocumentsMovementOfGoodsStockMovementLine();
                             SDMOGSMLine.LineNumber = GlobalHelper.toString(sqlReader["linha"]);
                             SDMOGSMLine.ProductCode = GlobalHelper.toString(sqlReader["artigo"], 60);
@@ -1053,7 +1058,7 @@ namespace ixreFen
                         }
                         while (sqlReader.Read())
                         {
-                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" || "C".IndexOf(GlobalHelper.toString(sqlReader["linhatipo"])) > 0) continue;
+                            if (GlobalHelper.left(GlobalHelper.toString(sqlReader["artigo"]), 1) == "*" || GlobalHelper.toString(sqlReader["linhatipo"]) == "C") continue;
                             SourceDocumentsWorkingDocumentsWorkDocumentLine SDWDWDL = new SourceDocumentsWorkingDocumentsWorkDocumentLine();
                             SDWDWDL.LineNumber = GlobalHelper.toString(sqlReader["linha"]);
                             SDWDWDL.ProductCode = GlobalHelper.toString(sqlReader["artigo"], 60);

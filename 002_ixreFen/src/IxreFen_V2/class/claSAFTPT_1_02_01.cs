@@ -373,7 +373,7 @@ namespace ixreFen
                                 {
                                     tte.TaxExpirationDate = GlobalHelper.toDateTime(reader["vigenciadt"]);
                                 }
-                                tte.ItemElementName = SAFTPT_1_02_01.ItemChoiceType1.TaxAmount;
+                                tte.ItemElementName = tte.TaxType == SAFTPT_1_02_01.TaxType.IVA ? SAFTPT_1_02_01.ItemChoiceType1.TaxPercentage : SAFTPT_1_02_01.ItemChoiceType1.TaxAmount;
                                 if (GlobalHelper.toEnum<SAFTPT_1_02_01.TaxType>(reader["tipoimposto"], SAFTPT_1_02_01.TaxType.IVA) == SAFTPT_1_02_01.TaxType.IVA)
                                 {
                                     tte.Item = (decimal)reader["taxa"];
@@ -651,7 +651,7 @@ namespace ixreFen
                                 SAFTPT_1_02_01.SourceDocumentsSalesInvoicesInvoiceLine sidl = null;
                                 while (sidlr.Read())
                                 {
-                                    if (GlobalHelper.left(GlobalHelper.toString(sidlr["artigo"]), 1) != "*" && "C".IndexOf(GlobalHelper.toString(sidlr["linhatipo"])) <= 0)
+                                    if (GlobalHelper.left(GlobalHelper.toString(sidlr["artigo"]), 1) != "*" && GlobalHelper.toString(sidlr["linhatipo"]) != "C")
                                     {
                                         sidl = new SAFTPT_1_02_01.SourceDocumentsSalesInvoicesInvoiceLine();
                                         sidl.LineNumber = GlobalHelper.toString(sidlr["linha"]);
@@ -898,7 +898,7 @@ namespace ixreFen
                             SAFTPT_1_02_01.SourceDocumentsMovementOfGoodsStockMovementLine sidl = null;
                             while (reader.Read())
                             {
-                                if (GlobalHelper.left(GlobalHelper.toString(reader["artigo"]), 1) != "*" && "C".IndexOf(GlobalHelper.toString(reader["linhatipo"])) <= 0)
+                                if (GlobalHelper.left(GlobalHelper.toString(reader["artigo"]), 1) != "*" && GlobalHelper.toString(reader["linhatipo"]) != "C")
                                 {
                                     sidl = new SAFTPT_1_02_01.SourceDocumentsMovementOfGoodsStockMovementLine();
                                     sidl.LineNumber = GlobalHelper.toString(reader["linha"]);
@@ -1035,7 +1035,7 @@ namespace ixreFen
                             SAFTPT_1_02_01.SourceDocumentsWorkingDocumentsWorkDocumentLine wd = null;                            
                             while (reader.Read())
                             {
-                                if (GlobalHelper.left(GlobalHelper.toString(reader["artigo"]), 1) != "*" && "C".IndexOf(GlobalHelper.toString(reader["linhatipo"])) <= 0)
+                                if (GlobalHelper.left(GlobalHelper.toString(reader["artigo"]), 1) != "*" && GlobalHelper.toString(reader["linhatipo"]) != "C")
                                 {
                                     wd = new SAFTPT_1_02_01.SourceDocumentsWorkingDocumentsWorkDocumentLine();
                                     wd.LineNumber = GlobalHelper.toString(reader["linha"]);
