@@ -14,9 +14,9 @@ namespace Enterprise.Tests
         public void Stock_de_datatable_passa_a_csv_e_a_ficheiro_xml_sem_a_linha_de_cabecalho()
         {
             var dt = new DataTable();
-            foreach (var c in new[] { "ProductCategory", "Artigo", "Desig1", "Barras", "EtQt", "Unimed" }) dt.Columns.Add(c);
-            dt.Rows.Add("M", "A1", "Artigo um", "5601234567894", "12", "UN");
-            dt.Rows.Add("P", "A2", "Artigo dois", "", "3", "KG");
+            foreach (var c in new[] { "ProductCategory", "Artigo", "Desig1", "Barras", "EtQt", "Unimed" }) dt.Columns.Add(c, c == "EtQt" ? typeof(decimal) : typeof(string));
+            dt.Rows.Add("M", "A1", "Artigo um", "5601234567894", 12.5m, "UN");
+            dt.Rows.Add("P", "A2", "Artigo dois", "", 3m, "KG");
             string pasta = Path.Combine(Path.GetTempPath(), SqlServerFixture.NovoNome("ivt")), csv = Path.Combine(pasta, "stock.csv"), xml = Path.Combine(pasta, "stock.xml");
             Directory.CreateDirectory(pasta);
             File.WriteAllText(csv, ATFilesService.DatatableToCsvString_AT(dt));

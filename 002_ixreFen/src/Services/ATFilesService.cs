@@ -115,7 +115,7 @@ namespace ixreFen.Services
 
 					Stock stock = new Stock()
 					{
-						ClosingStockQuantity = GlobalHelper.toString(values[4], new CultureInfo("en-US")),
+						ClosingStockQuantity = GlobalHelper.toString(GlobalHelper.toDecimal(values[4]), new CultureInfo("en-US")),
 						ProductCategory = GlobalHelper.toEnum(values[0], ProductCategory.M),
 						ProductCode = GlobalHelper.toString(values[1]),
 						ProductDescription = GlobalHelper.toString(values[2]),
