@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using daldeVik;
 using ixreFen;
 using selneRix.Helpers;
@@ -54,7 +56,7 @@ namespace Exemplo
                 ConnectionString = cs, DataTrabalho = hoje, nif = "599999993", nome = "Empresa Exemplo Lda", rua = "Rua A", porta = "1", localidade = "Lisboa",
                 codpostal = "1000-100", pais = "PT", atusername = "599999993/0037", atpassword = "testes1234", pathat = new DirectoryInfo(pasta), modoexecucao = ModoExecucao.Desenvolvimento
             };
-            var app = new AplicacaoBase { Name = "Exemplo", Version = "1.0", ConnectionString = cs };
+            var app = new AplicacaoBase { Name = "Exemplo", Version = "1.0", CertificadoAT = "0000/AT", ConnectionString = cs };
 
             // 003 selneRix: um cliente e um artigo pelos serviços
             Passo("Cliente", () =>
@@ -82,9 +84,10 @@ namespace Exemplo
             {
                 using (var cn = new SqlConnection(cs))
                 {
-                    cn.Open(); // tabelas de referência sem serviço no projeto: tipo SAF-T do documento e a classe de IVA 01/01
+                    cn.Open(); // tabelas de referência sem serviço no projeto: tipo SAF-T do documento, classe de IVA 01/01 e a moeda
                     new SqlCommand("INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1)", cn).ExecuteNonQuery();
-                    new SqlCommand("INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + ano + "','01','01','IVA','PT','','NOR','')", cn).ExecuteNonQuery();
+                    new SqlCommand("INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[designacao],[taxanome],[taxa],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + ano + "','01','01','IVA','Normal','Taxa normal',23,'PT','','NOR','')", cn).ExecuteNonQuery();
+                    new SqlCommand("INSERT INTO [moedas] ([ano],[codigo],[moeda],[abrev],[descricao]) VALUES ('" + ano + "','EUR','EUR','EUR','Euro')", cn).ExecuteNonQuery();
                 }
                 var doc = new DocumentoCabecalho(hoje) { documento = "FT", numero = 1, serie = "A", tipo = "S", situacao = "N", situser = "exemplo" };
                 using (var tr = new SqlConnectionTransaction(cs))
@@ -112,7 +115,8 @@ namespace Exemplo
                 };
                 var saft = new claSAFTPT_1_04_01(app, empresa, parametros, typeof(Program).Assembly);
                 saft.Criar();
-                return parametros["Ficheiro"] + " (" + new FileInfo(parametros["Ficheiro"]).Length + " bytes), " + saft.DocsNum + " documento(s), " + saft.HasErrors + " erro(s)";
+                int faturas = XDocument.Load(parametros["Ficheiro"]).Descendants(XName.Get("Invoice", "urn:OECD:StandardAuditFile-Tax:PT_1.04_01")).Count();
+                return parametros["Ficheiro"] + " com " + faturas + " fatura(s), " + saft.HasErrors + " erro(s)";
             });
 
             // 002 ixreFen: a fatura comunicada à AT, com os certificados do stand-in (stubs/AT/Certificados)
