@@ -1,6 +1,8 @@
 // Stand-in for Microsoft SQL Server: a TDS 7.4 server on 127.0.0.1 for System.Data.SqlClient.
 // Each database (Initial Catalog) is one SQLite file <name>.mdf in the data folder; "master" always exists.
 // Usage: dotnet run --project stubs/SqlServer -- <port> <datafolder>
+// Limit: all sessions share one SQLite connection per database, so an open transaction sees the other sessions' writes,
+// and its rollback undoes them too (a transaction begun meanwhile by another session nests in it as a savepoint).
 using System.Net;
 using System.Net.Sockets;
 using System.Numerics;
@@ -126,8 +128,8 @@ class TdsWriter
                     if (v == null) { B(0); break; }
                     decimal m = Math.Round(Conv.ToDecimal(v), t.Scale, MidpointRounding.AwayFromZero);
                     var big = new BigInteger(Math.Abs(m) * (decimal)Math.Pow(10, t.Scale));
-                    int n = t.Prec <= 9 ? 4 : t.Prec <= 19 ? 8 : t.Prec <= 28 ? 12 : 16;
                     var mag = big.ToByteArray(true, false);
+                    int n = Math.Max(t.Prec <= 9 ? 4 : t.Prec <= 19 ? 8 : t.Prec <= 28 ? 12 : 16, (mag.Length + 3) / 4 * 4); // a value beyond its precision is sent whole, not cut
                     B((byte)(n + 1)); B((byte)(m < 0 ? 0 : 1));
                     for (int i = 0; i < n; i++) B(i < mag.Length ? mag[i] : (byte)0);
                     break;
@@ -320,6 +322,7 @@ static class Conv
     public static DateTime ToDate(object v) => v switch
     {
         DateTime d => d,
+        string s when s.Trim() == "" => new DateTime(1900, 1, 1),
         string s => DateTime.TryParseExact(s.Trim(), DateFmts, Inv, System.Globalization.DateTimeStyles.None, out var r) ? r : DateTime.Parse(s, Inv),
         _ => new DateTime(1900, 1, 1).AddDays(Convert.ToDouble(v, Inv))
     };

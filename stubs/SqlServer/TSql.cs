@@ -75,7 +75,9 @@ static class Lex
                 int st = i;
                 while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
                 if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || s[i + 1] == '-' || s[i + 1] == '+')) { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
-                r.Add(new Tok(K.Num, s.Substring(st, i - st)));
+                bool word = i < n && (char.IsLetter(s[i]) || s[i] == '_') && s.IndexOf('.', st, i - st) < 0; // a year table such as 26doccab
+                while (word && i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_')) i++;
+                r.Add(new Tok(word ? K.QId : K.Num, s.Substring(st, i - st)));
                 continue;
             }
             if (c == '@' || char.IsLetter(c) || c == '_' || c == '#')
@@ -210,6 +212,8 @@ partial class Session
         c.CreateFunction("schema_id", (object[] a) => a.Length == 0 || "dbo".Equals(a[0] as string, StringComparison.OrdinalIgnoreCase) ? 1L : (long?)null);
         c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
+        c.CreateFunction("object_id", (string n, string t) => current?.ObjectId(n, t), false);
+        c.CreateFunction("db_id", (object[] a) => { int i = Db.Names().IndexOf(a.Length > 0 ? Db.Find(Conv.ToStr(a[0])) : name); return i < 0 ? (long?)null : i + 1; }, false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
     }
 
@@ -247,15 +251,16 @@ partial class Session
         return f;
     }
 
-    string ObjectId(string n)
+    string ObjectId(string n, string type = null)
     {
         if (n == null) return null;
         var parts = Lex.Tokens(n).Where(x => x.IsId).Select(x => x.T).ToList();
         if (parts.Count == 0) return null;
         string name = parts[^1];
         using var cmd = db.CreateCommand();
-        cmd.CommandText = "SELECT name FROM sqlite_master WHERE name = $n COLLATE NOCASE UNION ALL SELECT name FROM __procs WHERE name = $n";
+        cmd.CommandText = "SELECT name FROM sqlite_master WHERE name = $n COLLATE NOCASE AND ifnull($t, 'U') IN ('U', 'V') UNION ALL SELECT name FROM __procs WHERE name = $n AND kind = ifnull($t, kind)";
         cmd.Parameters.AddWithValue("$n", name);
+        cmd.Parameters.AddWithValue("$t", (object)type?.Trim().ToUpperInvariant() ?? DBNull.Value);
         return cmd.ExecuteScalar() as string;
     }
 
@@ -373,7 +378,7 @@ partial class Session
                     c.Vars[d[0].T] = eq < 0 ? null : Eval(d.GetRange(eq + 1, d.Count - eq - 1), c);
                 }
                 return;
-            case "BEGIN": TranBegin(); return;
+            case "BEGIN": TranBegin(); TranStart(); return;
             case "COMMIT": TranCommit(); return;
             case "ROLLBACK": TranRollback(s.Count > 2 ? s[2].T : ""); return;
             case "SAVE": TranSave(s[2].T); return;
@@ -602,13 +607,21 @@ partial class Session
         foreach (var item in Lex.Split(t, t[1].Is("DISTINCT") ? 2 : 1, from))
         {
             SqlT hint = null;
+            // ISNULL/COALESCE of a column (or of a scalar subquery's column) have that column's type: ISNULL((SELECT [bitcol] ...), 0)
+            int cl = item.Count > 2 && (item[0].Is("ifnull") || item[0].Is("coalesce")) && item[1].IsOp("(") ? Lex.Close(item, 1) : -1;
+            var arg = cl > 0 && item.Skip(cl + 1).All(x => x.IsId) ? Lex.Split(item, 2, cl)[0] : new List<Tok>();
+            int f = arg.Count > 1 && arg[1].Is("SELECT") ? arg.FindIndex(x => x.Is("FROM")) : -1;
+            var tbl = f > 0 && f + 1 < arg.Count ? ColsOf(DbName).GetValueOrDefault(arg[f + 1].T) : null;
+            if (f > 0) arg = arg.GetRange(2, f - 2);
+            bool col = arg.Count == 1 && arg[0].IsId || arg.Count == 3 && arg[1].IsOp(".");
+            var scan = col ? arg : item;
             if (item.Count > 1 && (item[0].IsOp("(") || item[0].K == K.Word && AggItem.Contains(item[0].T)))
-                foreach (var x in item.Where((x, k) => x.IsId && (k + 1 == item.Count || !item[k + 1].IsOp("(") && !item[k + 1].IsOp("."))))
+                foreach (var x in scan.Where((x, k) => x.IsId && (k + 1 == scan.Count || !scan[k + 1].IsOp("(") && !scan[k + 1].IsOp("."))))
                 {
-                    string decl = ColsOf(DbName).Values.Select(c => c.GetValueOrDefault(x.T)).FirstOrDefault(v => v != null);
+                    string decl = tbl?.GetValueOrDefault(x.T) ?? ColsOf(DbName).Values.Select(c => c.GetValueOrDefault(x.T)).FirstOrDefault(v => v != null);
                     var st = decl == null ? null : SqlT.Parse(decl);
                     if (st?.Tds == 0x6A) { hint = SqlT.Dec(38, st.Scale); break; }
-                    if (st != null && st.Tds is 0x26 or 0x68 or 0x6F && (item[0].Is("max") || item[0].Is("min"))) { hint = st; break; }
+                    if (st != null && (col || st.Tds is 0x26 or 0x68 or 0x6F && (item[0].Is("max") || item[0].Is("min")))) { hint = st; break; }
                 }
             r.Add(hint);
         }
@@ -925,7 +938,7 @@ partial class Session
             {
                 var x = d[j];
                 // PRIMARY KEY [CLUSTERED] (cols) after a column: a table constraint written without its comma, as SQL Server accepts
-                if (x.Is("PRIMARY") && d.Skip(j).Take(4).Any(t => t.IsOp("(")))
+                if (x.Is("PRIMARY") && d.Skip(j + 2).SkipWhile(t => t.Is("CLUSTERED") || t.Is("NONCLUSTERED")).FirstOrDefault().IsOp("("))
                 {
                     var q = d.GetRange(j, d.Count - j);
                     int o = q.FindIndex(t => t.IsOp("("));
@@ -1324,7 +1337,7 @@ partial class Session
     static readonly HashSet<string> Known = new(StringComparer.OrdinalIgnoreCase)
     { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
       "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
-      "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
+      "nullif", "object_id", "db_name", "db_id", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
       "replicate", "space", "floor", "ceiling", "datalength", "app_name", "schema_id", "isnumeric", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
       "as", "when", "then", "else", "case", "is", "like", "between", "default", "check", "primary", "key", "unique", "references" };
 

@@ -41,6 +41,8 @@ namespace Enterprise.Tests
                 Assert.Equal(2, modulos.Count);
                 Assert.True(modulos[0].gravar && modulos[0].eliminar && modulos[0].imprimir && !modulos[0].regravar);
                 Assert.True(modulos[1].aceder && !modulos[1].gravar);
+                selneRix.Helpers.SqlDbHelper.ExecutaScript(conn, "INSERT INTO [modulos] ([alias]) VALUES (N'vendas'), (N'compras')");
+                Assert.Equal(new[] { true, false }, System.Linq.Enumerable.Select(ModuloPerfilService.GetList(conn, perfil.id), m => m.gravar));
             }
         }
     }
