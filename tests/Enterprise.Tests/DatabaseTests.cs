@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using selneRix.Classes;
 using selneRix.Helpers;
+using selneRix.Models;
 using selneRix.Services.Sql;
 using symeNex.Helpers;
 using symeNex.Models;
@@ -51,6 +52,25 @@ namespace Enterprise.Tests
             Assert.True(ExistInDatabase(cs, "iz_terminais", SqlObjectType.U_TableUserDefined));
             Assert.True(ExistInDatabase(cs, "iz_databases", SqlObjectType.U_TableUserDefined));
             Assert.True(ExistInDatabase(cs, "galneNia_getEmpPerm", SqlObjectType.P_SQL_StoredPrecedure));
+        }
+
+        [Fact]
+        public void Permissoes_e_taxa_de_IVA_vem_dos_procedimentos_e_funcoes_instalados()
+        {
+            var app = SqlServerFixture.CriaBaseDados(SqlServerFixture.NovoNome("APP"));
+            AplicacaoService.CheckStoredProcedures(app);
+            var nome = SqlServerFixture.NovoNome("EMP");
+            var cs = SqlServerFixture.CriaEmpresa(nome);
+
+            Assert.True(GetDatabasePermissoes(new SqlConnectionTransaction(app), nome, "sa"));
+            Assert.False(GetDatabasePermissoes(new SqlConnectionTransaction(app), "naoexiste", "sa"));
+            Assert.False(GetDatabasePermissoes(new SqlConnectionTransaction(app), nome, "sa", true));
+
+            using (var conn = new SqlConnectionTransaction(cs))
+                new ClasseImposto { ano = ano, tipoimposto = "IVA", artcl = "02", entcl = "01", designacao = "Normal", taxa = 23 }.Save(conn, DateTime.Now);
+            var iva = ClasseImpostoService.GetIvaDados(cs, DateTime.Now, "FT", "0201");
+            Assert.Equal("0201", iva.Classe);
+            Assert.Equal(23m, iva.Taxa);
         }
 
         [Fact]
