@@ -537,16 +537,14 @@ partial class Session
     {
         if (!tranPending) return;
         tranPending = false;
-        tranSp = sh.Depth == 0 ? null : "tran" + BitConverter.ToInt32(tranId, 0);
+        tranSp = SQLitePCL.raw.sqlite3_get_autocommit(db.Handle) != 0 ? null : "tran" + BitConverter.ToInt32(tranId, 0);
         Sql(tranSp == null ? "BEGIN" : $"SAVEPOINT {tranSp}");
-        sh.Depth++;
     }
 
     void TranEnd(string sql, string spSql, byte env)
     {
         if (tranPending) { tranPending = false; tran = false; w.EnvChange(env, new byte[] { 0 }, TdsWriter.BVarBin(tranId)); return; }
         try { Sql(tranSp == null ? sql : spSql); } catch (Microsoft.Data.Sqlite.SqliteException) when (tranSp != null) { }
-        sh.Depth = tranSp == null ? 0 : Math.Max(0, sh.Depth - 1);
         tran = false;
         w.EnvChange(env, new byte[] { 0 }, TdsWriter.BVarBin(tranId));
     }

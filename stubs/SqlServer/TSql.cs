@@ -171,7 +171,7 @@ partial class Session
 {
     /// <summary>One SQLite connection per database, shared by all sessions; requests run one at a time (Program.Gate),
     /// and a transaction begun while another is open on the same database nests in it as a savepoint.</summary>
-    class Shared { public SqliteConnection C; public string Name; public int Depth; public HashSet<string> Attached = new(StringComparer.OrdinalIgnoreCase); }
+    class Shared { public SqliteConnection C; public string Name; public HashSet<string> Attached = new(StringComparer.OrdinalIgnoreCase); }
     static readonly Dictionary<string, Shared> shared = new(StringComparer.OrdinalIgnoreCase);
     static Session current;
     Shared sh;
