@@ -15,7 +15,7 @@ namespace Enterprise.Tests
         static readonly DateTime dt = DateTime.Today;
 
         [Fact]
-        public void Artigo_saved_with_barcode_is_found_by_it_and_deleted_with_it()
+        public void Artigo_gravado_com_codigo_de_barras_e_encontrado_por_ele_e_apagado_com_ele()
         {
             var artigo = new Artigo { artigo = "A100", desig1 = "Parafuso", pv1 = 1.5m };
             artigo.barraslist = new ObservableCollection<ArtigoBarra> { new ArtigoBarra { barras = "5601234567894", tipo = 1 } };
@@ -36,7 +36,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Artigo_without_barcodes_fills_an_empty_list()
+        public void Artigo_sem_codigos_de_barras_enche_uma_lista_vazia()
         {
             var artigo = new Artigo { artigo = "A101", desig1 = "Porca" };
             using (var tr = new SqlConnectionTransaction(cs))
@@ -48,7 +48,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Default_barcode_and_new_code_come_from_the_procedures()
+        public void Codigo_de_barras_predefinido_e_codigo_novo_vem_dos_procedimentos()
         {
             var artigo = new Artigo { artigo = "7001", desig1 = "Anilha" };
             using (var tr = new SqlConnectionTransaction(cs))
@@ -63,7 +63,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Stock_arithmetic_of_a_loaded_article()
+        public void Contas_de_stock_de_um_artigo_lido()
         {
             var artigo = new Artigo { etqt = 10, suspenso = 2, encfor = 5, enccli = 4 };
             Assert.Equal(8, artigo.GetExistenciaReal());
@@ -74,7 +74,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ArtigoSmall_takes_the_category_of_its_own_type()
+        public void ArtigoSmall_toma_a_categoria_do_seu_tipo()
         {
             using (var tr = new SqlConnectionTransaction(cs))
             {
@@ -88,7 +88,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Foto_of_an_article_is_listed()
+        public void Foto_de_um_artigo_e_listada()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new ArtigoFoto { artigo = "A100", foto = "a100.png", ordem = 1, predef = true }.Save(tr);
             var fotos = ArtigoFotoService.GetList(cs, "WHERE [artigo]='A100'");
@@ -96,7 +96,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Familia_and_its_basic_form_read_the_same_row()
+        public void Familia_e_a_sua_forma_basica_leem_a_mesma_linha()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new Familia { ano = "--", familia = "01", descricao = "Ferragens", posenabled = 1, website = 1 }.Save(tr);
             var familia = FamiliaService.Get<Familia>(cs, "--", "01");
@@ -106,14 +106,14 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Marca_is_read_by_its_code()
+        public void Marca_e_lida_pelo_seu_codigo()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new Marca { codigo = "BOSCH", descricao = "Bosch" }.Save(tr);
             Assert.Equal("Bosch", MarcaService.Get<Marca>(cs, "BOSCH").descricao);
         }
 
         [Fact]
-        public void Armazem_stock_of_an_article()
+        public void Armazem_stock_de_um_artigo()
         {
             using (var cn = new SqlConnection(cs))
             {

@@ -12,7 +12,7 @@ namespace Enterprise.Tests
         static readonly string cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("EMP"));
 
         [Fact]
-        public void Cliente_is_read_by_code_and_by_nif_with_its_vat_class()
+        public void Cliente_e_lido_pelo_codigo_e_pelo_nif_com_a_sua_classe_de_iva()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new Cliente { cliente = "00000001", nome = "Ana Lopes", contrib = "501964843", cliva = "01" }.Save(tr);
             var cliente = ClienteService.Get<Cliente>(cs, "00000001");
@@ -22,7 +22,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Cliente_addresses_and_contacts_with_the_default_of_each_kind()
+        public void Cliente_moradas_e_contatos_com_o_predefinido_de_cada_tipo()
         {
             var cliente = new Cliente { cliente = "00000002", nome = "Rui Sá" };
             cliente.enderecos = new ObservableCollection<Endereco> { new Endereco { endereco = "Sede", rua = "Rua A", predef = true }, new Endereco { endereco = "Armazém", rua = "Rua B" } };
@@ -45,7 +45,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Fornecedor_without_contacts_fills_an_empty_list()
+        public void Fornecedor_sem_contatos_enche_uma_lista_vazia()
         {
             var fornecedor = new Fornecedor { fornecedor = "F001", nome = "Ferragens Lda" };
             using (var tr = new SqlConnectionTransaction(cs)) fornecedor.Save(tr);
@@ -56,21 +56,21 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Entidade_is_read_by_its_code()
+        public void Entidade_e_lida_pelo_seu_codigo()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new Entidade { codigo = "00000101", nome = "Clube", nif = "500000000" }.Save(tr);
             Assert.Equal("Clube", EntidadeService.Get<Entidade>(cs, "E", "101").nome);
         }
 
         [Fact]
-        public void Contato_is_saved_and_listed()
+        public void Contato_e_gravado_e_listado()
         {
             using (var tr = new SqlConnectionTransaction(cs)) new Contato { entclasse_id = "F", entidade = "F002", contatotipo_id = 7, contato = "910000000" }.Save(tr);
             Assert.Equal("910000000", Assert.Single(ContatoService.GetList(cs, "WHERE [entidade]='F002'")).contato);
         }
 
         [Fact]
-        public void Vendedor_with_its_pos_rights()
+        public void Vendedor_com_os_seus_direitos_no_pos()
         {
             var vendedor = new Vendedor { vendedor = "V1", nome = "Carla", clcom = "01" };
             using (var tr = new SqlConnectionTransaction(cs))

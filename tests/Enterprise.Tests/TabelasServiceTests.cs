@@ -14,7 +14,7 @@ namespace Enterprise.Tests
         static readonly DateTime dt = DateTime.Today;
 
         [Fact]
-        public void Banco_calendario_desenho_and_pais_are_saved_and_read()
+        public void Banco_calendario_desenho_e_pais_sao_gravados_e_lidos()
         {
             var banco = new Banco { banco = "CGD", nome = "Caixa Geral" };
             var calendario = new Calendario { nome = "Feriados" };
@@ -33,7 +33,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Moeda_default_and_euro_coins_and_notes()
+        public void Moeda_predefinida_e_moedas_e_notas_de_euro()
         {
             using (var tr = new SqlConnectionTransaction(cs))
             {
@@ -49,7 +49,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Tipo_grupo_situacao_and_setting_are_saved_and_read()
+        public void Tipo_grupo_situacao_e_setting_sao_gravados_e_lidos()
         {
             var tipo = new Tipo { tabela = "entidades", codigo = "S", designacao = "Sócio", ativo = true };
             var grupo = new Grupo { tabela = "artigos", codigo = "G1", designacao = "Grupo 1", ativo = true };
@@ -68,7 +68,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ClasseImposto_rate_is_updated_in_place()
+        public void ClasseImposto_taxa_e_alterada_no_lugar()
         {
             var classe = new ClasseImposto { ano = dt.ToString("yy"), tipoimposto = "IVA", artcl = "02", entcl = "01", designacao = "Normal", taxa = 23 };
             using (var tr = new SqlConnectionTransaction(cs))
@@ -82,7 +82,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ClasseComissao_and_ClasseDesconto_are_read_by_their_classes()
+        public void ClasseComissao_e_ClasseDesconto_sao_lidas_pelas_suas_classes()
         {
             using (var tr = new SqlConnectionTransaction(cs))
             {
@@ -94,7 +94,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void Controlo_values_by_type_and_active_years()
+        public void Controlo_valores_por_tipo_e_anos_ativos()
         {
             using (var tr = new SqlConnectionTransaction(cs))
             {
