@@ -34,7 +34,6 @@ namespace SAFTPT_1_03_01
         public string SoftwareCertificateNumber { get; set; }
         public string ProductID { get; set; }
         public string ProductVersion { get; set; }
-        public string HeaderComment { get; set; }
         public string Telephone { get; set; }
         public string Email { get; set; }
     }
