@@ -28,7 +28,7 @@ namespace Enterprise.Tests
             throw new FileNotFoundException(ficheiro);
         }
 
-        static void Sql(string cs, string sql)
+        public static void Sql(string cs, string sql)
         {
             using (var cn = new SqlConnection(cs)) { cn.Open(); new SqlCommand(sql, cn).ExecuteNonQuery(); }
         }

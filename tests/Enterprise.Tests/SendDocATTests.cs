@@ -25,19 +25,14 @@ namespace Enterprise.Tests
             new Documento { ano = Yy, codigo = "FT", classe = "FT" }.Insert(cn);
             new Documento { ano = Yy, codigo = "GT", classe = "GT" }.Insert(cn);
             // tabelas de referência sem serviço no projeto: tipos SAF-T dos documentos e a classe de IVA 01/01
-            Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1)");
-            Sql(cs, "INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + Yy + "','01','01','IVA','PT','','NOR','')");
+            SaftEmpresa.Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1)");
+            SaftEmpresa.Sql(cs, "INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + Yy + "','01','01','IVA','PT','','NOR','')");
             return new EmpresaDatabase
             {
                 ConnectionString = cs, DataTrabalho = DateTime.Today, nif = "599999993", nome = "Empresa Teste", rua = "Rua A", porta = "1", localidade = "Lisboa",
                 codpostal = "1000-100", pais = "PT", atusername = "599999993/0037", atpassword = "testes1234",
                 pathat = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "at_" + Guid.NewGuid().ToString("N"))), modoexecucao = ModoExecucao.Desenvolvimento
             };
-        }
-
-        static void Sql(string cs, string sql)
-        {
-            using (SqlConnection cn = new SqlConnection(cs)) { cn.Open(); new SqlCommand(sql, cn).ExecuteNonQuery(); }
         }
 
         static object Valor(EmpresaDatabase emp, string sql)
