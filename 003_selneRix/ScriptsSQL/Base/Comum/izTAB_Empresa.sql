@@ -70,8 +70,6 @@ CREATE TABLE [cx] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [designacao] nva
 GO
 CREATE TABLE [cxmov] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [origem] nvarchar(10), [tipo] nvarchar(1), [cxsessao_id] int)
 GO
-CREATE TABLE [cxsessoes] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [posto_id] int, [abertura] datetime, [fecho] datetime)
-GO
 CREATE TABLE [sessoes] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [origem] nvarchar(10), [origem_id] int, [posto_id] int, [abertura] datetime, [aberturauser] nvarchar(128) DEFAULT (CASE WHEN CHARINDEX('|', APP_NAME()) > 0 THEN SUBSTRING(APP_NAME(), CHARINDEX('|', APP_NAME()) + 1, 128) ELSE SUSER_SNAME() END), [exclusivo] bit, [fecho] datetime, [fechouser] nvarchar(128))
 GO
 CREATE TABLE [turnos] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [cxsessao_id] int, [abertura] datetime, [aberturautil] nvarchar(128), [aberturavend] nvarchar(20), [fecho] datetime, [fechoutil] nvarchar(128), [fechovend] nvarchar(20))
