@@ -48,9 +48,7 @@ namespace selneRix.Tabelas.Services.Sql
 
         public static void Save(this FicheiroRelacao objT_, SqlConnectionTransaction connection_, bool isNew_, bool hasChanges_)
         {
-            objT_.IsNew = isNew_ || !Exists(connection_.ConnectionString, objT_.ficheiro_id, objT_.tabela, objT_.tabela_id);
-            objT_.HasChanges = hasChanges_;
-            if (!objT_.IsNew || !objT_.HasChanges)
+            if (!isNew_ || !hasChanges_)
             {
                 return;
             }
