@@ -34,6 +34,7 @@ namespace Enterprise.Tests
 
             Assert.Equal(2, id.Numero);
             Assert.Equal(2, ft.registado);
+            Assert.Equal(hoje, ft.registadodt);
             Assert.Equal(2, DocumentoService.GetVias(cs, ano, "FT"));
             Assert.Equal(1, DocumentoService.GetVias(cs, ano, "FT", "CC"));
             Assert.Contains(DocumentoService.GetList(cs), d => d.codigo == "FT" && d.desig == "Fatura");

@@ -44,6 +44,8 @@ namespace Enterprise.Tests
             Assert.Equal("EUR", MoedaService.GetMoedaDefault(cs, dt));
             var valores = MoedaValoresService.GetList(cs, "WHERE [moeda]='EUR'");
             Assert.Equal(15, valores.Count);
+            Assert.False(valores.Single(v => v.valor == 2m).moedapapel);
+            Assert.True(valores.Single(v => v.valor == 5m).moedapapel);
         }
 
         [Fact]

@@ -226,21 +226,21 @@ namespace selneRix.Services.Sql
             }
 
             // moedas em Euro
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Um Centimo", valor = 0.01m, moedapapel = true, imagem = "euro_1.png", ordem = 1 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dois Centimos", valor = 0.02m, moedapapel = true, imagem = "euro_2.png", ordem = 2 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinco Centimos", valor = 0.05m, moedapapel = true, imagem = "euro_5.png", ordem = 3 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dez Centimos", valor = 0.10m, moedapapel = true, imagem = "euro_10.png", ordem = 4 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Vinte Centimos", valor = 0.20m, moedapapel = true, imagem = "euro_20.png", ordem = 5 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinquenta Centimos", valor = 0.50m, moedapapel = true, imagem = "euro_50.png", ordem = 6 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Um Euro", valor = 1.00m, moedapapel = true, imagem = "euro_100.png", ordem = 7 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dois Euros", valor = 2.00m, moedapapel = true, imagem = "euro_200.png", ordem = 8 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinco Euros", valor = 5.00m, moedapapel = false, imagem = "euro_500.png", ordem = 9 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dez Euros", valor = 10.00m, moedapapel = false, imagem = "euro_1000.png", ordem = 10 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Vinte Euros", valor = 20.00m, moedapapel = false, imagem = "euro_2000.png", ordem = 11 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinquenta Euros", valor = 50.00m, moedapapel = false, imagem = "euro_5000.png", ordem = 12 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cem Euros", valor = 100.00m, moedapapel = false, imagem = "euro_10000.png", ordem = 13 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dozentos Euros", valor = 200.00m, moedapapel = false, imagem = "euro_20000.png", ordem = 14 }, connection_);
-            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Quinhentos Euros", valor = 500.00m, moedapapel = false, imagem = "euro_50000.png", ordem = 15 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Um Centimo", valor = 0.01m, moedapapel = false, imagem = "euro_1.png", ordem = 1 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dois Centimos", valor = 0.02m, moedapapel = false, imagem = "euro_2.png", ordem = 2 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinco Centimos", valor = 0.05m, moedapapel = false, imagem = "euro_5.png", ordem = 3 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dez Centimos", valor = 0.10m, moedapapel = false, imagem = "euro_10.png", ordem = 4 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Vinte Centimos", valor = 0.20m, moedapapel = false, imagem = "euro_20.png", ordem = 5 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinquenta Centimos", valor = 0.50m, moedapapel = false, imagem = "euro_50.png", ordem = 6 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Um Euro", valor = 1.00m, moedapapel = false, imagem = "euro_100.png", ordem = 7 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dois Euros", valor = 2.00m, moedapapel = false, imagem = "euro_200.png", ordem = 8 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinco Euros", valor = 5.00m, moedapapel = true, imagem = "euro_500.png", ordem = 9 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dez Euros", valor = 10.00m, moedapapel = true, imagem = "euro_1000.png", ordem = 10 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Vinte Euros", valor = 20.00m, moedapapel = true, imagem = "euro_2000.png", ordem = 11 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cinquenta Euros", valor = 50.00m, moedapapel = true, imagem = "euro_5000.png", ordem = 12 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Cem Euros", valor = 100.00m, moedapapel = true, imagem = "euro_10000.png", ordem = 13 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Dozentos Euros", valor = 200.00m, moedapapel = true, imagem = "euro_20000.png", ordem = 14 }, connection_);
+            Save(new MoedaValores { moeda = moeda_, mpag_tipo = "N", designacao = "Quinhentos Euros", valor = 500.00m, moedapapel = true, imagem = "euro_50000.png", ordem = 15 }, connection_);
         }
 
         //----------------------------------------------

@@ -524,7 +524,7 @@ namespace selneRix.Services.Sql {
             {
                 sqlCommand.Connection = connection_.Connection;
                 sqlCommand.Transaction = connection_.Transaction;
-                sqlCommand.CommandText = "UPDATE [documentos] WITH (UPDLOCK) SET [registado]=ISNULL([registado],0) + 1,[dtregistad]=@pdata OUTPUT INSERTED.[documento],INSERTED.[abrev],INSERTED.[serie],INSERTED.[registado],INSERTED.[seriedocori] WHERE [ano]=@pano AND [documento]=@pdocumento";
+                sqlCommand.CommandText = "UPDATE [documentos] WITH (UPDLOCK) SET [registado]=ISNULL([registado],0) + 1,[registadodt]=@pdata OUTPUT INSERTED.[documento],INSERTED.[abrev],INSERTED.[serie],INSERTED.[registado],INSERTED.[seriedocori] WHERE [ano]=@pano AND [documento]=@pdocumento";
                 sqlCommand.Parameters.AddWithValue("@pano", datatrabalho_.ano(2));
                 sqlCommand.Parameters.AddWithValue("@pdata", datatrabalho_);
                 sqlCommand.Parameters.AddWithValue("@pdocumento", codigo_);
