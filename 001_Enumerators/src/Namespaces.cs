@@ -10,5 +10,4 @@ namespace symeNex.Helpers.Db { internal static class Namespace { } }
 namespace symeNex.Extensions { internal static class Namespace { } }
 namespace selneRix.Globals { internal static class Namespace { } }
 namespace selneRix.Extensions { internal static class Namespace { } }
-namespace ixreFen.ServiceReference { internal static class Namespace { } }
 namespace IPMS.Dbup { internal static class Namespace { } }

@@ -5,7 +5,6 @@ namespace symeNex.Enumerators
     /// </summary>
     public enum Year
     {
-        YY = 2,
-        YYYY = 4
+        YY = 2
     }
 }

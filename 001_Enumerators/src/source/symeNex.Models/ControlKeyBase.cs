@@ -8,7 +8,6 @@ namespace symeNex.Models
     /// </summary>
     public class ControlKeyBase : BaseClass
     {
-        public string AppUi { get; set; }
         public int RegisteredPCs { get; set; }
 
         public static T Get<T>(SqlConnectionTransaction connection_, string appUi_) where T : ControlKeyBase, new()
@@ -16,7 +15,7 @@ namespace symeNex.Models
             using (SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM [master].[dbo].[iz_terminais] WHERE [appui] = @pappui", connection_.Connection, connection_.Transaction))
             {
                 cmd.Parameters.AddWithValue("@pappui", appUi_.toDBValue());
-                return new T { AppUi = appUi_, RegisteredPCs = GlobalHelper.toInt(cmd.ExecuteScalar()), IsNew = false };
+                return new T { RegisteredPCs = GlobalHelper.toInt(cmd.ExecuteScalar()), IsNew = false };
             }
         }
     }
