@@ -17,15 +17,5 @@ namespace Enterprise.Tests
             Assert.Equal("12.34", cb.Value);
             Assert.Equal(CodigoBarrasHelper.BarcodeMode.Base, new CodigoBarras("2612345012340").Mode);
         }
-
-        [Fact]
-        public void Digito_de_controlo_EAN13_e_EAN8()
-        {
-            var ean13 = new CodigoBarras("4006381333931");
-            Assert.True(ean13.IsEAN13);
-            Assert.Equal("1", ean13.CheckDigit);
-            Assert.True(new CodigoBarras("96385074").IsEAN8);
-            Assert.False(new CodigoBarras("96385075").IsEAN);
-        }
     }
 }

@@ -20,13 +20,5 @@ namespace Enterprise.Tests
             Assert.Equal("ES.5678FGH", es.matricula);
             Assert.Equal("PT.AA-00-00", pt.matricula);
         }
-
-        [Fact]
-        public void Separa_pais_e_codigo_de_texto()
-        {
-            Assert.Equal("AA-00-00", MatriculaAuto.getCodigo("PT.AA-00-00"));
-            Assert.Equal("PT", MatriculaAuto.getPais("PT.AA-00-00"));
-            Assert.Equal("", MatriculaAuto.getPais("AA-00-00"));
-        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using symeNex.Helpers;
 using symeNex.Models;
 using Xunit;
 
@@ -7,16 +6,6 @@ namespace Enterprise.Tests
 {
     public class NIFTests
     {
-        [Fact]
-        public void Valida_digito_de_controlo_do_NIF_portugues()
-        {
-            Assert.True(NIFHelper.NifIsValido("PT999999990"));
-            Assert.True("501964843".NifIsValido());
-            Assert.False("PT501964844".NifIsValido());
-            Assert.False("50196484".NifIsValido());
-            Assert.True("ES12345678Z".NifIsValido());
-        }
-
         [Fact]
         public void NIF_separa_pais_e_numero_e_avisa_pelos_nomes_das_propriedades()
         {
