@@ -1452,38 +1452,33 @@ partial class Session
         string sql;
         switch (key)
         {
-            case "sys.objects": case "sysobjects": case "sys.tables": case "sys.views": case "sys.procedures":
-                sql = $"SELECT name, name AS object_id, name AS id, t AS type, t AS xtype, 1 AS schema_id, NULL AS crdate FROM ({userObjects})" +
-                    (key == "sys.tables" ? " WHERE t = 'U'" : key == "sys.views" ? " WHERE t = 'V'" : key == "sys.procedures" ? " WHERE t = 'P'" : "");
+            case "sys.objects": case "sysobjects":
+                sql = $"SELECT name, name AS object_id, t AS type, t AS xtype, NULL AS crdate FROM ({userObjects})";
                 break;
-            case "sys.databases": case "sysdatabases": case "sys.master_files": case "sysaltfiles":
+            case "sysdatabases": case "sys.master_files": case "sysaltfiles":
                 sql = string.Join(" UNION ALL ", Db.Names().Select((n, i) =>
                     $"SELECT {Lit(n)} COLLATE CI AS name, {i + 1} AS dbid, {i + 1} AS database_id, {Lit(Db.PathOf(n))} AS filename, {Lit(Db.PathOf(n))} COLLATE CI AS physical_name, " +
                     "1 AS file_id, 1 AS groupid, 'ROWS' AS type_desc, 'ONLINE' AS state_desc"));
                 break;
-            case "sysfilegroups": sql = "SELECT 1 AS groupid, 'PRIMARY' AS groupname"; break;
-            case "sysprocesses": case "sys.sysprocesses":
+            case "sysfilegroups": sql = "SELECT 1 AS groupid"; break;
+            case "sysprocesses":
                 lock (Program.Sessions)
                     sql = string.Join(" UNION ALL ", Program.Sessions.Select((s, i) =>
-                        $"SELECT {i + 1} AS spid, {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} COLLATE CI AS program_name, {Lit(s.User)} AS loginame"));
+                        $"SELECT {Db.Names().IndexOf(s.DbName) + 1} AS dbid, {Lit(s.App)} COLLATE CI AS program_name"));
                 break;
-            case "sys.server_principals": case "sys.syslogins": case "syslogins":
+            case "sys.server_principals":
                 lock (Program.Logins)
-                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, {Lit(n)} AS loginname, 'S' AS type, 'SQL_LOGIN' AS type_desc"));
+                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, 'S' AS type"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)
-                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} COLLATE CI AS name, {kv.Value} AS value, {kv.Value} AS value_in_use"));
+                    sql = string.Join(" UNION ALL ", Program.Config.Select(kv => $"SELECT {Lit(kv.Key)} COLLATE CI AS name, {kv.Value} AS value_in_use"));
                 break;
             case "information_schema.tables":
-                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE t WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM ({userObjects}) WHERE t IN ('U','V')";
+                sql = $"SELECT name AS TABLE_NAME FROM ({userObjects}) WHERE t IN ('U','V')";
                 break;
             case "information_schema.columns":
-                sql = $"SELECT {Lit(DbName)} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, tbl COLLATE CI AS TABLE_NAME, col COLLATE CI AS COLUMN_NAME, ord AS ORDINAL_POSITION, " +
-                    "CASE WHEN instr(type, '(') > 0 THEN substr(type, 1, instr(type, '(') - 1) ELSE type END AS DATA_TYPE, 'YES' AS IS_NULLABLE FROM __cols";
-                break;
-            case "information_schema.routines":
-                sql = "SELECT name COLLATE CI AS ROUTINE_NAME, 'dbo' AS ROUTINE_SCHEMA, CASE kind WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END AS ROUTINE_TYPE FROM __procs WHERE kind IN ('P','FN')";
+                sql = "SELECT tbl COLLATE CI AS TABLE_NAME, col COLLATE CI AS COLUMN_NAME FROM __cols";
                 break;
             default: return null;
         }
