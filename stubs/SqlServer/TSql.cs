@@ -191,20 +191,11 @@ partial class Session
         c.CreateCollation("DT", DateCompare);
         c.CreateFunction("sqlleft", (string s, long n) => s == null ? null : s.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
         c.CreateFunction("sqlright", (string s, long n) => s == null ? null : s.Substring(s.Length - (int)Math.Min(Math.Max(n, 0), s.Length)));
-        c.CreateFunction("len", (string s) => s?.TrimEnd(' ').Length);
-        c.CreateFunction("datalength", (object[] a) => a[0] is byte[] b ? b.Length : a[0] == null ? (long?)null : Encoding.Unicode.GetByteCount(Conv.ToStr(a[0])));
         c.CreateFunction("charindex", (object[] a) => a[0] == null || a[1] == null ? 0L :
             (long)(Conv.ToStr(a[1]).IndexOf(Conv.ToStr(a[0]), a.Length > 2 ? (int)Math.Max(0, Conv.ToLong(a[2]) - 1) : 0, StringComparison.OrdinalIgnoreCase) + 1));
         c.CreateFunction("getdate", () => Conv.Date(DateTime.Now), false);
-        c.CreateFunction("getutcdate", () => Conv.Date(DateTime.UtcNow), false);
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), false);
         c.CreateFunction("year", (object d) => d == null ? (long?)null : Conv.ToDate(d).Year);
-        c.CreateFunction("month", (object d) => d == null ? (long?)null : Conv.ToDate(d).Month);
-        c.CreateFunction("day", (object d) => d == null ? (long?)null : Conv.ToDate(d).Day);
-        c.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(0, n))));
-        c.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(0, n)));
-        c.CreateFunction("floor", (double d) => Math.Floor(d));
-        c.CreateFunction("ceiling", (double d) => Math.Ceiling(d));
         c.CreateFunction("db_name", (object[] a) => name);
         c.CreateFunction("suser_sname", (object[] a) => current?.User);
         c.CreateFunction("app_name", () => current?.App);
@@ -213,7 +204,6 @@ partial class Session
         c.CreateFunction("isnumeric", (object v) => v is long || v is double || v is string x && decimal.TryParse(x.Trim(), System.Globalization.NumberStyles.Float, Conv.Inv, out _) ? 1L : 0L);
         c.CreateFunction("object_id", (string n) => current?.ObjectId(n), false);
         c.CreateFunction("object_id", (string n, string t) => current?.ObjectId(n, t), false);
-        c.CreateFunction("db_id", (object[] a) => { int i = Db.Names().IndexOf(a.Length > 0 ? Db.Find(Conv.ToStr(a[0])) : name); return i < 0 ? (long?)null : i + 1; }, false);
         if (!name.Equals("master", StringComparison.OrdinalIgnoreCase)) Attach("master");
     }
 
@@ -488,7 +478,7 @@ partial class Session
         if (rd.FieldCount == 0)
         {
             int n = rd.RecordsAffected;
-            if (cur != 0 && cur != 0xC1) { rowcount = n; w.Done(done, nocount ? 1 : 0x11, cur, Math.Max(n, 0)); }
+            if (cur != 0 && cur != 0xC1) { w.Done(done, nocount ? 1 : 0x11, cur, Math.Max(n, 0)); }
             return;
         }
         int cols = rd.FieldCount;
@@ -528,14 +518,12 @@ partial class Session
             w.B(0xD1);
             for (int i = 0; i < cols; i++) w.Value(types[i], r[i]);
         }
-        rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
+        long rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
         w.Done(done, nocount ? 1 : 0x11, cur == 0 ? 0xC1 : cur, rowcount);
         main.Bytes(w.Ms.ToArray());
         }
         finally { w = main; }
     }
-
-    long rowcount;
 
     static readonly Regex DateLike = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d{1,3})?$");
 
@@ -958,9 +946,7 @@ partial class Session
                     else if (st + 1 < d.Count && d[st + 1].IsOp("(")) en = Lex.Close(d, st + 1) + 1;
                     string dv = Lex.Text(d.GetRange(st, en - st));
                     dv = Regex.Replace(dv, @"\bgetdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now','localtime')", RegexOptions.IgnoreCase);
-                    dv = Regex.Replace(dv, @"\bgetutcdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now')", RegexOptions.IgnoreCase);
-                    dv = Regex.Replace(dv, @"\b(suser_sname|suser_name|user_name)\s*\(\s*\)", "'" + User.Replace("'", "''") + "'", RegexOptions.IgnoreCase);
-                    dv = Regex.Replace(dv, @"\bnewid\s*\(\s*\)", "(upper(substr(hex(randomblob(4)),1)||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(6))))", RegexOptions.IgnoreCase);
+                    dv = Regex.Replace(dv, @"\bsuser_sname\s*\(\s*\)", "'" + User.Replace("'", "''") + "'", RegexOptions.IgnoreCase);
                     rest.Add(new Tok(K.Word, "DEFAULT (" + dv + ")"));
                     j = en - 1;
                     continue;
@@ -1108,7 +1094,7 @@ partial class Session
       "INTERSECT", "LIMIT", "SET", "VALUES", "AND", "OR", "SELECT", "FROM", "INTO", "WITH", "RETURNING" };
     static readonly HashSet<string> StrFuncs = new(StringComparer.OrdinalIgnoreCase)
     { "sqlleft", "sqlright", "ltrim", "rtrim", "trim", "substr", "substring", "replace", "upper", "lower", "db_name", "suser_sname",
-      "newid", "replicate", "space", "char", "nchar", "concat" };
+      "newid", "char", "nchar", "concat" };
 
     Rw Rewrite(List<Tok> src, Ctx c)
     {
@@ -1202,12 +1188,6 @@ partial class Session
                     string g = x.Up switch
                     {
                         "@@IDENTITY" => "CAST ( last_insert_rowid ( ) AS REAL )",
-                        "@@ROWCOUNT" => rowcount.ToString(),
-                        "@@TRANCOUNT" => tran ? "1" : "0",
-                        "@@ERROR" => "0",
-                        "@@SPID" => (GetHashCode() & 0x7FFF).ToString(),
-                        "@@SERVERNAME" => "'SQLSTANDIN'",
-                        "@@VERSION" => "'Microsoft SQL Server (stand-in on SQLite)'",
                         _ => throw new SqlErr(137, $"Must declare the scalar variable \"{x.T}\".", 15)
                     };
                     t.RemoveAt(i); t.InsertRange(i, Lex.Tokens(g)); i--;
@@ -1266,9 +1246,6 @@ partial class Session
                     case "ISNULL": t[i] = W("ifnull"); continue;
                     case "LEFT": t[i] = W("sqlleft"); continue;
                     case "RIGHT": t[i] = W("sqlright"); continue;
-                    case "COUNT_BIG": t[i] = W("count"); continue;
-                    case "SCOPE_IDENTITY": case "IDENT_CURRENT":
-                        t.RemoveRange(i, cl - i + 1); t.InsertRange(i, Lex.Tokens("CAST ( last_insert_rowid ( ) AS REAL )")); continue;
                     case "CAST":
                         {
                             int asAt = -1, d = 0;
@@ -1325,7 +1302,6 @@ partial class Session
                 if (fn != null) { Inline(t, i, cl, fn, x.T); i--; continue; }
                 continue;
             }
-            if (x.Is("CURRENT_TIMESTAMP")) { t[i] = W("getdate ( )"); continue; }
             if (x.Is("SYSTEM_USER")) { t[i] = W("suser_sname ( )"); continue; }
             if (x.IsOp("(") && i > 0 && t[i - 1].IsId && i + 2 < t.Count && Hints.Contains(t[i + 1].T) && (t[i + 2].IsOp(")") || t[i + 2].IsOp(",")))
             {
@@ -1336,9 +1312,9 @@ partial class Session
 
     static readonly HashSet<string> Known = new(StringComparer.OrdinalIgnoreCase)
     { "ifnull", "sqlleft", "sqlright", "count", "sum", "min", "max", "avg", "abs", "round", "upper", "lower", "ltrim", "rtrim", "trim",
-      "replace", "substring", "substr", "len", "charindex", "getdate", "getutcdate", "newid", "year", "month", "day", "coalesce",
-      "nullif", "object_id", "db_name", "db_id", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
-      "replicate", "space", "floor", "ceiling", "datalength", "app_name", "schema_id", "isnumeric", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
+      "replace", "substring", "substr", "charindex", "getdate", "newid", "year", "coalesce",
+      "nullif", "object_id", "db_name", "suser_sname", "row_number", "rank", "dense_rank", "exists", "in", "iif", "concat",
+      "app_name", "schema_id", "isnumeric", "last_insert_rowid", "strftime", "over", "values", "not", "and", "or",
       "as", "when", "then", "else", "case", "is", "like", "between", "default", "check", "primary", "key", "unique", "references" };
 
     static void Alias(List<Tok> t, int next, List<Tok> cat, string name)
