@@ -376,7 +376,7 @@ partial class Session
         catch (Exception e) { Console.Error.WriteLine(e); }
         finally
         {
-            lock (Program.Gate) try { if (tran) TranRollback(""); } catch { }
+            lock (Program.Gate) try { if (tran) TranRollback(); } catch { }
             lock (Program.Sessions) Program.Sessions.Remove(this);
             client.Close();
         }
@@ -505,8 +505,7 @@ partial class Session
 
     void Reset()
     {
-        if (tran) TranRollback("");
-        nocount = false;
+        if (tran) TranRollback();
     }
 
     void Tm(byte[] d)
@@ -515,18 +514,17 @@ partial class Session
         int req = r.U16();
         switch (req)
         {
-            case 5: r.B(); TranBegin(); break;
-            case 7: { if (r.More) r.P += r.B(); int f = r.More ? r.B() : 0; TranCommit(); if ((f & 1) != 0) TranBegin(); break; }
-            case 8: { string n = r.More ? r.Ucs2(r.B() / 2) : ""; int f = r.More ? r.B() : 0; TranRollback(n); if ((f & 1) != 0) TranBegin(); break; }
-            case 9: TranSave(r.Ucs2(r.B() / 2)); break;
+            case 5: TranBegin(); break;
+            case 7: TranCommit(); break;
+            case 8: TranRollback(); break;
             default: throw new SqlErr(50000, "pedido de transação não suportado: " + req);
         }
     }
 
     void TranBegin()
     {
-        if (tran) { savepoints.Clear(); return; }
-        tran = true; tranPending = true; savepoints.Clear();
+        if (tran) return;
+        tran = true; tranPending = true;
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }
@@ -555,18 +553,10 @@ partial class Session
         TranEnd("COMMIT", $"RELEASE {tranSp}", 9);
     }
 
-    void TranRollback(string name)
+    void TranRollback()
     {
         if (!tran) throw new SqlErr(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-        if (!string.IsNullOrEmpty(name) && savepoints.Contains(name)) { Sql($"ROLLBACK TO \"{name}\""); return; }
         TranEnd("ROLLBACK", $"ROLLBACK TO {tranSp}; RELEASE {tranSp}", 10);
-    }
-
-    void TranSave(string name)
-    {
-        if (!tran) throw new SqlErr(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
-        TranStart();
-        Sql($"SAVEPOINT \"{name}\""); savepoints.Add(name);
     }
 
     void Rpc(byte[] d)
@@ -590,10 +580,8 @@ partial class Session
             Top(0xFE, () =>
             {
                 var c = new Ctx { InProc = true };
-                bool nc = nocount;
-                int status;
-                try { status = CallProc(proc, ps, c); } finally { nocount = nc; }
-                w.B(0x79); w.I32(status);
+                CallProc(proc, ps, c);
+                w.B(0x79); w.I32(0);
                 for (int i = 0; i < ps.Count; i++)
                 {
                     if (!ps[i].Out) continue;

@@ -89,7 +89,7 @@ static class Lex
                 continue;
             }
             string two = i + 1 < n ? s.Substring(i, 2) : "";
-            if (two is "<>" or "!=" or ">=" or "<=" or "||" or "!<" or "!>" or "+=" or "-=") { r.Add(new Tok(K.Op, two)); i += 2; continue; }
+            if (two is "<>" or "!=" or ">=" or "<=" or "||" or "!<" or "!>") { r.Add(new Tok(K.Op, two)); i += 2; continue; }
             r.Add(new Tok(K.Op, c.ToString()));
             i++;
         }
@@ -129,8 +129,7 @@ class Ctx
 {
     public Dictionary<string, object> Vars = new(StringComparer.OrdinalIgnoreCase);
     public Dictionary<string, SqlT> Types = new(StringComparer.OrdinalIgnoreCase);
-    public bool InProc, Returned;
-    public object Ret;
+    public bool InProc;
 }
 
 static class Db
@@ -156,7 +155,7 @@ static class Db
             c.Open();
             using var cmd = c.CreateCommand();
             cmd.CommandText = "PRAGMA journal_mode=WAL;" +
-                "CREATE TABLE IF NOT EXISTS __cols(tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col));" +
+                "CREATE TABLE IF NOT EXISTS __cols(tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE, type TEXT, PRIMARY KEY(tbl, col));" +
                 "CREATE TABLE IF NOT EXISTS __procs(name TEXT COLLATE NOCASE PRIMARY KEY, kind TEXT, body TEXT);";
             cmd.ExecuteNonQuery();
         }
@@ -176,9 +175,8 @@ partial class Session
     static Session current;
     Shared sh;
     SqliteConnection db => sh.C;
-    bool tran, nocount, tranPending;
+    bool tran, tranPending;
     string tranSp;
-    readonly HashSet<string> savepoints = new(StringComparer.OrdinalIgnoreCase);
 
     void Open(string name)
     {
@@ -264,14 +262,13 @@ partial class Session
     // ---------------------------------------------------------------- statements
 
     static readonly HashSet<string> Starts = new(StringComparer.OrdinalIgnoreCase)
-    { "SELECT","INSERT","UPDATE","DELETE","CREATE","ALTER","DROP","EXEC","EXECUTE","SET","DECLARE","IF","ELSE","BEGIN","END",
-      "COMMIT","ROLLBACK","RETURN","PRINT","USE","TRUNCATE","RAISERROR","RECONFIGURE","SAVE","WHILE","GO" };
+    { "SELECT","INSERT","UPDATE","DELETE","CREATE","ALTER","DROP","EXEC","EXECUTE","SET","DECLARE","IF","ELSE","BEGIN","END","GO" };
 
     void ExecBatch(string sql, Ctx c) => ExecTokens(Lex.Tokens(sql), c);
 
     void ExecTokens(List<Tok> t, Ctx c)
     {
-        for (int i = 0; i < t.Count && !c.Returned;) i = ExecStmt(t, i, c, true);
+        for (int i = 0; i < t.Count;) i = ExecStmt(t, i, c, true);
     }
 
     int StmtEnd(List<Tok> t, int i)
@@ -280,8 +277,7 @@ partial class Session
         if (kind is "CREATE" or "ALTER")
         {
             int k = i + 1;
-            if (k + 1 < t.Count && t[k].Is("OR")) k += 2;
-            if (k < t.Count && (t[k].Is("PROC") || t[k].Is("PROCEDURE") || t[k].Is("FUNCTION") || t[k].Is("TRIGGER") || t[k].Is("VIEW"))) return t.Count;
+            if (k < t.Count && (t[k].Is("PROC") || t[k].Is("PROCEDURE") || t[k].Is("FUNCTION") || t[k].Is("VIEW"))) return t.Count;
         }
         int depth = 0, cases = 0;
         bool values = false, sel = kind == "SELECT";
@@ -317,8 +313,7 @@ partial class Session
     {
         var x = t[i];
         if (x.IsOp(";") || x.Is("GO")) return i + 1;
-        bool tranWord = i + 1 < t.Count && (t[i + 1].Is("TRAN") || t[i + 1].Is("TRANSACTION"));
-        if (x.Is("BEGIN") && !tranWord)
+        if (x.Is("BEGIN"))
         {
             int j = i + 1;
             while (j < t.Count && !t[j].Is("END")) j = ExecStmt(t, j, c, run);
@@ -327,16 +322,14 @@ partial class Session
         if (x.Is("IF"))
         {
             int e = StmtEnd(t, i);
-            bool cond = run && !c.Returned && Truth(Eval(t.GetRange(i + 1, e - i - 1), c, true));
+            bool cond = run && Truth(Eval(t.GetRange(i + 1, e - i - 1), c, true));
             int j = ExecStmt(t, e, c, run && cond);
             while (j < t.Count && t[j].IsOp(";")) j++;
             if (j < t.Count && t[j].Is("ELSE")) j = ExecStmt(t, j + 1, c, run && !cond);
             return j;
         }
-        if (x.Is("WHILE") || (x.Is("BEGIN") && i + 1 < t.Count && t[i + 1].Is("TRY")))
-            throw new SqlErr(50000, x.T + " não é suportado");
         int end = StmtEnd(t, i);
-        if (run && !c.Returned) Exec1(t.GetRange(i, end - i), c);
+        if (run) Exec1(t.GetRange(i, end - i), c);
         return end;
     }
 
@@ -345,18 +338,14 @@ partial class Session
     void Exec1(List<Tok> s, Ctx c)
     {
         string k = s[0].Up;
-        string w1 = s.Count > 1 ? s[1].Up : "";
         switch (k)
         {
             case "SET":
                 if (s.Count > 1 && s[1].K == K.Var)
                 {
-                    int eq = s.FindIndex(x => x.IsOp("=") || x.IsOp("+=") || x.IsOp("-="));
-                    var v = Eval(s.GetRange(eq + 1, s.Count - eq - 1), c);
-                    if (s[eq].T != "=") v = Eval(Lex.Tokens($"@__a {s[eq].T[0]} @__b"), new Ctx { Vars = { ["@__a"] = c.Vars.GetValueOrDefault(s[1].T), ["@__b"] = v } });
-                    SetVar(c, s[1].T, v);
+                    int eq = s.FindIndex(x => x.IsOp("="));
+                    SetVar(c, s[1].T, Eval(s.GetRange(eq + 1, s.Count - eq - 1), c));
                 }
-                else if (w1 == "NOCOUNT") nocount = s[2].Is("ON");
                 return;
             case "DECLARE":
                 foreach (var d in Lex.Split(s, 1, s.Count))
@@ -368,32 +357,7 @@ partial class Session
                     c.Vars[d[0].T] = eq < 0 ? null : Eval(d.GetRange(eq + 1, d.Count - eq - 1), c);
                 }
                 return;
-            case "BEGIN": TranBegin(); TranStart(); return;
-            case "COMMIT": TranCommit(); return;
-            case "ROLLBACK": TranRollback(s.Count > 2 ? s[2].T : ""); return;
-            case "SAVE": TranSave(s[2].T); return;
-            case "RETURN":
-                c.Ret = s.Count > 1 ? Eval(s.GetRange(1, s.Count - 1), c) : 0L;
-                c.Returned = true;
-                return;
-            case "PRINT": case "RECONFIGURE": return;
-            case "USE":
-                {
-                    string f = Db.Find(s[1].T) ?? throw new SqlErr(911, $"Database '{s[1].T}' does not exist. Make sure that the name is entered correctly.");
-                    if (tran) throw new SqlErr(50000, "USE não é suportado dentro de uma transação");
-                    string old = DbName; Open(f);
-                    w.EnvChange(1, TdsWriter.BVarBytes(DbName), TdsWriter.BVarBytes(old));
-                    return;
-                }
-            case "RAISERROR":
-                {
-                    var a = Lex.Split(s, 2, Lex.Close(s, 1));
-                    string msg = Conv.ToStr(Eval(a[0], c));
-                    byte sev = a.Count > 1 ? (byte)Conv.ToLong(Eval(a[1], c)) : (byte)16;
-                    throw new SqlErr(50000, msg, sev);
-                }
             case "EXEC": case "EXECUTE": Exec(s, c); return;
-            case "TRUNCATE": Run(Lex.Tokens("DELETE FROM").Concat(s.Skip(2)).ToList(), c); return;
             case "CREATE": case "ALTER": case "DROP":
                 if (Ddl(s, c)) return;
                 break;
@@ -478,7 +442,7 @@ partial class Session
         if (rd.FieldCount == 0)
         {
             int n = rd.RecordsAffected;
-            if (cur != 0 && cur != 0xC1) { w.Done(done, nocount ? 1 : 0x11, cur, Math.Max(n, 0)); }
+            if (cur != 0 && cur != 0xC1) { w.Done(done, 0x11, cur, Math.Max(n, 0)); }
             return;
         }
         int cols = rd.FieldCount;
@@ -519,7 +483,7 @@ partial class Session
             for (int i = 0; i < cols; i++) w.Value(types[i], r[i]);
         }
         long rowcount = cur == 0xC1 ? rows.Count : Math.Max(rd.RecordsAffected, rows.Count);
-        w.Done(done, nocount ? 1 : 0x11, cur == 0 ? 0xC1 : cur, rowcount);
+        w.Done(done, 0x11, cur == 0 ? 0xC1 : cur, rowcount);
         main.Bytes(w.Ms.ToArray());
         }
         finally { w = main; }
@@ -635,9 +599,6 @@ partial class Session
             return;
         }
         int i = 1;
-        string retVar = null;
-        if (s[i].K == K.Var && s[i + 1].IsOp("=")) { retVar = s[i].T; i += 2; }
-        int n0 = i;
         while (i + 1 < s.Count && s[i + 1].IsOp(".")) i += 2;
         if (i < s.Count && s[i].IsOp(".")) i++;
         string name = s[i].T;
@@ -653,20 +614,15 @@ partial class Session
             if (a[^1].Is("OUTPUT") || a[^1].Is("OUT")) { p.Out = true; en--; }
             var val = a.GetRange(st, en - st);
             if (p.Out && val.Count == 1 && val[0].K == K.Var) outVars[ps.Count] = val[0].T;
-            p.Value = val.Count == 1 && val[0].Is("DEFAULT") ? Default : Eval(val, c);
+            p.Value = Eval(val, c);
             ps.Add(p);
         }
-        bool nc = nocount;
-        int status;
-        try { status = CallProc(name, ps, new Ctx { InProc = true }); } finally { nocount = nc; }
+        CallProc(name, ps, new Ctx { InProc = true });
         foreach (var o in outVars) SetVar(c, o.Value, ps[o.Key].Value);
-        if (retVar != null) SetVar(c, retVar, (long)status);
     }
 
-    static readonly object Default = new();
-
     /// <summary>Runs a procedure (system or stored) with its parameters; output values are written back into ps.</summary>
-    int CallProc(string name, List<Param> ps, Ctx c)
+    void CallProc(string name, List<Param> ps, Ctx c)
     {
         name = Lex.Tokens(name).Where(x => x.IsId).Select(x => x.T).LastOrDefault() ?? name;
         string n = name.ToLowerInvariant();
@@ -681,13 +637,13 @@ partial class Session
                     {
                         var dp = i - 2 < declared.Count ? declared[i - 2] : null;
                         if (string.IsNullOrEmpty(ps[i].Name)) ps[i].Name = dp?[0].T ?? throw new SqlErr(8178, "The parameterized query expects a parameter which was not supplied.");
-                        c.Vars[ps[i].Name] = ps[i].Value == Default ? null : ps[i].Value;
+                        c.Vars[ps[i].Name] = ps[i].Value;
                         if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type;
                         else if (dp != null) c.Types[ps[i].Name] = SqlT.Parse(string.Concat(dp.Skip(1).TakeWhile(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.T)));
                     }
                     ExecBatch(Conv.ToStr(Arg(0)), c);
                     for (int i = 2; i < ps.Count; i++) if (ps[i].Out) ps[i].Value = c.Vars[ps[i].Name];
-                    return 0;
+                    return;
                 }
             case "sp_configure":
                 {
@@ -697,24 +653,16 @@ partial class Session
                         string key = Program.Config.Keys.FirstOrDefault(x => x.StartsWith(opt, StringComparison.OrdinalIgnoreCase)) ?? opt;
                         if (ps.Count > 1) Program.Config[key] = Conv.ToLong(Arg(1));
                     }
-                    return 0;
+                    return;
                 }
             case "sp_rename":
                 {
                     var from = Lex.Tokens(Conv.ToStr(Arg(0))).Where(x => x.IsId).Select(x => x.T).ToList();
                     string to = Conv.ToStr(Arg(1));
-                    if (from.Count >= 2 && Conv.ToStr(Arg(2))?.ToUpperInvariant() == "COLUMN")
-                    {
-                        Sql($"ALTER TABLE \"{from[^2]}\" RENAME COLUMN \"{from[^1]}\" TO \"{to}\"");
-                        Sql($"UPDATE __cols SET col = '{to.Replace("'", "''")}' WHERE tbl = '{from[^2].Replace("'", "''")}' AND col = '{from[^1].Replace("'", "''")}'");
-                    }
-                    else
-                    {
-                        Sql($"ALTER TABLE \"{from[^1]}\" RENAME TO \"{to}\"");
-                        Sql($"UPDATE __cols SET tbl = '{to.Replace("'", "''")}' WHERE tbl = '{from[^1].Replace("'", "''")}'");
-                    }
+                    Sql($"ALTER TABLE \"{from[^1]}\" RENAME TO \"{to}\"");
+                    Sql($"UPDATE __cols SET tbl = '{to.Replace("'", "''")}' WHERE tbl = '{from[^1].Replace("'", "''")}'");
                     Db.Changed(DbName);
-                    return 0;
+                    return;
                 }
         }
         var body = Proc(name, "P") ?? throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
@@ -752,12 +700,11 @@ partial class Session
         {
             string pn = string.IsNullOrEmpty(ps[i].Name) ? (i < decls.Count ? decls[i].name : null) : ps[i].Name;
             if (pn == null || !c.Vars.ContainsKey(pn)) throw new SqlErr(8145, $"{ps[i].Name} is not a parameter for procedure {name}.");
-            if (ps[i].Value != Default) c.Vars[pn] = ps[i].Value;
+            c.Vars[pn] = ps[i].Value;
             ps[i].Name = pn;
         }
         ExecTokens(t.GetRange(asAt + 1, t.Count - asAt - 1), c);
         foreach (var p in ps) if (p.Out) p.Value = c.Vars[p.Name];
-        return c.Ret == null ? 0 : (int)Conv.ToLong(c.Ret);
     }
 
     string Proc(string name, string kind)
@@ -775,24 +722,21 @@ partial class Session
     {
         string k = s[0].Up;
         int i = 1;
-        if (s[i].Is("OR")) i += 2;
         string what = s[i].Up;
-        if (what is "PROC" or "PROCEDURE" or "FUNCTION" or "TRIGGER")
+        if (what is "PROC" or "PROCEDURE" or "FUNCTION")
         {
-            string kind = what == "FUNCTION" ? "FN" : what == "TRIGGER" ? "TR" : "P";
+            string kind = what == "FUNCTION" ? "FN" : "P";
             var (name, _) = ObjName(s, i + 1);
             if (k == "DROP")
             {
-                bool ifExists = s[i + 1].Is("IF");
-                if (ifExists) (name, _) = ObjName(s, i + 3);
                 using var cmd = db.CreateCommand();
                 cmd.CommandText = "DELETE FROM __procs WHERE name = $n";
                 cmd.Parameters.AddWithValue("$n", name);
-                if (cmd.ExecuteNonQuery() == 0 && !ifExists)
+                if (cmd.ExecuteNonQuery() == 0)
                     throw new SqlErr(3701, $"Cannot drop the {what.ToLowerInvariant()} '{name}', because it does not exist or you do not have permission.", 11);
                 return true;
             }
-            if (k == "CREATE" && !s[1].Is("OR") && Proc(name, kind) != null)
+            if (k == "CREATE" && Proc(name, kind) != null)
                 throw new SqlErr(2714, $"There is already an object named '{name}' in the database.");
             using (var cmd = db.CreateCommand())
             {
@@ -804,59 +748,15 @@ partial class Session
             }
             return true;
         }
-        if (what == "DATABASE")
-        {
-            if (k == "CREATE") { Db.Create(s[i + 1].T, true); return true; }
-            if (k == "DROP")
-            {
-                string f = Db.Find(s[i + 1].T) ?? throw new SqlErr(3701, $"Cannot drop the database '{s[i + 1].T}', because it does not exist or you do not have permission.");
-                if (shared.Remove(f, out var old)) old.C.Dispose();
-                foreach (var o in shared.Values) if (o.Attached.Remove(f)) Sql($"DETACH DATABASE \"{f}\"");
-                foreach (var ext in new[] { "", "-wal", "-shm" }) File.Delete(Db.PathOf(f) + ext);
-                return true;
-            }
-            return true;
-        }
+        if (what == "DATABASE" && k == "CREATE") { Db.Create(s[i + 1].T, true); return true; }
         if (what == "TABLE" && k == "CREATE") { CreateTable(s, c); return true; }
         if (what == "TABLE" && k == "ALTER") { AlterTable(s, c); return true; }
-        if (what == "TABLE" && k == "DROP")
-        {
-            bool ifExists = s[2].Is("IF");
-            foreach (var part in Lex.Split(s, ifExists ? 4 : 2, s.Count))
-            {
-                var (name, schema) = ObjName(part, 0);
-                Sql($"DROP TABLE {(ifExists ? "IF EXISTS " : "")}\"{schema}\".\"{name}\"");
-                Sql($"DELETE FROM \"{schema}\".__cols WHERE tbl = '{name.Replace("'", "''")}'");
-                Db.Changed(schema == "main" ? DbName : schema);
-            }
-            return true;
-        }
-        if (what == "VIEW")
+        if (what == "VIEW" && k == "CREATE")
         {
             var (name, _) = ObjName(s, i + 1);
-            if (k != "CREATE" || s[1].Is("OR")) Sql($"DROP VIEW IF EXISTS \"{name}\"");
-            if (k == "DROP") return true;
             int asAt = s.FindIndex(x => x.Is("AS"));
             var rw = Rewrite(s.GetRange(asAt + 1, s.Count - asAt - 1), c);
             Sql($"CREATE VIEW \"{name}\" AS {rw.Sql}");
-            return true;
-        }
-        int ix = s.FindIndex(x => x.Is("INDEX"));
-        if (ix > 0 && ix <= 3)
-        {
-            var (name, _) = ObjName(s, ix + 1);
-            int on = s.FindIndex(x => x.Is("ON"));
-            if (k == "DROP")
-            {
-                string tbl = on > 0 ? ObjName(s, on + 1).name + "_" : "";
-                Sql($"DROP INDEX IF EXISTS \"{tbl}{name}\"");
-                return true;
-            }
-            var (table, schema) = ObjName(s, on + 1);
-            int open = s.FindIndex(on, x => x.IsOp("("));
-            int close = Lex.Close(s, open);
-            string cols = Lex.Text(s.GetRange(open, close - open + 1));
-            Sql($"CREATE {(s[1].Is("UNIQUE") ? "UNIQUE " : "")}INDEX \"{schema}\".\"{table}_{name}\" ON \"{table}\" {cols}");
             return true;
         }
         return false;
@@ -980,19 +880,18 @@ partial class Session
             cmd.CommandText = $"DELETE FROM \"{schema}\".__cols WHERE tbl = $t";
             cmd.Parameters.AddWithValue("$t", name);
             cmd.ExecuteNonQuery();
-            for (int i = 0; i < cols.Count; i++) AddCol(schema, name, cols[i].col, cols[i].decl, i + 1);
+            foreach (var (col, decl) in cols) AddCol(schema, name, col, decl);
         }
         Db.Changed(schema == "main" ? DbName : schema);
     }
 
-    void AddCol(string schema, string table, string col, string decl, int ord)
+    void AddCol(string schema, string table, string col, string decl)
     {
         using var cmd = db.CreateCommand();
-        cmd.CommandText = $"INSERT OR REPLACE INTO \"{schema}\".__cols(tbl, col, type, ord) VALUES ($t, $c, $d, $o)";
+        cmd.CommandText = $"INSERT OR REPLACE INTO \"{schema}\".__cols(tbl, col, type) VALUES ($t, $c, $d)";
         cmd.Parameters.AddWithValue("$t", table);
         cmd.Parameters.AddWithValue("$c", col);
         cmd.Parameters.AddWithValue("$d", decl);
-        cmd.Parameters.AddWithValue("$o", ord);
         cmd.ExecuteNonQuery();
     }
 
@@ -1013,40 +912,14 @@ partial class Session
     void AlterTable(List<Tok> s, Ctx c)
     {
         var (name, schema) = ObjName(s, 2);
-        int i = s.FindIndex(3, x => x.Is("ADD") || x.Is("ALTER") || x.Is("DROP"));
-        if (i < 0) return;
-        string op = s[i].Up;
-        if (op == "ADD")
-        {
-            foreach (var d in Lex.Split(s, i + 1, s.Count))
-            {
-                if (d.Count == 0 || d[0].Is("CONSTRAINT") || d[0].Is("PRIMARY") || d[0].Is("FOREIGN") || d[0].Is("UNIQUE") || d[0].Is("CHECK")) continue;
-                var tmp = new List<Tok>(Lex.Tokens("CREATE TABLE __t ("));
-                tmp.AddRange(d); tmp.Add(new Tok(K.Op, ")"));
-                string def = CreateTableDef(tmp, c, out string decl);
-                Sql($"ALTER TABLE \"{schema}\".\"{name}\" ADD COLUMN {def}");
-                int ord;
-                using (var cmd = db.CreateCommand()) { cmd.CommandText = $"SELECT IFNULL(MAX(ord), 0) + 1 FROM \"{schema}\".__cols WHERE tbl = $t"; cmd.Parameters.AddWithValue("$t", name); ord = (int)(long)cmd.ExecuteScalar(); }
-                AddCol(schema, name, d[0].T, decl, ord);
-            }
-        }
-        else if (op == "ALTER" && s[i + 1].Is("COLUMN"))
+        int i = s.FindIndex(3, x => x.Is("ADD"));
+        foreach (var d in Lex.Split(s, i + 1, s.Count))
         {
             var tmp = new List<Tok>(Lex.Tokens("CREATE TABLE __t ("));
-            tmp.AddRange(s.Skip(i + 2)); tmp.Add(new Tok(K.Op, ")"));
-            CreateTableDef(tmp, c, out string decl);
-            using var cmd = db.CreateCommand();
-            cmd.CommandText = $"UPDATE \"{schema}\".__cols SET type = $d WHERE tbl = $t AND col = $c";
-            cmd.Parameters.AddWithValue("$d", decl); cmd.Parameters.AddWithValue("$t", name); cmd.Parameters.AddWithValue("$c", s[i + 2].T);
-            cmd.ExecuteNonQuery();
-        }
-        else if (op == "DROP" && s[i + 1].Is("COLUMN"))
-        {
-            foreach (var d in Lex.Split(s, i + 2, s.Count))
-            {
-                Sql($"ALTER TABLE \"{schema}\".\"{name}\" DROP COLUMN \"{d[0].T}\"");
-                Sql($"DELETE FROM \"{schema}\".__cols WHERE tbl = '{name.Replace("'", "''")}' AND col = '{d[0].T.Replace("'", "''")}'");
-            }
+            tmp.AddRange(d); tmp.Add(new Tok(K.Op, ")"));
+            string def = CreateTableDef(tmp, c, out string decl);
+            Sql($"ALTER TABLE \"{schema}\".\"{name}\" ADD COLUMN {def}");
+            AddCol(schema, name, d[0].T, decl);
         }
         Db.Changed(schema == "main" ? DbName : schema);
     }
@@ -1063,7 +936,7 @@ partial class Session
         {
             using (var cmd = mem.CreateCommand())
             {
-                cmd.CommandText = "CREATE TABLE __cols(tbl TEXT, col TEXT, type TEXT, ord INTEGER, PRIMARY KEY(tbl, col))";
+                cmd.CommandText = "CREATE TABLE __cols(tbl TEXT, col TEXT, type TEXT, PRIMARY KEY(tbl, col))";
                 cmd.ExecuteNonQuery();
             }
             sh = new Shared { C = mem, Name = "__t" };
@@ -1127,7 +1000,6 @@ partial class Session
             }
             int ti = t[0].Is("INSERT") ? t.FindIndex(x => x.Is("INTO")) + 1 : 1;
             if (ti <= 0) ti = 1;
-            if (t[ti].Is("TOP")) ti = Lex.Close(t, ti + 1) + 1;
             while (ti + 2 < t.Count && t[ti + 1].IsOp(".")) ti += 2;
             string table = t[ti].T;
             var ret = new List<Tok> { W("RETURNING") };
@@ -1135,7 +1007,7 @@ partial class Session
             foreach (var item in Lex.Split(t, j + 1, e))
             {
                 var it = new List<Tok>(item);
-                if (it.Count > 2 && (it[0].Is("INSERTED") || it[0].Is("DELETED")) && it[1].IsOp(".")) it.RemoveRange(0, 2);
+                if (it.Count > 2 && it[0].Is("INSERTED") && it[1].IsOp(".")) it.RemoveRange(0, 2);
                 if (ret.Count > 1) ret.Add(new Tok(K.Op, ","));
                 ret.AddRange(it);
                 rw.Out.Add((table, it[0].T));
@@ -1153,14 +1025,11 @@ partial class Session
         {
             if (!t[j].Is("TOP")) continue;
             var p = t[j - 1];
-            if (!(p.Is("SELECT") || p.Is("DISTINCT") || p.Is("ALL") || p.Is("UPDATE") || p.Is("DELETE"))) continue;
+            if (!(p.Is("SELECT") || p.Is("DISTINCT") || p.Is("ALL"))) continue;
             List<Tok> n; int e;
             if (t[j + 1].IsOp("(")) { int cl = Lex.Close(t, j + 1); n = t.GetRange(j + 2, cl - j - 2); e = cl + 1; }
             else { n = new List<Tok> { t[j + 1] }; e = j + 2; }
-            if (e < t.Count && t[e].Is("PERCENT")) { e++; n = null; }
-            if (e + 1 < t.Count && t[e].Is("WITH") && t[e + 1].Is("TIES")) e += 2;
             t.RemoveRange(j, e - j);
-            if (n == null || p.Is("UPDATE") || p.Is("DELETE")) continue;
             int d = 0, k = j;
             for (; k < t.Count; k++)
             {
