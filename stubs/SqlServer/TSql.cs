@@ -1143,25 +1143,8 @@ partial class Session
                     case "CONVERT":
                         {
                             var a = Lex.Split(t, i + 2, cl);
-                            string type = string.Concat(a[0].Select(y => y.T));
-                            int style = a.Count > 2 ? (int)Conv.ToLong(a[2][0].T) : -1;
-                            string fmt = style switch
-                            {
-                                101 => "%m/%d/%Y", 102 => "%Y.%m.%d", 103 => "%d/%m/%Y", 104 => "%d.%m.%Y", 105 => "%d-%m-%Y",
-                                112 => "%Y%m%d", 8 or 108 => "%H:%M:%S", 23 => "%Y-%m-%d", 20 or 120 => "%Y-%m-%d %H:%M:%S",
-                                21 or 121 => "%Y-%m-%d %H:%M:%f", 126 => "%Y-%m-%dT%H:%M:%f", _ => null
-                            };
-                            var rep = new List<Tok>();
-                            if (fmt != null && Aff(type) == "TEXT")
-                            {
-                                rep.AddRange(Lex.Tokens($"strftime ( '{fmt}' ,"));
-                                rep.AddRange(a[1]); rep.Add(new Tok(K.Op, ")"));
-                            }
-                            else
-                            {
-                                rep.AddRange(Lex.Tokens("CAST ("));
-                                rep.AddRange(a[1]); rep.Add(W("AS")); rep.AddRange(a[0]); rep.Add(new Tok(K.Op, ")"));
-                            }
+                            var rep = Lex.Tokens("CAST (");
+                            rep.AddRange(a[1]); rep.Add(W("AS")); rep.AddRange(a[0]); rep.Add(new Tok(K.Op, ")"));
                             t.RemoveRange(i, cl - i + 1); t.InsertRange(i, rep); i--;
                             continue;
                         }
