@@ -208,18 +208,6 @@ class TdsReader
         var t = new SqlT { Tds = B() };
         switch (t.Tds)
         {
-            case 0x30: t.Len = 1; t.Name = "tinyint"; break;
-            case 0x32: t.Len = 1; t.Name = "bit"; break;
-            case 0x34: t.Len = 2; t.Name = "smallint"; break;
-            case 0x38: t.Len = 4; t.Name = "int"; break;
-            case 0x7F: t.Len = 8; t.Name = "bigint"; break;
-            case 0x3E: t.Len = 8; t.Name = "float"; break;
-            case 0x3B: t.Len = 4; t.Name = "real"; break;
-            case 0x3D: t.Len = 8; t.Name = "datetime"; break;
-            case 0x3A: t.Len = 4; t.Name = "datetime"; break;
-            case 0x3C: t.Len = 8; t.Name = "money"; break;
-            case 0x7A: t.Len = 4; t.Name = "money"; break;
-            case 0x1F: t.Len = 0; t.Name = "null"; break;
             case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: t.Len = B(); break;
             case 0x6A: case 0x6C: t.Len = B(); t.Prec = B(); t.Scale = B(); break;
             case 0x28: t.Len = 3; break;
@@ -236,21 +224,6 @@ class TdsReader
     /// <summary>Reads a parameter value of type t as a CLR value (null for NULL).</summary>
     public object Value(SqlT t)
     {
-        switch (t.Tds)
-        {
-            case 0x30: return B();
-            case 0x32: return B() != 0;
-            case 0x34: return (short)U16();
-            case 0x38: return I32();
-            case 0x7F: return I64();
-            case 0x3E: { var d = BitConverter.ToDouble(D, P); P += 8; return d; }
-            case 0x3B: { var f = BitConverter.ToSingle(D, P); P += 4; return (double)f; }
-            case 0x1F: return null;
-            case 0x3D: return DateTime8();
-            case 0x3A: { int days = U16(); int mins = U16(); return new DateTime(1900, 1, 1).AddDays(days).AddMinutes(mins); }
-            case 0x3C: return Money8();
-            case 0x7A: return (decimal)I32() / 10000m;
-        }
         if (t.Len == -1) { int n = I32(); if (n == -1) return null; var b = Bytes(n); return t.Tds == 0x22 ? b : t.Tds == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b); }
         if (t.Plp)
         {
@@ -596,7 +569,7 @@ partial class Session
 
     static SqlT RetType(SqlT t) => t.Tds switch
     {
-        0x30 or 0x32 or 0x34 or 0x38 or 0x7F or 0x3E or 0x3B or 0x3D or 0x3A or 0x3C or 0x7A or 0x28 or 0x29 or 0x2A or 0x2B or 0x1F or 0x6F => SqlT.Parse(t.Name ?? "datetime"),
+        0x28 or 0x29 or 0x2A or 0x2B or 0x6F => SqlT.Parse("datetime"),
         0x6E => SqlT.Dec(19, 4),
         0x6C => SqlT.Dec(t.Prec, t.Scale),
         _ => t
