@@ -208,18 +208,6 @@ class TdsReader
         var t = new SqlT { Tds = B() };
         switch (t.Tds)
         {
-            case 0x30: t.Len = 1; t.Name = "tinyint"; break;
-            case 0x32: t.Len = 1; t.Name = "bit"; break;
-            case 0x34: t.Len = 2; t.Name = "smallint"; break;
-            case 0x38: t.Len = 4; t.Name = "int"; break;
-            case 0x7F: t.Len = 8; t.Name = "bigint"; break;
-            case 0x3E: t.Len = 8; t.Name = "float"; break;
-            case 0x3B: t.Len = 4; t.Name = "real"; break;
-            case 0x3D: t.Len = 8; t.Name = "datetime"; break;
-            case 0x3A: t.Len = 4; t.Name = "datetime"; break;
-            case 0x3C: t.Len = 8; t.Name = "money"; break;
-            case 0x7A: t.Len = 4; t.Name = "money"; break;
-            case 0x1F: t.Len = 0; t.Name = "null"; break;
             case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: t.Len = B(); break;
             case 0x6A: case 0x6C: t.Len = B(); t.Prec = B(); t.Scale = B(); break;
             case 0x28: t.Len = 3; break;
@@ -236,21 +224,6 @@ class TdsReader
     /// <summary>Reads a parameter value of type t as a CLR value (null for NULL).</summary>
     public object Value(SqlT t)
     {
-        switch (t.Tds)
-        {
-            case 0x30: return B();
-            case 0x32: return B() != 0;
-            case 0x34: return (short)U16();
-            case 0x38: return I32();
-            case 0x7F: return I64();
-            case 0x3E: { var d = BitConverter.ToDouble(D, P); P += 8; return d; }
-            case 0x3B: { var f = BitConverter.ToSingle(D, P); P += 4; return (double)f; }
-            case 0x1F: return null;
-            case 0x3D: return DateTime8();
-            case 0x3A: { int days = U16(); int mins = U16(); return new DateTime(1900, 1, 1).AddDays(days).AddMinutes(mins); }
-            case 0x3C: return Money8();
-            case 0x7A: return (decimal)I32() / 10000m;
-        }
         if (t.Len == -1) { int n = I32(); if (n == -1) return null; var b = Bytes(n); return t.Tds == 0x22 ? b : t.Tds == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b); }
         if (t.Plp)
         {
@@ -376,7 +349,7 @@ partial class Session
         catch (Exception e) { Console.Error.WriteLine(e); }
         finally
         {
-            lock (Program.Gate) try { if (tran) TranRollback(""); } catch { }
+            lock (Program.Gate) try { if (tran) TranRollback(); } catch { }
             lock (Program.Sessions) Program.Sessions.Remove(this);
             client.Close();
         }
@@ -505,8 +478,7 @@ partial class Session
 
     void Reset()
     {
-        if (tran) TranRollback("");
-        nocount = false;
+        if (tran) TranRollback();
     }
 
     void Tm(byte[] d)
@@ -515,18 +487,17 @@ partial class Session
         int req = r.U16();
         switch (req)
         {
-            case 5: r.B(); TranBegin(); break;
-            case 7: { if (r.More) r.P += r.B(); int f = r.More ? r.B() : 0; TranCommit(); if ((f & 1) != 0) TranBegin(); break; }
-            case 8: { string n = r.More ? r.Ucs2(r.B() / 2) : ""; int f = r.More ? r.B() : 0; TranRollback(n); if ((f & 1) != 0) TranBegin(); break; }
-            case 9: TranSave(r.Ucs2(r.B() / 2)); break;
+            case 5: TranBegin(); break;
+            case 7: TranCommit(); break;
+            case 8: TranRollback(); break;
             default: throw new SqlErr(50000, "pedido de transação não suportado: " + req);
         }
     }
 
     void TranBegin()
     {
-        if (tran) { savepoints.Clear(); return; }
-        tran = true; tranPending = true; savepoints.Clear();
+        if (tran) return;
+        tran = true; tranPending = true;
         tranId = BitConverter.GetBytes(Interlocked.Increment(ref tranCounter));
         w.EnvChange(8, TdsWriter.BVarBin(tranId), new byte[] { 0 });
     }
@@ -555,18 +526,10 @@ partial class Session
         TranEnd("COMMIT", $"RELEASE {tranSp}", 9);
     }
 
-    void TranRollback(string name)
+    void TranRollback()
     {
         if (!tran) throw new SqlErr(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-        if (!string.IsNullOrEmpty(name) && savepoints.Contains(name)) { Sql($"ROLLBACK TO \"{name}\""); return; }
         TranEnd("ROLLBACK", $"ROLLBACK TO {tranSp}; RELEASE {tranSp}", 10);
-    }
-
-    void TranSave(string name)
-    {
-        if (!tran) throw new SqlErr(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
-        TranStart();
-        Sql($"SAVEPOINT \"{name}\""); savepoints.Add(name);
     }
 
     void Rpc(byte[] d)
@@ -590,10 +553,8 @@ partial class Session
             Top(0xFE, () =>
             {
                 var c = new Ctx { InProc = true };
-                bool nc = nocount;
-                int status;
-                try { status = CallProc(proc, ps, c); } finally { nocount = nc; }
-                w.B(0x79); w.I32(status);
+                CallProc(proc, ps, c);
+                w.B(0x79); w.I32(0);
                 for (int i = 0; i < ps.Count; i++)
                 {
                     if (!ps[i].Out) continue;
@@ -608,7 +569,7 @@ partial class Session
 
     static SqlT RetType(SqlT t) => t.Tds switch
     {
-        0x30 or 0x32 or 0x34 or 0x38 or 0x7F or 0x3E or 0x3B or 0x3D or 0x3A or 0x3C or 0x7A or 0x28 or 0x29 or 0x2A or 0x2B or 0x1F or 0x6F => SqlT.Parse(t.Name ?? "datetime"),
+        0x28 or 0x29 or 0x2A or 0x2B or 0x6F => SqlT.Parse("datetime"),
         0x6E => SqlT.Dec(19, 4),
         0x6C => SqlT.Dec(t.Prec, t.Scale),
         _ => t
