@@ -29,5 +29,12 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "A1", "A2" }, stocks.Select(s => s.Elements().First(e => e.Name.LocalName == "ProductCode").Value));
             Assert.Equal("A2", stocks[1].Elements().First(e => e.Name.LocalName == "ProductNumberCode").Value);
         }
+
+        [Fact]
+        public void Cabecalho_do_stock_recusa_empresa_com_NIF_de_digito_de_controlo_errado()
+        {
+            Assert.Equal("500000000", ATFilesService.GetCabecalho(new DateTime(2024, 12, 31), "500000000").TaxRegistrationNumber);
+            Assert.Contains("contribuinte", Assert.ThrowsAny<Exception>(() => ATFilesService.GetCabecalho(new DateTime(2024, 12, 31), "500000001")).Message);
+        }
     }
 }
