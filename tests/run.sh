@@ -20,7 +20,7 @@ dotnet stubs/AT/bin/Debug/net10.0/AT.dll "$ENTERPRISE_AT_URL" stubs/AT/Certifica
 pids+=($!); at_port=${ENTERPRISE_AT_URL##*:}; waitport ${at_port%%/*}
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp)
-mono "$runner" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noappdomain "$@" | tee "$out"
+mono "$runner" tests/Enterprise.Tests/bin/Debug/net48/Enterprise.Tests.dll -noappdomain -parallel none "$@" | tee "$out"
 rc=${PIPESTATUS[0]}
 total=$(grep -oP 'Total: \K[0-9]+' "$out" | tail -1); failed=$(grep -oP 'Failed: \K[0-9]+' "$out" | tail -1)
 errors=$(grep -oP 'Errors: \K[0-9]+' "$out" | tail -1); skipped=$(grep -oP 'Skipped: \K[0-9]+' "$out" | tail -1)
