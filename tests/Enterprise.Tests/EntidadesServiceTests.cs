@@ -42,6 +42,18 @@ namespace Enterprise.Tests
             Assert.Equal("210000002", cliente.GetTelefoneDefault(cs));
             Assert.Equal("rui@example.pt", cliente.GetEmailDefault(cs));
             Assert.Equal("210000002", cliente.GetContatoDefault(cs).contato);
+
+            // regravar pela chave (sem id) altera o registo que existe
+            using (var tr = new SqlConnectionTransaction(cs))
+            {
+                new Endereco { entclasse_id = "C", entidade = "00000002", endereco = "Armazém", rua = "Rua C" }.Save(tr);
+                new Contato { entclasse_id = "C", entidade = "00000002", contatotipo_id = 1, contato = "210000001", nomecontato = "Rui" }.Save(tr);
+                cliente.SetContatoDefault(tr, new Contato { contato = "210000001" });
+            }
+            Assert.Equal("Rua C", EnderecoService.Get<Endereco>(cs, "C", "00000002", "Armazém").rua);
+            var contato = Assert.Single(ContatoService.GetList(cs, "WHERE [contato]='210000001'"));
+            Assert.Equal("Rui", contato.nomecontato);
+            Assert.True(contato.predef);
         }
 
         [Fact]

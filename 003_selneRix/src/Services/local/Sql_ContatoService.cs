@@ -118,7 +118,7 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = (Exists(connection_.ConnectionString, objT) <= 0);
+            objT.IsNew = ((objT.id = Exists(connection_.ConnectionString, objT)) <= 0);
             
             if (objT.IsNew)
             {

@@ -240,7 +240,7 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = (Exists(connection_.ConnectionString, objT) <= 0);
+            objT.IsNew = ((objT.id = Exists(connection_.ConnectionString, objT)) <= 0);
 
             if (objT.IsNew)
                 objT.Insert(connection_);

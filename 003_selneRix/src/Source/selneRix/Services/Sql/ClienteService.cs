@@ -493,7 +493,7 @@ namespace selneRix.Services.Sql
                 oSqlCommand.Parameters.AddWithValue("@pentidade", _contato.entidade);
                 oSqlCommand.ExecuteNonQuery();
             }
-            if (ContatoService.Exists(_connection.ConnectionString, _contato) == 0)
+            if ((_contato.id = ContatoService.Exists(_connection.ConnectionString, _contato)) == 0)
             {
                 ContatoService.Insert(_contato, _connection);
             }
