@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Data.SqlClient;
 using selneRix.Models;
 using selneRix.Services.Sql;
 using symeNex.Models;
@@ -70,8 +71,18 @@ namespace Enterprise.Tests
         [Fact]
         public void Entidade_e_lida_pelo_seu_codigo()
         {
-            using (var tr = new SqlConnectionTransaction(cs)) new Entidade { codigo = "00000101", nome = "Clube", nif = "500000000" }.Save(tr);
+            var tipo = new Tipo { tabela = "entidades", codigo = "S", designacao = "Sócio", ativo = true };
+            var socio = new Entidade { codigo = "00000102", nome = "Sócio" };
+            using (var tr = new SqlConnectionTransaction(cs))
+            {
+                new Entidade { codigo = "00000101", nome = "Clube", nif = "500000000" }.Save(tr);
+                tipo.Save(tr);
+                socio.Save(tr);
+                new SqlCommand("INSERT INTO [entidades_tipos] ([entidade_id], [tipo_id]) VALUES (" + socio.id + ", " + tipo.id + ")", tr.Connection).ExecuteNonQuery();
+            }
             Assert.Equal("Clube", EntidadeService.Get<Entidade>(cs, "E", "101").nome);
+            Assert.Equal("00000102", Assert.Single(EntidadeService.GetSmallList(cs, tipo.id)).codigo);
+            Assert.Equal("00000102", Assert.Single(EntidadeService.GetSmallList(cs, "S")).codigo);
         }
 
         [Fact]

@@ -823,7 +823,7 @@ namespace selneRix.Services.Sql
                 {
                     command.Connection = connection;
 
-                    command.CommandText = "SELECT [id], [codigo], [nomecom], [nome], [abrev], [nif] FROM [entidades] WHERE [id]=" + tipo_id_.toString();
+                    command.CommandText = "SELECT [id], [codigo], [nomecom], [nome], [abrev], [nif] FROM [entidades] WHERE [id] IN (SELECT [entidade_id] FROM [entidades_tipos] WHERE [tipo_id]=" + tipo_id_.toString() + ")";
 
                     if (string.IsNullOrEmpty(where_) == false)
                     {
@@ -884,7 +884,7 @@ namespace selneRix.Services.Sql
                 {
                     command.Connection = connection;
 
-                    command.CommandText = "SELECT [id], [codigo], [nomecom], [nome], [abrev], [nif] FROM [entidades] WHERE [id] IN (SELECT [id] FROM [tipos] WHERE [codigo]=@ptipo_codigo)";
+                    command.CommandText = "SELECT [id], [codigo], [nomecom], [nome], [abrev], [nif] FROM [entidades] WHERE [id] IN (SELECT [entidade_id] FROM [entidades_tipos] WHERE [tipo_id] IN (SELECT [id] FROM [tipos] WHERE [codigo]=@ptipo_codigo))";
 
                     command.Parameters.AddWithValue("@ptipo_codigo", tipo_codigo_ ?? "");
 
