@@ -61,8 +61,21 @@ namespace Enterprise.Tests
             Documento(cs, "FT", "00000002", 1, 20m);
             Documento(cs, "GT", "00000001", 3, 10m);
             Documento(cs, "OR", "00000001", 1, 10m);
+            Recibo(cs, "CC", 1); // dois recibos da fatura de 24,60: o 1.04 lê os de origem 'CC', o 1.03 os de origem 'C'
+            Recibo(cs, "C", 2);
 
             return EmpresaService.Get<EmpresaDatabase>(cs);
+        }
+
+        static void Recibo(string cs, string origem, int numero)
+        {
+            using (var cn = new SqlConnectionTransaction(cs))
+            {
+                var recibo = new ContaCorrenteMovimento { data = Hoje, origem = origem, movtipo = "M", tipo = 2, radical = "C", entidade = "00000001", sinal = 1, doccod = "RC", docserie = "A", docnum = numero, valor = 12.3m, situacao = "N", sitdt = Hoje, situser = "teste" };
+                recibo.Save(cn);
+                new MPagMov { ano = GlobalHelper.ano(Hoje, 2), origem = "CC", origem_id = recibo.movimento, mpag_cod = "NU", valor = 12.3m }.Save(cn);
+                ContaCorrenteMovimentoService.GetList<ContaCorrenteMovimento>(cs, Hoje, "WHERE [origem]='FT' AND [entidade]='00000001'").Single().Liquida(cn, recibo.movimento, 12.3m, 0, 0);
+            }
         }
 
         static void Documento(string cs, string documento, string cliente, decimal quant, decimal preco)
@@ -129,6 +142,8 @@ namespace Enterprise.Tests
             Assert.Single(xml.Descendants(ns103 + "StockMovement"));
             Assert.Single(xml.Descendants(ns103 + "WorkDocument"));
             Assert.Equal(23m, (decimal)xml.Descendants(ns103 + "TaxTableEntry").Single().Element(ns103 + "TaxPercentage"));
+            Assert.Equal(0m, (decimal)xml.Descendants(ns103 + "Payments").Single().Element(ns103 + "TotalDebit"));
+            Assert.Equal(12.3m, (decimal)xml.Descendants(ns103 + "Payments").Single().Element(ns103 + "TotalCredit"));
             Assert.Equal("ES", xml.Descendants(ns103 + "Customer").Single(c => (string)c.Element(ns103 + "CustomerTaxID") == "B12345678").Element(ns103 + "BillingAddress").Element(ns103 + "Country").Value);
             Assert.Equal(0, saft.HasErrors);
         }

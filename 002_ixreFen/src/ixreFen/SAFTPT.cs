@@ -1335,7 +1335,7 @@ namespace ixreFen
         {
             SourceDocumentsPayments docsSAF_ = new SourceDocumentsPayments();
 
-            string sqlstr = "SELECT COUNT(*) AS NumDocumentos,ISNULL( SUM(T1.[valor]), 0) DbTotal,ISNULL( SUM(T1.[valor]), 0) CrTotal " +
+            string sqlstr = "SELECT COUNT(*) AS NumDocumentos,ISNULL( SUM( CASE T1.[dbcr] WHEN 'D' THEN T1.[valor] ELSE 0 END ), 0) DbTotal,ISNULL( SUM( CASE T1.[dbcr] WHEN 'D' THEN 0 ELSE T1.[valor] END ), 0) CrTotal " +
                             "FROM [" + GlobalHelper.ano(_DataFrom, 2) + "ccmov] T1 " +
                             "LEFT JOIN [documentos] T2 ON (T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(_DataFrom, 2)) + " AND T2.[documento]=T1.[doccod]) " +
                             "LEFT JOIN [docsaft] T3 ON (T3.[invoicetype]=T2.[classe])" +
