@@ -161,6 +161,8 @@ namespace Enterprise.Tests
             Assert.True(XmlHelper.Validate(a1, SaftEmpresa.Xsd("SAFTPT1.04_01.xsd")));
             Assert.Equal(2, XDocument.Load(a1).Descendants(ns + "Invoice").Count());
             Assert.Single(XDocument.Load(a2).Descendants(ns + "StockMovement"));
+            var recibo = XDocument.Load(a1).Descendants(ns + "Payments").Elements(ns + "Payment").Single();
+            Assert.Equal(12.3m, (decimal)recibo.Element(ns + "Line").Element(ns + "CreditAmount"));
         }
     }
 }

@@ -1215,7 +1215,7 @@ namespace ixreFen
                                 LineNumber = GlobalHelper.toString(sqlReader["Linha"]),
                                 SourceDocumentID = getPaymentLineSourceId(GlobalHelper.toDateTime(sqlReader["data"]), GlobalHelper.toString(sqlReader["DocRefNo"])),
                                 SettlementAmount = GlobalHelper.toDecimal(sqlReader["LiqDesconto"]),
-                                ItemElementName = (ItemChoiceType8)(GlobalHelper.toString(sqlReader["dbcr"]) == "C" ? 0 : 1),
+                                ItemElementName = (ItemChoiceType8)(GlobalHelper.toString(sqlReader["dbcr"]) == "C" ? 1 : 0),
                                 Item = GlobalHelper.toDecimal(sqlReader["liqvalor"])
                             };
                             resultado.Add(SDPPL);
