@@ -163,6 +163,7 @@ namespace Enterprise.Tests
             Assert.Single(XDocument.Load(a2).Descendants(ns + "StockMovement"));
             var recibo = XDocument.Load(a1).Descendants(ns + "Payments").Elements(ns + "Payment").Single();
             Assert.Equal(12.3m, (decimal)recibo.Element(ns + "Line").Element(ns + "CreditAmount"));
+            Assert.Equal(SaftEmpresa.Hoje, (DateTime)recibo.Element(ns + "PaymentMethod").Element(ns + "PaymentDate"));
         }
     }
 }

@@ -1266,7 +1266,7 @@ namespace ixreFen
                             {
                                 PaymentMechanism = GlobalHelper.toEnum(sqlReader["Tipo"], PaymentMechanism.NU),
                                 PaymentAmount = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["valor"])),
-                                PaymentDate = GlobalHelper.toDateTime(sqlReader["data"])
+                                PaymentDate = GlobalHelper.toDateTime(sqlReader["data"], docdata_)
                             };
                             resultado.Add(D);
                         }
