@@ -38,6 +38,18 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void Empresa_CheckTables_recria_as_tabelas_em_falta()
+        {
+            var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("EMP"));
+            ExecutaScript(new SqlConnectionTransaction(cs), "DROP TABLE [moedas]\nGO\nDROP TABLE [" + ano + "ccmov]");
+
+            EmpresaService.CheckTables(cs);
+
+            Assert.True(ExistInDatabase(cs, "moedas", SqlObjectType.U_TableUserDefined));
+            Assert.True(ExistInDatabase(cs, "[" + ano + "ccmov]", SqlObjectType.U_TableUserDefined));
+        }
+
+        [Fact]
         public void Aplicacao_cria_tabelas_e_procedimentos_da_base_de_dados_da_aplicacao()
         {
             var nome = SqlServerFixture.NovoNome("APP");
@@ -46,6 +58,7 @@ namespace Enterprise.Tests
             AplicacaoService.CheckStoredProcedures(cs);
             AplicacaoService.CheckUserDefinedFunctions(cs);
             AplicacaoService.CheckTables(cs);
+            ExecutaScript(new SqlConnectionTransaction(cs), "DROP TABLE [iz_databases]");
             AplicacaoService.CheckTables(cs);
             AplicacaoService.CheckTriggers(cs);
 

@@ -1,3 +1,1 @@
-CREATE TABLE [iz_terminais] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [data] datetime, [appui] nvarchar(50), [tui] nvarchar(50), [nome] nvarchar(100))
-GO
 CREATE TABLE [iz_databases] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [nome] nvarchar(255), [dbnome] nvarchar(128), [dbpath] nvarchar(255), [ui] uniqueidentifier)

@@ -1,0 +1,1 @@
+CREATE TABLE [$ANO$artigosbar] ([artigo] nvarchar(20) NOT NULL, [barras] nvarchar(20) NOT NULL, [tipo] tinyint NOT NULL, [prefixo] nvarchar(10), [quant] decimal(18,4), [preco] tinyint, [prn] bit, [peso] bit, [serie] bit, PRIMARY KEY ([artigo], [barras], [tipo]))

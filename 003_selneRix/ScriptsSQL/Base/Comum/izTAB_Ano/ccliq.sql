@@ -1,0 +1,1 @@
+CREATE TABLE [$ANO$ccliq] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [data] datetime, [movimento] int NOT NULL, [liqmov] int NOT NULL, [liqvalor] decimal(18,4) DEFAULT 0, [desconto] decimal(18,4) DEFAULT 0, [retencao] decimal(18,4) DEFAULT 0)

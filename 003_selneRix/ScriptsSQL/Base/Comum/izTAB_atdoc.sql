@@ -1,0 +1,1 @@
+CREATE TABLE [atdoc] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [atsenddt] datetime, [atsenddocdt] datetime, [atsenddoc_id] int, [atsendnum] nvarchar(50), [atsendsit] nvarchar(10), [atsaft_id] int, [atreturndt] datetime, [atreturnid] nvarchar(50), [utilizador] nvarchar(128), [aplicacao] nvarchar(128), [observ] nvarchar(max))

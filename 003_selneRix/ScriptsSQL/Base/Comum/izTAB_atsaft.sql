@@ -1,0 +1,1 @@
+CREATE TABLE [atsaft] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [data] datetime, [datefrom] datetime, [dateto] datetime, [ficheiro] nvarchar(255), [versao] nvarchar(20), [atenviotipo] nvarchar(1), [atreturndt] datetime, [atreturnid] nvarchar(50), [utilizador] nvarchar(128), [aplicacao] nvarchar(128), [observ] nvarchar(max))

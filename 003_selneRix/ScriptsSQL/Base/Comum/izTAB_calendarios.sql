@@ -1,0 +1,1 @@
+CREATE TABLE [calendarios] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [nome] nvarchar(100))

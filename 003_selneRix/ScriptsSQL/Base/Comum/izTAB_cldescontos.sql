@@ -1,0 +1,1 @@
+CREATE TABLE [cldescontos] ([ano] nvarchar(4) NOT NULL, [cliente] nvarchar(2) NOT NULL, [artigo] nvarchar(2) NOT NULL, [clientedesig] nvarchar(100), [artigodesig] nvarchar(100), [tx1] decimal(18,4), [tx2] decimal(18,4), [tx3] decimal(18,4), PRIMARY KEY ([ano], [cliente], [artigo]))

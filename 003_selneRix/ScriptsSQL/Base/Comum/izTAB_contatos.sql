@@ -1,0 +1,1 @@
+CREATE TABLE [contatos] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [entclasse_id] nvarchar(1), [entidade] nvarchar(20), [entidade_id] int, [endereco_id] int, [contatotipo_id] int, [nomecontato] nvarchar(100), [contato] nvarchar(255), [cargo] nvarchar(100), [predef] bit)

@@ -1,0 +1,1 @@
+CREATE TABLE [controlo] ([ano] nvarchar(4) NOT NULL, [posto_id] smallint NOT NULL, [codigo] int NOT NULL, [nome] nvarchar(255), [opnum] decimal(18,4), [optxt] nvarchar(max), PRIMARY KEY ([ano], [posto_id], [codigo]))

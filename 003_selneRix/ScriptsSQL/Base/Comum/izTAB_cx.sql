@@ -1,0 +1,1 @@
+CREATE TABLE [cx] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [designacao] nvarchar(100), [adddt] datetime, [adduser] nvarchar(128), [status] nvarchar(10), [statusdt] datetime, [statususer] nvarchar(128))

@@ -1,0 +1,1 @@
+CREATE TABLE [desenhos] ([id] smallint IDENTITY(1,1) NOT NULL PRIMARY KEY, [nome] nvarchar(100), [modulo] nvarchar(20), [posprinter] bit, [reportfile] nvarchar(255), [comand] nvarchar(max), [cabecalho] nvarchar(max), [corpo] nvarchar(max), [rodape] nvarchar(max), [vias] smallint)

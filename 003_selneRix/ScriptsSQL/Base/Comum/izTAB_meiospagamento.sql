@@ -1,0 +1,1 @@
+CREATE TABLE [meiospagamento] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [codigo] nvarchar(10), [pagamento] nvarchar(10), [moeda] nvarchar(10), [descricao] nvarchar(100), [tipo] nvarchar(10), [ordem] int, [caixa] bit, [iddocbanco] bit, [cheque] nvarchar(10), [troco] nvarchar(10), [trocodocs] nvarchar(255), [soma] nvarchar(10), [taxa] decimal(18,4), [icon] nvarchar(255))

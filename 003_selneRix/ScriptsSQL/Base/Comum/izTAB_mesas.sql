@@ -1,0 +1,1 @@
+CREATE TABLE [mesas] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [sala_id] int, [nome] nvarchar(100), [lotacao] int, [situacao] nvarchar(1), [utilizada] bit, [subtotal] bit, [vset] nvarchar(max), [observ] nvarchar(max))

@@ -1,0 +1,1 @@
+CREATE TABLE [moedas] ([ano] nvarchar(4) NOT NULL, [codigo] nvarchar(10) NOT NULL, [moeda] nvarchar(10), [abrev] nvarchar(10), [descricao] nvarchar(100), [decimais] tinyint, [simbolo] nvarchar(10), [arred] tinyint, [padrao] tinyint, [cambio] decimal(18,6), PRIMARY KEY ([ano], [codigo]))

@@ -1,0 +1,1 @@
+CREATE TABLE [moedasvalores] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [moeda] nvarchar(10), [mpag_tipo] nvarchar(10), [designacao] nvarchar(100), [valor] decimal(18,4), [moedapapel] bit, [imagem] nvarchar(255), [ordem] int)

@@ -1,0 +1,1 @@
+CREATE TABLE [mpagmov] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [ano] nvarchar(4), [origem] nvarchar(10), [origem_id] int, [mpag_cod] nvarchar(10), [data] datetime, [valor] decimal(18,4), [trocovalor] decimal(18,4), [troconum] nvarchar(50), [observ] nvarchar(max))

@@ -1,0 +1,1 @@
+CREATE TABLE [mpagmovvalores] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [ano] nvarchar(4), [mpagmov_id] int, [moedavalor_id] int, [mpag_cod] nvarchar(10), [desig] nvarchar(100), [numero] nvarchar(50), [data] datetime, [quant] decimal(18,4), [valor] decimal(18,4), [total] decimal(18,4))

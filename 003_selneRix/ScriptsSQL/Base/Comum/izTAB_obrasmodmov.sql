@@ -1,0 +1,1 @@
+CREATE TABLE [obrasmodmov] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [obra_id] int, [seccao_id] int, [obramod_id] int, [obramodmovcod_id] int, [numero] nvarchar(20), [data] datetime, [vencdt] datetime, [desig] nvarchar(255), [versao] nvarchar(20), [dbcr] nvarchar(1), [valor] decimal(18,4), [ficheiro] nvarchar(max))

@@ -1,0 +1,1 @@
+CREATE TABLE [obrasseccoes] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [obra_id] int, [seccao_id] int, [tarefa_id] int, [inicio] datetime, [conclusao] datetime, [tempo] bigint, [valor] decimal(18,4), [situacao] nvarchar(10), [situacaodt] datetime, [situacaouser] nvarchar(128), [situacaomot] nvarchar(255))

@@ -1,0 +1,1 @@
+CREATE TABLE [seccoes] ([id] int NOT NULL PRIMARY KEY, [seccao] nvarchar(20), [seccaotipo_id] int, [descricao] nvarchar(100), [artigo] nvarchar(20), [logo] nvarchar(255), [icon] nvarchar(255), [pasta] nvarchar(255), [email] nvarchar(255), [vset] nvarchar(max))

@@ -1,0 +1,1 @@
+CREATE TABLE [sessoes] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [origem] nvarchar(10), [origem_id] int, [posto_id] int, [abertura] datetime, [aberturauser] nvarchar(128) DEFAULT (CASE WHEN CHARINDEX('|', APP_NAME()) > 0 THEN SUBSTRING(APP_NAME(), CHARINDEX('|', APP_NAME()) + 1, 128) ELSE SUSER_SNAME() END), [exclusivo] bit, [fecho] datetime, [fechouser] nvarchar(128))

@@ -1,0 +1,1 @@
+CREATE TABLE [situacoes] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [ano] nvarchar(4), [tabela] nvarchar(50), [alias] nvarchar(50), [codigo] nvarchar(20), [designacao] nvarchar(100), [plural] nvarchar(100), [ativo] bit, [oculto] bit, [apptipo] bit, [ordem] int, [alertasom] nvarchar(255), [vset] nvarchar(max), [observ] nvarchar(max))

@@ -1,0 +1,1 @@
+CREATE TABLE [turnos] ([id] int IDENTITY(1,1) NOT NULL PRIMARY KEY, [cxsessao_id] int, [abertura] datetime, [aberturautil] nvarchar(128), [aberturavend] nvarchar(20), [fecho] datetime, [fechoutil] nvarchar(128), [fechovend] nvarchar(20))
