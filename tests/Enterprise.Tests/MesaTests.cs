@@ -1,4 +1,4 @@
-using System.Data.SqlClient;
+using System.Linq;
 using selneRix.Models;
 using selneRix.Services.Sql;
 using symeNex.Models;
@@ -16,11 +16,13 @@ namespace Enterprise.Tests
             {
                 var sala = new Sala { sala = "Esplanada" };
                 sala.Save(conn);
-                using (var cmd = new SqlCommand("INSERT INTO [mesas] ([sala_id], [nome], [situacao]) VALUES (@p, '1', 'L'), (@p, '2', 'O'), (@p, '3', 'O'), (@p, '4', 'R')", conn.Connection))
-                {
-                    cmd.Parameters.AddWithValue("@p", sala.id);
-                    cmd.ExecuteNonQuery();
-                }
+                foreach (var situacao in new[] { "L", "O", "O", "R" })
+                    new Mesa { sala_id = sala.id, nome = situacao, situacao = situacao, vset = new VisualSettings { Width = 80, X = 10 } }.Save(conn);
+                var mesa = MesaService.GetList(cs).First();
+                Assert.Equal(80, mesa.vset.Width);
+                mesa.vset.Y = 5;
+                mesa.Save(conn);
+                Assert.Equal(5, MesaService.Get<Mesa>(cs, mesa.id).vset.Y);
 
                 var contagem = sala.MesasContagem(cs);
                 Assert.Equal(1, contagem.livres);

@@ -25,7 +25,9 @@ namespace Enterprise.Tests
                 veiculo.Save(conn);
                 new Ficheiro("outro", pasta, "outro.txt").Save(conn);
 
-                var obra = new Obra { codigo = "OB1", desig = "Revisão", veiculo = veiculo, aberturadt = DateTime.Today };
+                var situacao = new Situacao { tabela = "obras", codigo = "A", designacao = "Aberta", ativo = true, vset = new VisualSettings { Height = 30 } };
+                situacao.Save(conn);
+                var obra = new Obra { codigo = "OB1", desig = "Revisão", veiculo = veiculo, aberturadt = DateTime.Today, situacao = situacao };
                 obra.tarefas = new ObservableCollectionWithRemoving<Tarefa>(new List<Tarefa> { new Tarefa { tarefa = "Mudar óleo", ordem = 1 } });
                 obra.seccoes = new ObservableCollectionWithRemoving<ObraSeccao>(new List<ObraSeccao> { new ObraSeccao { tempo = 90, valor = 12.5m } });
                 obra.modulosmov = new ObservableCollectionWithRemoving<ObraModuloMov>(new List<ObraModuloMov> {
@@ -42,6 +44,9 @@ namespace Enterprise.Tests
                 lida.FillFicheiros(conn);
 
                 Assert.Equal("12-AB-34", lida.veiculo.matricula);
+                Assert.Equal(30, lida.situacao.vset.Height);
+                lida.situacao.designacao = "Em curso";
+                lida.situacao.Save(conn);
                 Assert.Equal("Mudar óleo", lida.tarefas.Single().tarefa);
                 Assert.Equal(12.5m, lida.seccoes.Single().valor);
                 Assert.Equal(100m, lida.moduloTotal(1));

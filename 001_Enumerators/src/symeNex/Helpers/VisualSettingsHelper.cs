@@ -1,17 +1,41 @@
+using System.IO;
+using System.Xml.Serialization;
 using symeNex.Models;
 
 namespace symeNex.Helpers
 {
     public static class VisualSettingsHelper
     {
+        // Background e Foreground (Brush) ficam fora do XML: o XmlSerializer não conhece os tipos de Brush que guardam
+        private static readonly XmlSerializer serializer = CriaSerializer();
+
+        private static XmlSerializer CriaSerializer()
+        {
+            var ignora = new XmlAttributes { XmlIgnore = true };
+            var overrides = new XmlAttributeOverrides();
+            overrides.Add(typeof(VisualSettings), "Background", ignora);
+            overrides.Add(typeof(VisualSettings), "Foreground", ignora);
+            return new XmlSerializer(typeof(VisualSettings), overrides);
+        }
+
         public static VisualSettings FromXmlString(string xml_)
         {
-            return string.IsNullOrWhiteSpace(xml_) ? new VisualSettings() : XmlHelper.GetFromDeserializedString<VisualSettings>(xml_);
+            if (string.IsNullOrWhiteSpace(xml_))
+                return new VisualSettings();
+            try
+            {
+                using (var reader = new StringReader(xml_))
+                    return (VisualSettings)serializer.Deserialize(reader);
+            }
+            catch
+            {
+                return new VisualSettings();
+            }
         }
 
         public static string ToXmlString(VisualSettings visualSettings_)
         {
-            return XmlHelper.SerializeToString(visualSettings_);
+            return XmlHelper.SerializeToString(visualSettings_, serializer);
         }
     }
 }
