@@ -273,6 +273,7 @@ namespace ixreFen.Tabelas {
             _connection.Open();
             using (SqlCommand cmd = new SqlCommand()) {
                 cmd.Connection = _connection.Connection;
+                cmd.Transaction = _connection.Transaction;
                 cmd.CommandText = "SELECT COUNT(*) AS NumReg FROM [atdoc] WHERE [id] = @pid";
                 cmd.Parameters.AddWithValue("@pid", id_);
                 IsNew = symeNex.Helpers.GlobalHelper.toInt(cmd.ExecuteScalar()) < 1;

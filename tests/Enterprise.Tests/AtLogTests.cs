@@ -15,7 +15,7 @@ namespace Enterprise.Tests
             var saft = new ctAtSaft(DateTime.Today, DateTime.Today, DateTime.Today, "/tmp/SAFT.xml", "SAFT-PT_1_04_01", null, "", "teste", "Enterprise 1.0", "");
             using (var cn = new SqlConnectionTransaction(cs)) saft.Save(cn);
             var doc = new ctAtDoc(DateTime.Today, DateTime.Today, 7, "", null, saft.id, null, "", "teste", "Enterprise 1.0", "");
-            using (var cn = new SqlConnectionTransaction(cs)) doc.Save(cn);
+            using (var cn = new SqlConnectionTransaction(cs, true)) { doc.Save(cn); cn.Transaction.Commit(); }
             saft.atenviotipo = "A"; saft.atreturnid = "4711";
             using (var cn = new SqlConnectionTransaction(cs)) saft.Save(cn);
 

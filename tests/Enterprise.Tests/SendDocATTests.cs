@@ -136,7 +136,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void sendSAFT_de_outro_mes_que_o_do_ficheiro_e_recusado_e_registado()
+        public void sendSAFT_de_outro_mes_ou_com_senha_errada_e_recusado_e_registado()
         {
             EmpresaDatabase emp = Empresa("ATSAFT");
             string ficheiro = FicheiroSaft(3);
@@ -145,6 +145,12 @@ namespace Enterprise.Tests
 
             Assert.Contains("2024-04", erro.Message);
             Assert.Equal("-1", Valor(emp, "SELECT [atreturnid] FROM [atsaft] WHERE [ficheiro]='" + ficheiro + "'"));
+
+            emp.atpassword = "errada";
+            erro = Assert.ThrowsAny<Exception>(() => Envio(emp).sendSAFT(new DateTime(2024, 3, 31), ficheiro, ficheiro + ".resposta.xml", Certificados));
+
+            Assert.Contains("Autenticacao falhou", erro.Message);
+            Assert.Equal(erro.Message, Valor(emp, "SELECT [observ] FROM [atsaft] WHERE [ficheiro]='" + ficheiro + "'"));
         }
 
         [Fact]

@@ -29,6 +29,9 @@ namespace Enterprise.Tests
 
             File.WriteAllText(xml, File.ReadAllText(xml).Replace("2.5", "x"));
             Assert.ThrowsAny<Exception>(() => XmlHelper.Validate(xml, xsd));
+            string outro = Path.Combine(pasta, "outro.xml");
+            File.WriteAllText(outro, "<Artigo xmlns='urn:outro'><Codigo>A1</Codigo></Artigo>");
+            Assert.ThrowsAny<Exception>(() => XmlHelper.Validate(outro, xsd));
             Assert.Null(XmlHelper.DeserializeFromString<Artigo>("<lixo"));
             Assert.NotNull(XmlHelper.GetFromDeserializedString<Artigo>("<lixo"));
         }

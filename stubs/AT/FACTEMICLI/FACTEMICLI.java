@@ -3,6 +3,7 @@
 // It checks the arguments and the file (well-formed, SAF-T PT namespace of version -v, year/month/NIF against the Header,
 // invoice count against SalesInvoices) and writes AT's response XML: <response code="200"> with the totals (and, for
 // enviar, the submission's id, name and date), or a <response> with <errors><error>. It submits nothing anywhere.
+// The accepted users (nif/sub=password, as AT.dll is started with) are read from utilizadores-AT.txt beside the jar.
 import java.io.File;
 import java.nio.charset.StandardCharsets;
 import java.nio.file.Files;
@@ -35,6 +36,7 @@ public class FACTEMICLI {
         if (!op.equals("validar") && !op.equals("enviar")) throw new Exception("Operacao -op invalida: " + op);
         if (!a.getOrDefault("-n", "").matches("[0-9]{9}(/[0-9]+)?")) throw new Exception("Utilizador -n invalido: " + a.get("-n"));
         if (a.getOrDefault("-p", "").isEmpty()) throw new Exception("Falta a senha -p");
+        if (!a.get("-p").equals(utilizadores().get(a.get("-n")))) throw new Exception("Autenticacao falhou: utilizador ou senha invalidos.");
         if (!a.getOrDefault("-a", "").matches("[0-9]{4}") || !a.getOrDefault("-m", "").matches("0[1-9]|1[0-2]"))
             throw new Exception("Ano -a ou mes -m invalido: " + a.get("-a") + "/" + a.get("-m"));
         if (!a.getOrDefault("-v", "").matches("R0[1-4]")) throw new Exception("Versao -v invalida: " + a.get("-v"));
@@ -73,6 +75,14 @@ public class FACTEMICLI {
             r.append("<createdDate>").append(LocalDateTime.now().withNano(0)).append("</createdDate>");
         }
         return r.append("</response>").toString();
+    }
+
+    static Map<String, String> utilizadores() throws Exception {
+        File pasta = new File(FACTEMICLI.class.getProtectionDomain().getCodeSource().getLocation().toURI()).getParentFile();
+        Map<String, String> u = new HashMap<>();
+        for (String linha : Files.readAllLines(new File(pasta, "utilizadores-AT.txt").toPath()))
+            if (linha.contains("=")) u.put(linha.substring(0, linha.indexOf('=')).trim(), linha.substring(linha.indexOf('=') + 1).trim());
+        return u;
     }
 
     static String texto(Element e, String ns, String nome) {

@@ -241,9 +241,9 @@ namespace symeNex.Helpers
 				// wrap IDisposable into using
 				using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(procStartInfo))
 				{
-					process.WaitForExit(1000);
 					result = process.StandardOutput.ReadToEnd();
 					error = process.StandardError.ReadToEnd();
+					process.WaitForExit();
 					int exitCode = process.ExitCode;
 					process.Close();
 				}

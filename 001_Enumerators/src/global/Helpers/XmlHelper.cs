@@ -57,6 +57,7 @@ namespace symeNex.Helpers
 			rdSettings.Schemas.Add(cSchema);
 			rdSettings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
 			rdSettings.ValidationType = ValidationType.Schema;
+			rdSettings.ValidationFlags |= XmlSchemaValidationFlags.ReportValidationWarnings;
 
 			// Carrega XML para memória
 			XmlReader rd = XmlReader.Create(xmlFilename_, rdSettings);
