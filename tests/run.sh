@@ -11,7 +11,7 @@ waitport() { for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null 
 if [ -z "${ENTERPRISE_SQLSERVER:-}" ]; then
   dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -clp:NoSummary || exit 1
   sqldata=$(mktemp -d); dirs+=("$sqldata"); SQL_PORT=${SQL_PORT:-14333}
-  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll $SQL_PORT "$sqldata" >/dev/null 2>&1 &
+  dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll $SQL_PORT "$sqldata" sa=sa >/dev/null 2>&1 &
   pids+=($!); waitport $SQL_PORT; export ENTERPRISE_SQLSERVER=127.0.0.1,$SQL_PORT
 fi
 # AT stand-in on ENTERPRISE_AT_URL

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft SQL Server: a TDS 7.4 server on 127.0.0.1 for System.Data.SqlClient.
 // Each database (Initial Catalog) is one SQLite file <name>.mdf in the data folder; "master" always exists.
-// Usage: dotnet run --project stubs/SqlServer -- <port> <datafolder>
+// Usage: dotnet run --project stubs/SqlServer -- <port> <datafolder> <login>=<password>...  (only those logins are accepted)
 // Limit: all sessions share one SQLite connection per database, so an open transaction sees the other sessions' writes,
 // and its rollback undoes them too (a transaction begun meanwhile by another session nests in it as a savepoint).
 using System.Net;
@@ -14,7 +14,7 @@ static class Program
     public static readonly List<Session> Sessions = new();
     public static readonly object Gate = new();
     public static readonly bool Log = Environment.GetEnvironmentVariable("SQLSTANDIN_LOG") == "1";
-    public static readonly HashSet<string> Logins = new(StringComparer.OrdinalIgnoreCase) { "sa" };
+    public static readonly Dictionary<string, string> Logins = new(StringComparer.OrdinalIgnoreCase);
     public static readonly Dictionary<string, long> Config = new(StringComparer.OrdinalIgnoreCase) { ["clr enabled"] = 0 };
 
     static void Main(string[] args)
@@ -22,6 +22,7 @@ static class Program
         int port = int.Parse(args[0]);
         Folder = Path.GetFullPath(args.Length > 1 ? args[1] : "data");
         Directory.CreateDirectory(Folder);
+        foreach (var l in args.Skip(2)) { var p = l.Split('=', 2); Logins[p[0]] = p[1]; }
         Db.Create("master", false);
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
@@ -452,7 +453,15 @@ partial class Session
         int ps = BitConverter.ToInt32(d, 8);
         string Str(int at) { int ib = BitConverter.ToUInt16(d, at), cc = BitConverter.ToUInt16(d, at + 2); return Encoding.Unicode.GetString(d, ib, cc * 2); }
         User = Str(40); App = Str(48);
-        lock (Program.Logins) Program.Logins.Add(User);
+        // LOGIN7 password: each byte XOR 0xA5, then its two nibbles swapped
+        int ibp = BitConverter.ToUInt16(d, 44), ccp = BitConverter.ToUInt16(d, 46);
+        var pw = d.Skip(ibp).Take(ccp * 2).Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray();
+        if (!Program.Logins.TryGetValue(User, out var certa) || certa != Encoding.Unicode.GetString(pw))
+        {
+            w.Error(18456, $"Login failed for user '{User}'.", 14);
+            w.Done(0xFD, 0x02, 0, 0);
+            return false;
+        }
         string dbReq = Str(68);
         if (dbReq == "") dbReq = "master";
         string found = Db.Find(dbReq);

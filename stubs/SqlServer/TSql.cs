@@ -1296,7 +1296,7 @@ partial class Session
                 break;
             case "sys.server_principals":
                 lock (Program.Logins)
-                    sql = string.Join(" UNION ALL ", Program.Logins.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, 'S' AS type"));
+                    sql = string.Join(" UNION ALL ", Program.Logins.Keys.Select(n => $"SELECT {Lit(n)} COLLATE CI AS name, 'S' AS type"));
                 break;
             case "sys.configurations":
                 lock (Program.Config)

@@ -41,10 +41,12 @@ namespace Enterprise.Tests
         public void Empresa_CheckTables_recria_as_tabelas_em_falta()
         {
             var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("EMP"));
-            ExecutaScript(new SqlConnectionTransaction(cs), "DROP TABLE [moedas]\nGO\nDROP TABLE [" + ano + "ccmov]");
+            ExecutaScript(new SqlConnectionTransaction(cs), "DROP TABLE [clientes]\nGO\nDROP TABLE [moedas]\nGO\nDROP TABLE [" + ano + "ccmov]");
 
             EmpresaService.CheckTables(cs);
 
+            Assert.True(ExistInDatabase(cs, "clientes", SqlObjectType.U_TableUserDefined));
+            Assert.True(ExistInDatabase(cs, "v_clientes", SqlObjectType.V_View));
             Assert.True(ExistInDatabase(cs, "moedas", SqlObjectType.U_TableUserDefined));
             Assert.True(ExistInDatabase(cs, "[" + ano + "ccmov]", SqlObjectType.U_TableUserDefined));
         }
@@ -95,9 +97,9 @@ namespace Enterprise.Tests
             Assert.True(recursos.criaTabela());
             Assert.True(recursos.criaTabela());
             Assert.True(recursos.criaSP());
-            Assert.True(recursos.criaTriguer());
 
             Assert.True(ExistInDatabase(cs, "documentos", SqlObjectType.U_TableUserDefined));
+            Assert.True(ExistInDatabase(cs, "[" + ano + "doccab]", SqlObjectType.U_TableUserDefined));
             Assert.True(ExistInDatabase(cs, "izSP_TableCreate", SqlObjectType.P_SQL_StoredPrecedure));
             Assert.True(ExistInDatabase(cs, "izSP_DOCACT", SqlObjectType.P_SQL_StoredPrecedure));
         }

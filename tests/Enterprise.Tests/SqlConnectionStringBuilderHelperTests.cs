@@ -20,5 +20,14 @@ namespace Enterprise.Tests
             Assert.Equal("EMP001", outra.InitialCatalog);
             Assert.Equal("rui", outra.appUserName());
         }
+
+        [Fact]
+        public void Ligacao_so_e_valida_com_a_senha_certa()
+        {
+            var csb = new SqlConnectionStringBuilder(SqlServerFixture.ConnectionString("master"));
+            Assert.True(csb.IsConnectionStringValid());
+            csb.Password = "errada";
+            Assert.False(csb.IsConnectionStringValid());
+        }
     }
 }

@@ -120,7 +120,7 @@ namespace selneRix.Classes
                     {
                         script = EmbeddedResourcesHelper.getStringFromFile(assembly_, Convert.ToString(file));
 
-                        script = script.Replace("##", GlobalHelper.ano(datatrabalho_, 2));
+                        script = script.Replace("$ANO$", GlobalHelper.ano(datatrabalho_, 2));
 
                         name = SqlDbHelper.GetTableNameFromScript(script);
 
@@ -130,7 +130,7 @@ namespace selneRix.Classes
                 for (var x = 0; x <= fileList.Count - 1; x++)
                 {
                     script = EmbeddedResourcesHelper.getStringFromFile(assembly_, Convert.ToString(fileList[x]));
-                    script = script.Replace("##", GlobalHelper.ano(datatrabalho_, 2));
+                    script = script.Replace("$ANO$", GlobalHelper.ano(datatrabalho_, 2));
                     name = SqlDbHelper.GetTableNameFromScript(script);
                 }
             }
