@@ -84,14 +84,14 @@ namespace Exemplo
             {
                 using (var cn = new SqlConnection(cs))
                 {
-                    cn.Open(); // tabelas de referência sem serviço no projeto: tipo SAF-T do documento, classe de IVA 01/01 e a moeda
+                    cn.Open(); // tabela de referência sem serviço no projeto: tipo SAF-T do documento
                     new SqlCommand("INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1)", cn).ExecuteNonQuery();
-                    new SqlCommand("INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[designacao],[taxanome],[taxa],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + ano + "','01','01','IVA','Normal','Taxa normal',23,'PT','','NOR','')", cn).ExecuteNonQuery();
-                    new SqlCommand("INSERT INTO [moedas] ([ano],[codigo],[moeda],[abrev],[descricao]) VALUES ('" + ano + "','EUR','EUR','EUR','Euro')", cn).ExecuteNonQuery();
                 }
                 var doc = new DocumentoCabecalho(hoje) { documento = "FT", numero = 1, serie = "A", tipo = "S", situacao = "N", situser = "exemplo" };
                 using (var tr = new SqlConnectionTransaction(cs))
                 {
+                    new ClasseImposto { ano = ano, tipoimposto = "IVA", artcl = "01", entcl = "01", designacao = "Normal", taxanome = "Taxa normal", taxa = 23, taxapais = "PT", taxaregion = "", taxacode = "NOR", taxaimotivo = "" }.Save(tr, hoje);
+                    new Moeda { Ano = ano, Codigo = "EUR", Descricao = "Euro", Decimais = 2, Padrao = 1, Cambio = 1 }.Save(tr);
                     new Documento { ano = ano, codigo = "FT", desig = "Fatura", serie = "A", tipo = "S", classe = "FT" }.Insert(tr);
                     doc.FillWithEntidade(cs, "C", "00000001");
                     doc.linhas.Add(new DocumentoLinha(hoje) { linha = 1, artigo = artigo.artigo, desig1 = artigo.desig1, unimed = "UN", quant = 2, preco = artigo.pv1, ivacl = "0101", ivatx = 23 });

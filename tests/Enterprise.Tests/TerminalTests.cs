@@ -39,9 +39,10 @@ namespace Enterprise.Tests
             app.Terminal.Ui = "PC1";
             string avisos;
 
-            var erro = Assert.Throws<Exception>(() => app.CheckTerminal(null, out avisos));
+            var erro = Assert.Throws<Exception>(() => app.CheckTerminal(new LicencaBase(), out avisos));
 
             Assert.StartsWith("Não foi possível registar o seu terminal", erro.Message);
+            Assert.Contains("numero máximo de terminais", erro.Message);
             using (var conn = new SqlConnectionTransaction(master))
                 Assert.Equal(0, TerminalService.GetRegistredTerminals(conn, app.Ui));
         }

@@ -68,7 +68,7 @@ namespace valnoNix.UserControls
         }
         public static readonly DependencyProperty IconSourceProperty =
             DependencyProperty.Register("IconSource", typeof(ImageSource),
-            typeof(ButtonImageTextLines), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/valnoNix;component/Imagens/caixa_abre.png"))));
+            typeof(ButtonImageTextLines), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/ixneZa;component/Imagens/caixa_abre.png"))));
 
         public ButtonTextPosicao TextPosition
         {
