@@ -84,8 +84,7 @@ namespace Exemplo
             {
                 using (var cn = new SqlConnection(cs))
                 {
-                    cn.Open(); // tabelas de referência sem serviço no projeto: tipo SAF-T do documento, classe de IVA 01/01 e a moeda
-                    new SqlCommand("INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1)", cn).ExecuteNonQuery();
+                    cn.Open(); // tabelas de referência sem serviço no projeto: classe de IVA 01/01 e a moeda
                     new SqlCommand("INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[designacao],[taxanome],[taxa],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + ano + "','01','01','IVA','Normal','Taxa normal',23,'PT','','NOR','')", cn).ExecuteNonQuery();
                     new SqlCommand("INSERT INTO [moedas] ([ano],[codigo],[moeda],[abrev],[descricao]) VALUES ('" + ano + "','EUR','EUR','EUR','Euro')", cn).ExecuteNonQuery();
                 }

@@ -40,11 +40,10 @@ namespace Enterprise.Tests
             string pathat = Path.Combine(Path.GetTempPath(), SqlServerFixture.NovoNome("at"));
             Sql(cs, "INSERT INTO [empresa] ([id],[nome],[nomecom],[morada],[localidade],[codpostal],[pais],[nif],[pathdados],[pathlogos],[pathimagens],[pathdocs],[pathat],[pathpdt],[modoexecucao]) " +
                 "SELECT NEWID(),'Empresa Teste Lda','Teste','Rua A 1','Lisboa','1000-001','PT','500000000',P,P,P,P,P,P,1 FROM (SELECT '" + pathat + "' AS P) T");
-            // tabelas de configuração: documentos, tipos SAF-T, taxas, moeda, tipos de artigo, meios de pagamento
+            // tabelas de configuração: documentos, taxas, moeda, tipos de artigo, meios de pagamento
             Sql(cs, "INSERT INTO [documentos] ([ano],[documento],[desig],[abrev],[serie],[tipo],[classe],[ntc],[cc],[sto],[art],[sart],[armref],[registado]) VALUES " +
                 "('" + ano + "','FT','Fatura','FT','A','S','FT',0,1,1,1,'-','A1',0),('" + ano + "','GT','Guia de transporte','GT','A','T','GT',0,0,0,0,'','A2',0)," +
                 "('" + ano + "','OR','Orçamento','OR','A','S','OR',0,0,0,0,'','A1',0),('" + ano + "','RC','Recibo','RC','A','S','RG',1,0,0,0,'','A1',0)");
-            Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1),('OR','WD',1),('RG','PD',1)");
             Sql(cs, "INSERT INTO [cliva] ([ano],[tipoimposto],[artigo],[forcli],[designacao],[taxa],[taxacode],[taxanome],[taxapais],[taxaimotivo]) VALUES ('" + ano + "','IVA','01','00','Normal',23,'NOR','Taxa normal','PT','')");
             Sql(cs, "INSERT INTO [moedas] ([ano],[codigo],[moeda],[abrev],[descricao]) VALUES ('" + ano + "','EUR','EUR','EUR','Euro')");
             Sql(cs, "INSERT INTO [artigostipo] ([ano],[tipo],[producttype],[productcategory],[desig]) VALUES ('" + ano + "',1,'P','M','Mercadorias')");

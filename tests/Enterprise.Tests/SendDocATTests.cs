@@ -24,8 +24,7 @@ namespace Enterprise.Tests
             SqlConnectionTransaction cn = new SqlConnectionTransaction(cs);
             new Documento { ano = Yy, codigo = "FT", classe = "FT" }.Insert(cn);
             new Documento { ano = Yy, codigo = "GT", classe = "GT" }.Insert(cn);
-            // tabelas de referência sem serviço no projeto: tipos SAF-T dos documentos e a classe de IVA 01/01
-            SaftEmpresa.Sql(cs, "INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1),('GT','MG',1)");
+            // tabela de referência sem serviço no projeto: a classe de IVA 01/01
             SaftEmpresa.Sql(cs, "INSERT INTO [cliva] ([ano],[artigo],[forcli],[tipoimposto],[taxapais],[taxaregion],[taxacode],[taxaimotivo]) VALUES ('" + Yy + "','01','01','IVA','PT','','NOR','')");
             return new EmpresaDatabase
             {
