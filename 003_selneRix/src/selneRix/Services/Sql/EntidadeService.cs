@@ -301,6 +301,7 @@ namespace selneRix.Services.Sql
                                 (objT as Entidade).password = dr["password"].toString();
                                 (objT as Entidade).vset = dr["vset"].toString();
                                 (objT as Entidade).observ = dr["observ"].toString();
+                                (objT as Entidade).EnderecoDefault = EnderecoService.Get<Endereco>(connectionString_, entclasse_id, (objT as Entidade).codigo);
 
                                 (objT as Entidade).IsNew = false;
                                 (objT as Entidade).IsEditMode = true;
