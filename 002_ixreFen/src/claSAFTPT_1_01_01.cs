@@ -552,7 +552,8 @@ namespace ixreFen
                 //
                 string Instruccao = "";
                 Instruccao = "SELECT T1.[docid],T1.[linha],T1.[artigo],T1.[desig1],T1.[unimed],T1.[liquido],T1.[ivatx],T1.[quant],T1.[preco],T1.[linhatipo],(T1.[descclval]+T1.[desc1val]+T1.[desc2val]+T1.[desc3val]+T1.[descvalor]+T1.[descfval]) AS TotLinDesc," +
-                             "T1.[docrefid],ISNULL(T1.[docrefdt],GETDATE()) AS DocRefDt,T1.[docref],T1.[docrefn],T1.[docrefrazao],T2.[tipoimposto],T2.[taxapais],T2.[taxacode],T2.[taxavalor],T2.[taxaimotivo],T2.[taxanome] " +
+                             "T1.[docrefid],ISNULL(T1.[docrefdt],GETDATE()) AS DocRefDt,T1.[docref],T1.[docrefn],T1.[docrefrazao],T2.[tipoimposto],T2.[taxapais],T2.[taxacode],T2.[taxavalor],T2.[taxaimotivo],T2.[taxanome]," +
+                             "(SELECT [ntc] FROM [documentos] WHERE [ano]=" + DataFrom.ano().plicas() + " AND [documento]=(SELECT TOP 1 [documento] FROM [" + DataFrom.ano() + "doccab] WHERE [id]=" + docId.ToString() + ")) AS ntc " +
                              "FROM [" + DataFrom.ano() + "doclin] T1 " +
                              "LEFT JOIN [cliva] T2 ON (T2.[ano]=" + DataFrom.ano().plicas() + " AND LEFT(T1.[cliva],2)=T2.[artigo] AND RIGHT(T1.[cliva],2)=T2.[forcli]) " +
                              " WHERE T1.[docid]=" + docId.ToString() + " ORDER BY T1.[linha]";
@@ -613,7 +614,7 @@ namespace ixreFen
                             }
                             //
                             SDSIIL.Description = reader["desig1"].toString(60);
-                            SDSIIL.ItemElementName = (reader["liquido"].toDecimal() < 0) ? ItemChoiceType2.DebitAmount : ItemChoiceType2.CreditAmount;
+                            SDSIIL.ItemElementName = (reader["ntc"].toInt() > 0) ? ItemChoiceType2.DebitAmount : ItemChoiceType2.CreditAmount;
                             SDSIIL.Item = reader["liquido"].toDecimal().positive();
                             //
                             SDSIIL.Tax = new Tax();

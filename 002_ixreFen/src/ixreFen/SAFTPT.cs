@@ -693,7 +693,8 @@ namespace ixreFen
         {
             string sqlstr = "SELECT T1.[docid],T1.[linha],T1.[artigo],T1.[desig1],T1.[unimed],T1.[liquido],T1.[ivatx],T1.[quant],T1.[preco],T1.[linhatipo], " +
                                  "(T1.[descclval] + T1.[desc1val] + T1.[desc2val] + T1.[desc3val] + T1.[descvalor] + T1.[descfval]) AS TotLinDesc," +
-                                 "T1.[docrefid],ISNULL(T1.[docrefdt],GETDATE()) AS DocRefDt,T1.[docref],T1.[docrefob],T2.[tipoimposto],T2.[taxapais],T2.[taxacode],T2.[taxavalor],T2.[taxaimotivo],T2.[taxanome] " +
+                                 "T1.[docrefid],ISNULL(T1.[docrefdt],GETDATE()) AS DocRefDt,T1.[docref],T1.[docrefob],T2.[tipoimposto],T2.[taxapais],T2.[taxacode],T2.[taxavalor],T2.[taxaimotivo],T2.[taxanome]," +
+                                 "(SELECT [ntc] FROM [documentos] WHERE [ano]=" + GlobalHelper.plicas(GlobalHelper.ano(_DataFrom, 2)) + " AND [documento]=(SELECT TOP 1 [documento] FROM [" + GlobalHelper.ano(_DataFrom, 2) + "doccab] WHERE [id]=" + docId + ")) AS ntc " +
                                  "FROM [" + GlobalHelper.ano(_DataFrom, 2) + "doclin] T1 LEFT JOIN [cliva] T2 ON (T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(_DataFrom, 2)) + " AND LEFT(T1.[cliva],2)=T2.[artigo] AND RIGHT(T1.[cliva],2)=T2.[forcli])  " +
                                  "WHERE T1.[docid]=" + docId + " ORDER BY T1.[linha]";
 
@@ -724,7 +725,7 @@ namespace ixreFen
                             invoiceLineAT.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / invoiceLineAT.Quantity;
                             invoiceLineAT.TaxPointDate = docData;
                             invoiceLineAT.Description = GlobalHelper.toString(dr["desig1"], 200);
-                            invoiceLineAT.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType5.DebitAmount : ItemChoiceType5.CreditAmount;
+                            invoiceLineAT.ItemElementName = GlobalHelper.toInt(dr["ntc"]) > 0 ? ItemChoiceType5.DebitAmount : ItemChoiceType5.CreditAmount;
                             invoiceLineAT.Item = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"]));
 
                             invoiceLineAT.Tax = new Tax()
@@ -1418,7 +1419,7 @@ namespace ixreFen
                                 PaymentMethod = getDocumentPayments("PD", GlobalHelper.toDateTime(dr["data"]), GlobalHelper.toInt(dr["id"])),
                                 SourceID = GlobalHelper.toString(dr["user"]),
                                 SystemEntryDate = GlobalHelper.toDateTime(dr["data"]),
-                                CustomerID = GlobalHelper.toString(dr["Contrib"], 30),
+                                CustomerID = NIFHelper.NifPaisNumero(GlobalHelper.toString(dr["Contrib"], 30), "PT"),
                                 Line = SdPaymentLines(GlobalHelper.toDateTime(dr["data"]), GlobalHelper.toInt(dr["id"])),
                                 DocumentTotals = new SourceDocumentsPaymentsPaymentDocumentTotals()
                                 {

@@ -619,6 +619,7 @@ namespace ixreFen
                 for (;;)
                 {
                     string cmdtext = "SELECT T1.[docid],T1.[linha],T1.[artigo],T1.[desig1],T1.[unimed],T1.[liquido],T1.[ivatx],T1.[quant],T1.[preco],T1.[linhatipo],(T1.[descclval]+T1.[desc1val]+T1.[desc2val]+T1.[desc3val]+T1.[descvalor]+T1.[descfval]) AS TotLinDesc,T1.[docrefid],ISNULL(T1.[docrefdt],GETDATE()) AS DocRefDt,T1.[docref],T1.[docrefob],T2.[tipoimposto],T2.[taxapais],T2.[taxacode],T2.[taxavalor],T2.[taxaimotivo],T2.[taxanome]" +
+                    ",(SELECT [ntc] FROM [documentos] WHERE [ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, Enumerators.Year.YY)) + " AND [documento]=(SELECT TOP 1 [documento] FROM [" + GlobalHelper.ano(DataFrom, Enumerators.Year.YY) + "doccab] WHERE [id]=" + docId.ToString() + ")) AS ntc" +
                     " FROM [" + GlobalHelper.ano(DataFrom, Enumerators.Year.YY) + "doclin] T1" +
                     " LEFT JOIN [cliva] T2 ON (T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, Enumerators.Year.YY)) +
                     " AND LEFT(T1.[cliva],2)=T2.[artigo] AND RIGHT(T1.[cliva],2)=T2.[forcli]) " +
@@ -677,7 +678,7 @@ namespace ixreFen
                                                 sidl.References = r.ToArray();
                                             }
                                             sidl.Description = GlobalHelper.toString(sidlr["desig1"], 60);
-                                            sidl.ItemElementName = (GlobalHelper.toDecimal(sidlr["liquido"]) < 0 ? SAFTPT_1_02_01.ItemChoiceType4.DebitAmount : SAFTPT_1_02_01.ItemChoiceType4.CreditAmount);
+                                            sidl.ItemElementName = (GlobalHelper.toInt(sidlr["ntc"]) > 0 ? SAFTPT_1_02_01.ItemChoiceType4.DebitAmount : SAFTPT_1_02_01.ItemChoiceType4.CreditAmount);
                                             sidl.Item = GlobalHelper.positive(GlobalHelper.toDecimal(sidlr["liquido"]));
                                             sidl.Tax = new SAFTPT_1_02_01.Tax();
                                             sidl.Tax.TaxType = GlobalHelper.toEnum<SAFTPT_1_02_01.TaxType>(sidlr["tipoimposto"], SAFTPT_1_02_01.TaxType.IVA);
@@ -993,17 +994,17 @@ namespace ixreFen
                                 wds.Add(wd);
                                 this.docInSaftFile(wd.WorkDate, (int)reader["id"], this.UnideID);
                             }
-                            // COMPLETA CABEÇALHO
-                            myAF.SourceDocuments.WorkingDocuments.WorkDocument = wds.ToArray();
-                            myAF.SourceDocuments.WorkingDocuments.NumberOfEntries = this.DocumentsNumber("WD").ToString();
-                            myAF.SourceDocuments.WorkingDocuments.TotalDebit = this.DocumentsAmount("WD")[0];
-                            myAF.SourceDocuments.WorkingDocuments.TotalCredit = this.DocumentsAmount("WD")[1];
-                            setLog("O presente ficheiro SAFT-PT contém " + myAF.SourceDocuments.WorkingDocuments.NumberOfEntries + " Documentos de Conferencia.", false);
-                            this.DocumentsAmounGroupByDocument("WD");
-                            setLog("\tTotais - DÉBITO: " + myAF.SourceDocuments.WorkingDocuments.TotalDebit + ", CRÉDITO: " + myAF.SourceDocuments.WorkingDocuments.TotalCredit, false);                            
                         }
                     }
                 }
+                // COMPLETA CABEÇALHO
+                myAF.SourceDocuments.WorkingDocuments.WorkDocument = wds.ToArray();
+                myAF.SourceDocuments.WorkingDocuments.NumberOfEntries = this.DocumentsNumber("WD").ToString();
+                myAF.SourceDocuments.WorkingDocuments.TotalDebit = this.DocumentsAmount("WD")[0];
+                myAF.SourceDocuments.WorkingDocuments.TotalCredit = this.DocumentsAmount("WD")[1];
+                setLog("O presente ficheiro SAFT-PT contém " + myAF.SourceDocuments.WorkingDocuments.NumberOfEntries + " Documentos de Conferencia.", false);
+                this.DocumentsAmounGroupByDocument("WD");
+                setLog("\tTotais - DÉBITO: " + myAF.SourceDocuments.WorkingDocuments.TotalDebit + ", CRÉDITO: " + myAF.SourceDocuments.WorkingDocuments.TotalCredit, false);                            
             }
             catch (Exception)
             {
