@@ -82,11 +82,6 @@ namespace Exemplo
             int fatura = 0;
             Passo("Fatura", () =>
             {
-                using (var cn = new SqlConnection(cs))
-                {
-                    cn.Open(); // tabela de referência sem serviço no projeto: tipo SAF-T do documento
-                    new SqlCommand("INSERT INTO [docsaft] ([invoicetype],[sdoctype],[saft]) VALUES ('FT','SI',1)", cn).ExecuteNonQuery();
-                }
                 var doc = new DocumentoCabecalho(hoje) { documento = "FT", numero = 1, serie = "A", tipo = "S", situacao = "N", situser = "exemplo" };
                 using (var tr = new SqlConnectionTransaction(cs))
                 {
