@@ -256,14 +256,14 @@ namespace symeNex.Helpers
 		#endregion
 
 		#region GetFromDeserializedString
-		public static T GetFromDeserializedString<T>(string xmlString) where T : class,new()
+		public static T GetFromDeserializedString<T>(string xmlString, XmlSerializer serializer_ = null) where T : class,new()
 		{
 			try
 			{
 				if (string.IsNullOrEmpty(xmlString))
 					throw new Exception("String XLM para desserialização nula ou inválida!");
 
-				var serializer = new XmlSerializer(typeof(T));
+				var serializer = serializer_ ?? new XmlSerializer(typeof(T));
 				using (var reader = new StringReader(xmlString))
 				{
 					return (T)serializer.Deserialize(reader);

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Xml.Serialization;
 using symeNex.Models;
 
@@ -20,17 +19,7 @@ namespace symeNex.Helpers
 
         public static VisualSettings FromXmlString(string xml_)
         {
-            if (string.IsNullOrWhiteSpace(xml_))
-                return new VisualSettings();
-            try
-            {
-                using (var reader = new StringReader(xml_))
-                    return (VisualSettings)serializer.Deserialize(reader);
-            }
-            catch
-            {
-                return new VisualSettings();
-            }
+            return string.IsNullOrWhiteSpace(xml_) ? new VisualSettings() : XmlHelper.GetFromDeserializedString<VisualSettings>(xml_, serializer);
         }
 
         public static string ToXmlString(VisualSettings visualSettings_)
