@@ -53,7 +53,7 @@ namespace Enterprise.Tests
 
             using (var cn = new SqlConnectionTransaction(cs))
             {
-                new Cliente { cliente = "00000001", nome = "Cliente Nacional", contrib = "PT123456789", cliva = "00" }.Save(cn);
+                new Cliente { cliente = "00000001", nome = "Cliente Nacional", contrib = "123456789", cliva = "00" }.Save(cn);
                 new Endereco { entclasse_id = "C", entidade = "00000001", endereco = "Sede", rua = "Rua das Flores 10", codpostal = "4000-001", localidade = "Porto", predef = true }.Save(cn);
                 new Cliente { cliente = "00000002", nome = "Cliente Espanhol", contrib = "B12345678", cliva = "00" }.Save(cn);
                 new Artigo { artigo = "A1", desig1 = "Artigo um", tipo_id = 1, unimed = "UN", cliva = "01" }.Save(cn, Hoje);
@@ -189,6 +189,7 @@ namespace Enterprise.Tests
             string a1 = ficheiro.Replace(".xml", "_A1.xml"), a2 = ficheiro.Replace(".xml", "_A2.xml");
             Assert.True(XmlHelper.Validate(a1, SaftEmpresa.Xsd("SAFTPT1.04_01.xsd")));
             Assert.Equal(3, XDocument.Load(a1).Descendants(ns + "Invoice").Count());
+            Assert.True(XmlHelper.Validate(a2, SaftEmpresa.Xsd("SAFTPT1.04_01.xsd")));
             Assert.Single(XDocument.Load(a2).Descendants(ns + "StockMovement"));
             var recibo = XDocument.Load(a1).Descendants(ns + "Payments").Elements(ns + "Payment").Single();
             Assert.Equal(12.3m, (decimal)recibo.Element(ns + "Line").Element(ns + "CreditAmount"));

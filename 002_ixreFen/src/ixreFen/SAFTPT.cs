@@ -953,7 +953,7 @@ namespace ixreFen
                                 throw new Exception("Tipo de documento inválido para SAFT.");
                             }
 
-                            stockMovementAT.Item = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["forclinipc"], 30), "PT999999990");
+                            stockMovementAT.Item = NIFHelper.NifPaisNumero(GlobalHelper.whenEmpty(GlobalHelper.toString(dr["forclinipc"], 30), "PT999999990"), "PT");
                             stockMovementAT.SourceID = GlobalHelper.toString(dr["util"], 30);
 
                             if (!string.IsNullOrWhiteSpace(GlobalHelper.toString(dr["dcargarua"]).TrimEnd() + GlobalHelper.toString(dr["dcargaporta"]).TrimEnd()))

@@ -800,7 +800,7 @@ namespace ixreFen
                             {
                                 throw new Exception("Tipo de documento inválido para SAFT.");
                             }
-                            SDMOGSM.Item = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["forclinipc"], 30), "PT999999990");
+                            SDMOGSM.Item = NIFHelper.NifPaisNumero(GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["forclinipc"], 30), "PT999999990"), "PT");
                             SDMOGSM.SourceID = GlobalHelper.toString(sqlReader["util"], 30);
                             if (!string.IsNullOrWhiteSpace(GlobalHelper.toString(sqlReader["dcargarua"]).TrimEnd() + GlobalHelper.toString(sqlReader["dcargaporta"]).TrimEnd()))
                             {
