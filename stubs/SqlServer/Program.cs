@@ -553,7 +553,8 @@ partial class Session
             while (r.More && r.D[r.P] != 0xFF && r.D[r.P] != 0xFE && r.D[r.P] != 0x80)
             {
                 var p = new Param { Name = r.Ucs2(r.B()) };
-                p.Out = (r.B() & 1) != 0;
+                byte st = r.B();
+                p.Out = (st & 1) != 0; p.Default = (st & 2) != 0; // fDefaultValue: sent without a value
                 p.Type = r.TypeInfo();
                 p.Value = r.Value(p.Type);
                 ps.Add(p);
@@ -585,4 +586,4 @@ partial class Session
     };
 }
 
-class Param { public string Name; public bool Out; public SqlT Type; public object Value; }
+class Param { public string Name; public bool Out, Default; public SqlT Type; public object Value; }

@@ -637,6 +637,7 @@ partial class Session
                     {
                         var dp = i - 2 < declared.Count ? declared[i - 2] : null;
                         if (string.IsNullOrEmpty(ps[i].Name)) ps[i].Name = dp?[0].T ?? throw new SqlErr(8178, "The parameterized query expects a parameter which was not supplied.");
+                        if (ps[i].Default) throw new SqlErr(8178, $"The parameterized query '({Conv.ToStr(Arg(1))}){Conv.ToStr(Arg(0))}' expects the parameter '{ps[i].Name}', which was not supplied.");
                         c.Vars[ps[i].Name] = ps[i].Value;
                         if (ps[i].Type != null) c.Types[ps[i].Name] = ps[i].Type;
                         else if (dp != null) c.Types[ps[i].Name] = SqlT.Parse(string.Concat(dp.Skip(1).TakeWhile(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.T)));

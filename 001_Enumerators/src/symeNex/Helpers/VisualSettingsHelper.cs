@@ -24,7 +24,7 @@ namespace symeNex.Helpers
 
         public static string ToXmlString(VisualSettings visualSettings_)
         {
-            return XmlHelper.SerializeToString(visualSettings_, serializer);
+            return XmlHelper.SerializeToString(visualSettings_ ?? new VisualSettings(), serializer); // sem definições grava as de omissão, que FromXmlString lê de volta
         }
     }
 }
