@@ -129,7 +129,7 @@ namespace symeNex.Helpers
 		public static DateTime GetNetworkDateTime(string ntpServer = "ntp04.oal.ul.pt")
 		{
 			if (!IsConnectedToInternet())
-				return DateTime.Now;
+				return DateTime.UtcNow;
 
 			try
 			{
@@ -179,7 +179,7 @@ namespace symeNex.Helpers
 			}
 			catch (Exception)
 			{
-				return DateTime.Now;
+				return DateTime.UtcNow;
 			}
 		}
 		public static void SetSystemDateTime(DateTime newDate)
@@ -241,8 +241,11 @@ namespace symeNex.Helpers
 				// wrap IDisposable into using
 				using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(procStartInfo))
 				{
+					Thread errorReader = new Thread(() => { error = process.StandardError.ReadToEnd(); });
+					errorReader.IsBackground = true;
+					errorReader.Start();
 					result = process.StandardOutput.ReadToEnd();
-					error = process.StandardError.ReadToEnd();
+					errorReader.Join();
 					process.WaitForExit();
 					int exitCode = process.ExitCode;
 					process.Close();
@@ -269,7 +272,14 @@ namespace symeNex.Helpers
 				// create the ThreadStart for our thread
 				ThreadStart ts = delegate()
 				{
-					res = ExecuteCommandSync(aplication, args);
+					try
+					{
+						res = ExecuteCommandSync(aplication, args);
+					}
+					catch (Exception)
+					{
+						res = null;
+					}
 				};
 
 				// create the thread
