@@ -155,7 +155,7 @@ namespace symeNex.Helpers
 				{
 					XmlSerializer serializer = new XmlSerializer(serializableObject.GetType());
 
-					UnicodeEncoding encoding = new UnicodeEncoding(false, false);
+					UnicodeEncoding encoding = new UnicodeEncoding(false, true);
 					XmlWriterSettings settings = new XmlWriterSettings();
 					settings.Encoding = encoding;
 					settings.Indent = _indent;
