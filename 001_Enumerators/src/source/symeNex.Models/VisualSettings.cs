@@ -140,6 +140,7 @@ namespace symeNex.Models
         /// Foreground
         /// </summary>
         [DefaultValue("Black")]
+        [XmlIgnore]
         public Brush Foreground
         {
             get
