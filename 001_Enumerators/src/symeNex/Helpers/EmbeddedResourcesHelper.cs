@@ -173,7 +173,8 @@ namespace symeNex.Helpers
             Stream resourceStream = symeNex.Helpers.EmbeddedResourcesHelper.getResourceStream(assembly, iconIdentifier);
             if (resourceStream != null)
             {
-                _result = new Bitmap(resourceStream);
+                using (Bitmap _source = new Bitmap(resourceStream))
+                    _result = new Bitmap(_source);
                 resourceStream.Close();
             }
 
