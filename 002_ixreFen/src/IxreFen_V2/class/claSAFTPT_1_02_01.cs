@@ -1298,7 +1298,7 @@ namespace ixreFen
                         " LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" +
                         " LEFT JOIN [" + GlobalHelper.ano(this.DataFrom, Enumerators.Year.YY) + "doclin] T4 ON (T1.[id]=T4.[docid])" +
                         this.whereString +
-                        " AND T1.[tipo] IN ('S','T') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType), cnn);
+                        " AND T1.[tipo] IN ('S','T','E') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType), cnn);
                     using (SqlDataReader dr_table = cmd.ExecuteReader()) 
                     {
                         dr_table.Read();
