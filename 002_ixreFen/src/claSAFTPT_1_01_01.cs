@@ -595,7 +595,7 @@ namespace ixreFen
                             SDSIIL.ProductDescription = reader["desig1"].toString(60);
                             SDSIIL.Quantity = reader["quant"].toDecimal().positive();
                             SDSIIL.UnitOfMeasure = reader["unimed"].toString().whenEmpty("Unidade");
-                            SDSIIL.UnitPrice = reader["liquido"].toDecimal().positive() / SDSIIL.Quantity;
+                            SDSIIL.UnitPrice = SDSIIL.Quantity == 0 ? 0 : reader["liquido"].toDecimal().positive() / SDSIIL.Quantity;
                             SDSIIL.TaxPointDate = docData;
                             //
                             // Notas de credito referencias aos documentos
