@@ -722,7 +722,7 @@ namespace ixreFen
                             invoiceLineAT.ProductDescription = GlobalHelper.toString(dr["desig1"], 200);
                             invoiceLineAT.Quantity = GlobalHelper.positive(GlobalHelper.toDecimal(dr["quant"]));
                             invoiceLineAT.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["unimed"], 20), "Unidade");
-                            invoiceLineAT.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / invoiceLineAT.Quantity;
+                            invoiceLineAT.UnitPrice = invoiceLineAT.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / invoiceLineAT.Quantity;
                             invoiceLineAT.TaxPointDate = docData;
                             invoiceLineAT.Description = GlobalHelper.toString(dr["desig1"], 200);
                             invoiceLineAT.ItemElementName = GlobalHelper.toInt(dr["ntc"]) > 0 ? ItemChoiceType5.DebitAmount : ItemChoiceType5.CreditAmount;
@@ -1061,7 +1061,7 @@ namespace ixreFen
                                 UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["unimed"], 20), "Unidade")
                             };
 
-                            sourceDocumentsMovementOfGoodsStockMovementLine.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / sourceDocumentsMovementOfGoodsStockMovementLine.Quantity;
+                            sourceDocumentsMovementOfGoodsStockMovementLine.UnitPrice = sourceDocumentsMovementOfGoodsStockMovementLine.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(dr["liquido"])) / sourceDocumentsMovementOfGoodsStockMovementLine.Quantity;
 
                             sourceDocumentsMovementOfGoodsStockMovementLine.Description = GlobalHelper.toString(dr["desig1"], 60);
                             sourceDocumentsMovementOfGoodsStockMovementLine.ItemElementName = GlobalHelper.toDecimal(dr["liquido"]) < 0 ? ItemChoiceType7.DebitAmount : ItemChoiceType7.CreditAmount;
@@ -1290,7 +1290,7 @@ namespace ixreFen
                             WorkLineAT.ProductDescription = GlobalHelper.toString(dr["desig1"], 200);
                             WorkLineAT.Quantity = (decimal)dr["quant"];
                             WorkLineAT.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["unimed"], 20), "Unidade");
-                            WorkLineAT.UnitPrice = (decimal)dr["liquido"] / WorkLineAT.Quantity;
+                            WorkLineAT.UnitPrice = WorkLineAT.Quantity == 0 ? 0 : (decimal)dr["liquido"] / WorkLineAT.Quantity;
                             WorkLineAT.TaxPointDate = docData;
                             WorkLineAT.Description = GlobalHelper.toString(dr["desig1"], 60);
                             WorkLineAT.ItemElementName = (decimal)dr["liquido"] < 0 ? ItemChoiceType8.DebitAmount : ItemChoiceType8.CreditAmount;
@@ -1771,7 +1771,7 @@ namespace ixreFen
         {
             _DocsNum = 0;
 
-            string sqlstr = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString + " AND T1.[tipo] IN ('S','T') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
+            string sqlstr = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString + (SourceDocumentType_ == "SI" ? " AND T1.[tipo] IN ('S','T')" : " AND T1.[tipo] IN ('S','T','E')") + " AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
 
             using (SqlConnection cn = new SqlConnection(_myEmp.ConnectionString))
             {
@@ -1790,7 +1790,7 @@ namespace ixreFen
         {
             decimal[] docsVal = new decimal[2];
 
-            string sqlstr = "SELECT COUNT(*) AS TotLin,SUM(T4.quant) AS TotQuant FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype]) LEFT JOIN [" + GlobalHelper.ano(DataFrom, 2) + "doclin] T4 ON (T1.[id]=T4.[docid])" + _whereString + " AND T1.[tipo] IN ('S','T') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
+            string sqlstr = "SELECT COUNT(*) AS TotLin,SUM(T4.quant) AS TotQuant FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype]) LEFT JOIN [" + GlobalHelper.ano(DataFrom, 2) + "doclin] T4 ON (T1.[id]=T4.[docid])" + _whereString + " AND T1.[tipo] IN ('S','T','E') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
 
             using (SqlConnection cn = new SqlConnection(_myEmp.ConnectionString))
             {
@@ -1815,7 +1815,7 @@ namespace ixreFen
         {
             _DocsVal = new decimal[2];
 
-            string sqlstr = "SELECT ISNULL( SUM(CASE WHEN T2.[ntc]>0 THEN T1.[totliq] ELSE 0 END), 0) DBTOTAL,ISNULL( SUM(CASE WHEN T2.[ntc]=0 THEN T1.[totliq] ELSE 0 END), 0) CRTOTAL FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString + " AND T1.[tipo] IN ('S','T') AND T1.[docsituacao] NOT IN ('A','F') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
+            string sqlstr = "SELECT ISNULL( SUM(CASE WHEN T2.[ntc]>0 THEN T1.[totliq] ELSE 0 END), 0) DBTOTAL,ISNULL( SUM(CASE WHEN T2.[ntc]=0 THEN T1.[totliq] ELSE 0 END), 0) CRTOTAL FROM [" + GlobalHelper.ano(DataFrom, 2) + "doccab] T1 LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]=" + GlobalHelper.plicas(GlobalHelper.ano(DataFrom, 2)) + ") LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString + (SourceDocumentType_ == "SI" ? " AND T1.[tipo] IN ('S','T')" : " AND T1.[tipo] IN ('S','T','E')") + " AND T1.[docsituacao] NOT IN ('A','F') AND T3.[sdoctype]=" + GlobalHelper.plicas(SourceDocumentType_);
 
             using (SqlConnection cn = new SqlConnection(_myEmp.ConnectionString))
             {
