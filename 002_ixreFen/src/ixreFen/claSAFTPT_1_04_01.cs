@@ -603,7 +603,7 @@ namespace ixreFen
                             SDSICIL.ProductDescription = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDSICIL.Quantity = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["quant"]));
                             SDSICIL.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["unimed"], 20), "Unidade");
-                            SDSICIL.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDSICIL.Quantity;
+                            SDSICIL.UnitPrice = SDSICIL.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDSICIL.Quantity;
                             SDSICIL.TaxPointDate = data_;
                             SDSICIL.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDSICIL.ItemElementName = (ItemChoiceType4)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
@@ -890,7 +890,7 @@ namespace ixreFen
                             SDMOGSMLine.ProductDescription = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDMOGSMLine.Quantity = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["quant"]));
                             SDMOGSMLine.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["unimed"], 20), "Unidade");
-                            SDMOGSMLine.UnitPrice = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDMOGSMLine.Quantity;
+                            SDMOGSMLine.UnitPrice = SDMOGSMLine.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDMOGSMLine.Quantity;
                             SDMOGSMLine.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDMOGSMLine.ItemElementName = (ItemChoiceType6)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
                             SDMOGSMLine.Item = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"]));
@@ -1065,7 +1065,7 @@ namespace ixreFen
                             SDWDWDL.ProductDescription = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDWDWDL.Quantity = (decimal)sqlReader["quant"];
                             SDWDWDL.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["unimed"], 20), "Unidade");
-                            SDWDWDL.UnitPrice = (decimal)sqlReader["liquido"] / SDWDWDL.Quantity;
+                            SDWDWDL.UnitPrice = SDWDWDL.Quantity == 0 ? 0 : (decimal)sqlReader["liquido"] / SDWDWDL.Quantity;
                             SDWDWDL.TaxPointDate = docData;
                             SDWDWDL.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
                             SDWDWDL.ItemElementName = (ItemChoiceType7)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
@@ -1450,7 +1450,7 @@ namespace ixreFen
             string sqlQuery = $"SELECT COUNT(*) FROM [{GlobalHelper.ano(DataFrom)}doccab] T1 " +
                 $"LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]={GlobalHelper.plicas(GlobalHelper.ano(DataFrom))}) " +
                 $"LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString + 
-                $" AND T1.[tipo] IN ('S','T') AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
+                " AND T1.[tipo] IN " + (SourceDocumentType_ == "SI" ? "('S','T')" : "('S','T','E')") + $" AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
 
             using (SqlConnection sqlCon = new SqlConnection(_myEmp.ConnectionString))
             {
@@ -1471,7 +1471,7 @@ namespace ixreFen
                 $"LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]={GlobalHelper.plicas(GlobalHelper.ano(DataFrom))}) " +
                 $"LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype]) " +
                 $"LEFT JOIN [{GlobalHelper.ano(DataFrom)}doclin] T4 ON (T1.[id]=T4.[docid])" + _whereString +
-                $" AND T1.[tipo] IN ('S','T') AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
+                $" AND T1.[tipo] IN ('S','T','E') AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
 
             using (SqlConnection sqlCon = new SqlConnection(_myEmp.ConnectionString))
             {
@@ -1499,7 +1499,7 @@ namespace ixreFen
                 $"FROM [{GlobalHelper.ano(DataFrom)}doccab] T1 " +
                 $"LEFT JOIN [documentos] T2 ON (T1.[documento]=T2.[documento] AND T2.[ano]={GlobalHelper.plicas(GlobalHelper.ano(DataFrom))}) " +
                 $"LEFT JOIN [docsaft] T3 ON (T2.[classe]=T3.[invoicetype])" + _whereString +
-                $" AND T1.[tipo] IN ('S','T') AND T1.[docsituacao] NOT IN ('A','F') AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
+                " AND T1.[tipo] IN " + (SourceDocumentType_ == "SI" ? "('S','T')" : "('S','T','E')") + $" AND T1.[docsituacao] NOT IN ('A','F') AND T3.[sdoctype]={GlobalHelper.plicas(SourceDocumentType_)}";
 
             using (SqlConnection sqlCon = new SqlConnection(_myEmp.ConnectionString))
             {
