@@ -267,7 +267,8 @@ namespace ixreFen
                 else
                 {
                     //Erro;
-                    fullResponse = e.Message;
+                    CodigoRetorno = -500;
+                    MensagemRetorno = e.Message;
                 }
             }
 
@@ -303,9 +304,10 @@ namespace ixreFen
             string serializationHeader = string.Empty;
             string myDocTyeNumber = string.Empty;
             string cmd;
+            SqlConnection cnSelect = null;
             try
             {
-                SqlConnection cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
+                cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
                 cnSelect.Open();
                 cmd = "SELECT T1.[id],T1.[documento],T1.[numero],T1.[serie],T1.[data],T1.[desig],T1.[abrev],T1.[forcli],T1.[forclinipc],T1.[forclinome],T1.[forclimor1],T1.[forclimor2],T1.[forclipost],T1.[forcliloc],T1.[pais],T1.[dtcarga],T1.[cargarua],T1.[cargaporta],T1.[cargamora],T1.[lcarga],T1.[cargacodp],T1.[cargadist],T1.[cargapais],T1.[dtdescarga],T1.[dcargarua],T1.[dcargaporta],T1.[dcargamora],T1.[ldescarga],T1.[dcargacodp],T1.[dcargadist],T1.[dcargapais],T1.[mexp],T1.[tipo],T1.[docref],[docrefdt],T1.[totimp],T1.[totliq],T1.[total],T1.[util],T1.[docsituacao],T1.[anulado],T1.[anuldata],T1.[anulmot],T1.[anuluser],T1.[hash],T1.[hashcontrol],T2.[classe],T2.[ntc],T2.[seriedocori],T3.[sdoctype],T3.[invoicetype],T5.[abrev] as Moeda "
                      + "FROM [" + GlobalHelper.ano(docData, 2) + "doccab] T1 "
@@ -369,9 +371,9 @@ namespace ixreFen
                     serializationHeader += "<ns2:envioDocumentoTransporteRequestElem xmlns:ns2=\"https://servicos.portaldasfinancas.gov.pt/sgdtws/documentosTransporte/\">";
 
                     serializationHeader += "<TaxRegistrationNumber>" + NIFHelper.NifNumero(_myEmp.nif) + "</TaxRegistrationNumber>";
-                    serializationHeader += "<CompanyName>" + _myEmp.nome.Trim() + "</CompanyName>";
+                    serializationHeader += "<CompanyName>" + System.Security.SecurityElement.Escape(_myEmp.nome.Trim()) + "</CompanyName>";
                     serializationHeader += "<CompanyAddress>";
-                    serializationHeader += "<Addressdetail>" + _myEmp.rua.Trim() + GlobalHelper.prefixo(_myEmp.porta, ", ") + "</Addressdetail>";
+                    serializationHeader += "<Addressdetail>" + System.Security.SecurityElement.Escape(_myEmp.rua.Trim() + GlobalHelper.prefixo(_myEmp.porta, ", ")) + "</Addressdetail>";
                     serializationHeader += "<City>" + _myEmp.localidade.Trim() + "</City>";
                     serializationHeader += "<PostalCode>" + _myEmp.codpostal.Trim() + "</PostalCode>";
                     serializationHeader += "<Country>" + _myEmp.pais + "</Country>";
@@ -417,7 +419,7 @@ namespace ixreFen
                                             + GlobalHelper.toString(lDataSet["dcargapais"])))
                     {
                         serializationHeader += "<AddressTo>";
-                        serializationHeader += "<Addressdetail>" + GlobalHelper.toString(lDataSet["dcargarua"]) + (string.IsNullOrEmpty(GlobalHelper.toString(lDataSet["dcargaporta"])) ? "" : ", " + GlobalHelper.toString(lDataSet["dcargaporta"])) + "</Addressdetail>";
+                        serializationHeader += "<Addressdetail>" + System.Security.SecurityElement.Escape(GlobalHelper.toString(lDataSet["dcargarua"]) + (string.IsNullOrEmpty(GlobalHelper.toString(lDataSet["dcargaporta"])) ? "" : ", " + GlobalHelper.toString(lDataSet["dcargaporta"]))) + "</Addressdetail>";
                         serializationHeader += "<City>" + GlobalHelper.toString(lDataSet["ldescarga"]) + "</City>";
                         serializationHeader += "<PostalCode>" + GlobalHelper.toString(lDataSet["dcargacodp"]).Replace(" ", "") + "</PostalCode>";
                         serializationHeader += "<Country>" + GlobalHelper.toString(lDataSet["dcargapais"]) + "</Country>";
@@ -425,7 +427,7 @@ namespace ixreFen
                     }
 
                     serializationHeader += "<AddressFrom>";
-                    serializationHeader += "<Addressdetail>" + GlobalHelper.toString(lDataSet["cargarua"]) + (string.IsNullOrEmpty(GlobalHelper.toString(lDataSet["cargaporta"])) ? "" : ", " + GlobalHelper.toString(lDataSet["cargaporta"])) + "</Addressdetail>";
+                    serializationHeader += "<Addressdetail>" + System.Security.SecurityElement.Escape(GlobalHelper.toString(lDataSet["cargarua"]) + (string.IsNullOrEmpty(GlobalHelper.toString(lDataSet["cargaporta"])) ? "" : ", " + GlobalHelper.toString(lDataSet["cargaporta"]))) + "</Addressdetail>";
                     serializationHeader += "<City>" + GlobalHelper.toString(lDataSet["lcarga"]) + "</City>";
                     serializationHeader += "<PostalCode>" + GlobalHelper.toString(lDataSet["cargacodp"]).Replace(" ", "") + "</PostalCode>";
                     serializationHeader += "<Country>" + GlobalHelper.toString(lDataSet["cargapais"]) + "</Country>";
@@ -449,6 +451,10 @@ namespace ixreFen
                 }
             }
             catch (Exception) { throw; }
+            finally
+            {
+                if (cnSelect != null) cnSelect.Close();
+            }
             return serializationHeader;
         }
 
@@ -486,9 +492,10 @@ namespace ixreFen
         {
             string cmd="";
             string serializationDocLines = string.Empty;
+            SqlConnection cnSelect = null;
             try
             {
-                SqlConnection cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
+                cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
                 cnSelect.Open();
                 cmd = "SELECT T2.[tipoimposto],(CASE T2.[taxaregion] WHEN '' THEN T2.[taxapais] ELSE T2.[taxapais]+'-'+T2.[taxaregion] END) as TaxCountryRegion,T2.[taxacode],T1.[ivatx],T2.[taxaimotivo],SUM(T1.[liquido]) as Liquido "
                      + "FROM [" + GlobalHelper.ano(docData, 2) + "doclin] T1 "
@@ -532,6 +539,10 @@ namespace ixreFen
             {
                 throw;
             }
+            finally
+            {
+                if (cnSelect != null) cnSelect.Close();
+            }
             return serializationDocLines;
         }
 
@@ -570,9 +581,10 @@ namespace ixreFen
         {
             string cmd="";
             string serializationDocLines = string.Empty;
+            SqlConnection cnSelect = null;
             try
             {
-                SqlConnection cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
+                cnSelect = new SqlConnection(_myEmp.SqlConnectionTransaction.ConnectionString);
                 cnSelect.Open();
                 cmd = "SELECT T1.[linha],T1.[artigo],T1.[desig1],T1.[desig2],T1.[linhatipo],T1.[unimed],T1.[quant],T1.[liquido],T1.[docrefid],ISNULL(T1.[docrefdt],getdate()) as DocRefDt,T1.[docref],T1.[docrefn],T1.[docrefrazao] "
                      + "FROM [" + GlobalHelper.ano(docData, 2) + "doclin] T1 "
@@ -593,7 +605,7 @@ namespace ixreFen
                         && GlobalHelper.left(GlobalHelper.toString(lDataSet["linhatipo"]), 1) != "C")
                     {
                         serializationDocLines += "<Line>";
-                        serializationDocLines += "<ProductDescription>" + GlobalHelper.toString(lDataSet["desig1"]) + GlobalHelper.toString(lDataSet["desig2"]) + "</ProductDescription>";
+                        serializationDocLines += "<ProductDescription>" + System.Security.SecurityElement.Escape(GlobalHelper.toString(lDataSet["desig1"]) + GlobalHelper.toString(lDataSet["desig2"])) + "</ProductDescription>";
                         serializationDocLines += "<Quantity>" + GlobalHelper.toString(lDataSet["quant"], new System.Globalization.CultureInfo("en-US")) + "</Quantity>";
                         serializationDocLines += "<UnitOfMeasure>" + GlobalHelper.toString(lDataSet["unimed"]) + "</UnitOfMeasure>";
                         serializationDocLines += "<UnitPrice>" + GlobalHelper.toString(GlobalHelper.toDecimal(lDataSet["liquido"]) / GlobalHelper.toDecimal(lDataSet["quant"]), new System.Globalization.CultureInfo("en-US")) + "</UnitPrice>";
@@ -605,6 +617,10 @@ namespace ixreFen
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                if (cnSelect != null) cnSelect.Close();
             }
             return serializationDocLines;
         }
@@ -816,7 +832,10 @@ namespace ixreFen
                 if (lDataSet.HasRows)
                 {
                     lDataSet.Read();
-                    return GlobalHelper.toString(lDataSet["atreturnid"]);
+                    string atReturnId = GlobalHelper.toString(lDataSet["atreturnid"]);
+                    lDataSet.Close();
+                    cnSelect.Close();
+                    return atReturnId;
                 }
                 else
                 {
