@@ -201,7 +201,16 @@ namespace selneRix.Services.Sql {
         {
             if (objT.HasErrors) throw new System.Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.ano, objT.codigo);
+            connection_.Open();
+            using (System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand())
+            {
+                sqlCommand.Connection = connection_.Connection;
+                sqlCommand.Transaction = connection_.Transaction;
+                sqlCommand.CommandText = "SELECT COUNT(*) FROM [documentos] WHERE [ano] = @pano AND [documento] = @pdocumento";
+                sqlCommand.Parameters.AddWithValue("@pano", objT.ano);
+                sqlCommand.Parameters.AddWithValue("@pdocumento", objT.codigo);
+                objT.IsNew = !(sqlCommand.ExecuteScalar().toInt() > 0);
+            }
             if (objT.IsNew)
                 objT.Insert(connection_);
             else
