@@ -167,16 +167,13 @@ namespace selneRix.Services.Sql
 
         public static bool Exists(SqlConnectionTransaction connection_, string tabelainventario_, int id_)
         {
-            using (var _con_ = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+            using (var _cmd_ = new SqlCommand { Connection = connection_.Connection, Transaction = connection_.Transaction })
             {
-                _con_.Open();
-                using (var _cmd_ = new SqlCommand { Connection = _con_ })
-                {
-                    _cmd_.CommandText = "SELECT COUNT(*) FROM [" + SafeTableName(tabelainventario_) + "] WHERE [id] = @pid";
-                    _cmd_.Parameters.AddWithValue("@pid", id_);
+                _cmd_.CommandText = "SELECT COUNT(*) FROM [" + SafeTableName(tabelainventario_) + "] WHERE [id] = @pid";
+                _cmd_.Parameters.AddWithValue("@pid", id_);
 
-                    return _cmd_.ExecuteScalar().toInt() > 0;
-                }
+                return _cmd_.ExecuteScalar().toInt() > 0;
             }
         }
 
@@ -318,7 +315,8 @@ namespace selneRix.Services.Sql
 
         public static int UploadFromPDTTextFile<T>(this T objT_, SqlConnectionTransaction connection_, string tabelainventario_, string fileToUpload_)
         {
-            var sr = File.OpenText(fileToUpload_);
+            using (var sr = File.OpenText(fileToUpload_))
+            {
             if (sr == null)
                 return -1;
 
@@ -374,6 +372,7 @@ namespace selneRix.Services.Sql
             }
 
             return errornr;
+            }
         }
 
         public static List<InventarioMovimento> GetList(SqlConnectionTransaction _connection, string _tablename, string _where = null, string _order = null)
