@@ -89,7 +89,7 @@ namespace selneRix.Services.Sql
                                     using (SqlConnectionTransaction connection = new SqlConnectionTransaction(connectionString_))
                                     {
                                         connection.Open();
-                                        if (!packet.StartsWith("CREATE TABLE"))
+                                        if (!packet.TrimStart().StartsWith("CREATE TABLE"))
                                         {
                                             using(SqlCommand cmd = new SqlCommand(packet, connection.Connection))
                                             {
@@ -204,7 +204,7 @@ namespace selneRix.Services.Sql
                     using (SqlCommand command = new SqlCommand())
                     {
                         command.Connection = connection;
-                        command.CommandText = "exec sp_configure 'clr enable', 1";
+                        command.CommandText = "exec sp_configure 'clr enable', 1; RECONFIGURE;";
                         command.ExecuteScalar();
                     }
 
