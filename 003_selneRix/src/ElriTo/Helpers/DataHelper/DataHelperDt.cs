@@ -117,7 +117,7 @@ namespace selneRix.Helpers
                     dt.Columns.Add(dc);
                     dc.SetOrdinal(ordinal);
                     foreach (System.Data.DataRow row in dt.Rows)
-                        row[dc.ColumnName] = Convert.ChangeType(row[columnName], newType);
+                        row[dc.ColumnName] = row[columnName] == DBNull.Value && newType != typeof(string) ? DBNull.Value : Convert.ChangeType(row[columnName], newType);
 
                     dt.Columns.Remove(columnName);
                     dc.ColumnName = columnName;
