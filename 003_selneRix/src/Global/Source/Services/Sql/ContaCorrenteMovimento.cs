@@ -117,7 +117,15 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.data, objT.movimento);
+            connection_.Open();
+            using (SqlCommand sqlCommand = new SqlCommand())
+            {
+                sqlCommand.Connection = connection_.Connection;
+                sqlCommand.Transaction = connection_.Transaction;
+                sqlCommand.CommandText = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(objT.data, 2) + "ccmov] WHERE [movimento] = @pmovimento";
+                sqlCommand.Parameters.AddWithValue("@pmovimento", objT.movimento);
+                objT.IsNew = GlobalHelper.toInt(sqlCommand.ExecuteScalar()) <= 0;
+            }
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
