@@ -927,6 +927,10 @@ namespace selneRix.Models
             {
                 irsval = liquido.getPercentageValue(irstx, 4);
             }
+            else
+            {
+                irsval = 0;
+            }
             comval = liquido.getPercentageValue(comtx, 4);
         }
     }
