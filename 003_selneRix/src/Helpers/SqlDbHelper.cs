@@ -220,7 +220,8 @@ namespace selneRix.Helpers
             using (SqlConnection _conn = new SqlConnection(_connection.ConnectionString))
             {
                 _conn.Open();
-                _dt = _conn.GetSchema(_dtname, new String[] { null, "dbo", _tablename, null });
+                _dt = _conn.GetSchema("Columns", new String[] { null, "dbo", _tablename, null });
+                _dt.TableName = _dtname;
             }
             return _dt;
         }
