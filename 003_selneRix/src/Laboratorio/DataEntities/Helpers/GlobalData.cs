@@ -104,7 +104,7 @@ namespace selneRix.Services.Sql
                 using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand())
                 {
                     cmd.Connection = conn;
-                    cmd.CommandText = "SELECT [id], [origem], [origem_id], [posto_id], [abertura], [aberturauser], [exclusivo], [fecho], [fechouser] FROM [sessoes] WHERE [origem] = @porigem AND [origem_id] = @porigem_id AND [posto_id] = @pposto_id";
+                    cmd.CommandText = "SELECT [id], [origem], [origem_id], [posto_id], [abertura], [aberturauser], [exclusivo], [fecho], [fechouser] FROM [sessoes] WHERE [origem] = @porigem AND [origem_id] = @porigem_id AND [posto_id] = @pposto_id AND [fecho] IS NULL";
                     cmd.Parameters.AddWithValue("@porigem", origem_);
                     cmd.Parameters.AddWithValue("@porigem_id", origem_id_);
                     cmd.Parameters.AddWithValue("@pposto_id", posto_id_);
@@ -265,7 +265,16 @@ namespace selneRix.Services.Sql
         {
             if(!abredt_.HasValue || abredt_ == DateTime.MinValue){abredt_ = DateTime.Now;}
 
-            if (Exists(connection_.ConnectionString, origem_, origem_id_, posto_id_))
+            connection_.Open();//If is close, open it
+            bool exists_;
+            using (System.Data.SqlClient.SqlCommand chk_ = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM [sessoes] WHERE [origem] = @porigem AND [origem_id] = @porigem_id AND [posto_id] = @pposto_id AND [fecho] IS NULL", connection_.Connection, connection_.Transaction))
+            {
+                chk_.Parameters.AddWithValue("@porigem", origem_);
+                chk_.Parameters.AddWithValue("@porigem_id", origem_id_);
+                chk_.Parameters.AddWithValue("@pposto_id", posto_id_);
+                exists_ = (symeNex.Helpers.GlobalHelper.toInt(chk_.ExecuteScalar()) > 0);
+            }
+            if (exists_)
             {
                 throw new Exception("Já existe uma sessão aberta com os parametros indicados.");
             }
@@ -513,7 +522,7 @@ namespace selneRix.Services.Sql
                 }
                 cmd.Parameters.AddWithValue("@porigem", origem_);
                 cmd.Parameters.AddWithValue("@porigem_id", origem_id_);
-                cmd.Parameters.AddWithValue("@ppostoid", posto_id_);
+                cmd.Parameters.AddWithValue("@ppostoid", (object)posto_id_ ?? DBNull.Value);
                 cmd.ExecuteNonQuery();
             }//Command
 
