@@ -12,7 +12,7 @@ namespace selneRix.Classes
 {
     public class SqlEmbeddedResources
     {
-        private static Assembly assembly_ = Assembly.GetExecutingAssembly();
+        private Assembly assembly_ = Assembly.GetExecutingAssembly();
 
         private string connectionstring_ = "";
 
