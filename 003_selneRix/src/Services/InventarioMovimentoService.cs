@@ -12,7 +12,7 @@ namespace selneRix.Services
     {
         public static void WriteToPDTTextFile<T>(this T objT_, string fileToWrite_, CultureInfo culture_ = null) where T : InventarioMovimento
         {
-            if (string.IsNullOrWhiteSpace(objT_.barras) || string.IsNullOrWhiteSpace(objT_.artigo))
+            if (string.IsNullOrWhiteSpace(objT_.codigotipo == ProdutoCodigoTipo.BARRAS ? objT_.barras : objT_.artigo))
             {
                 throw (new Exception("A codigo de artigo não pode ser nulo ou vazio"));
             }
@@ -44,10 +44,10 @@ namespace selneRix.Services
             switch (objT_.codigotipo)
             {
                 case ProdutoCodigoTipo.CODIGO:
-                    str = $"{"A"};{objT_.artigo};{objT_.quant};{objT_.armazem};{objT_.data};{objT_.artigodesignacao};{objT_.puc.toString(culture_)}";
+                    str = $"{"A"};{objT_.artigo};{objT_.quant.toString(culture_)};{objT_.armazem};{objT_.data};{objT_.artigodesignacao};{objT_.puc.toString(culture_)}";
                     break;
                 case ProdutoCodigoTipo.BARRAS:
-                    str = $"{"B"};{objT_.barras};{objT_.quant};{objT_.armazem};{objT_.data};{objT_.artigodesignacao};{objT_.puc.toString(culture_)}";
+                    str = $"{"B"};{objT_.barras};{objT_.quant.toString(culture_)};{objT_.armazem};{objT_.data};{objT_.artigodesignacao};{objT_.puc.toString(culture_)}";
                     break;
                 default:
                     break;
