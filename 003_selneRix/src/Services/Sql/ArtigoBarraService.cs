@@ -110,12 +110,27 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, datatrabalho_, objT.artigo, objT.barras, objT.tipo);
+            objT.IsNew = !ExistsInTransaction(connection_, datatrabalho_, objT.artigo, objT.barras, objT.tipo);
 
             if (objT.IsNew)
                 Insert(objT, connection_, datatrabalho_);
             else
                 Update(objT, connection_, datatrabalho_);
+        }
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, DateTime datatrabalho_, string artigo_, string barras_, byte tipo_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "artigosbar] WHERE [artigo] = @partigo AND [barras] = @pbarras AND [tipo] = @ptipo";
+                cmd.Parameters.AddWithValue("@partigo", artigo_);
+                cmd.Parameters.AddWithValue("@pbarras", barras_);
+                cmd.Parameters.AddWithValue("@ptipo", tipo_);
+                return GlobalHelper.toInt(cmd.ExecuteScalar()) > 0;
+            }
         }
 
         public static void Insert(this ArtigoBarra objT, SqlConnectionTransaction connection_, DateTime datatrabalho_)
