@@ -104,6 +104,21 @@ namespace selneRix.Services.Sql
                 }
             }
         }
+        /// <summary>
+        /// Indica se já existe um registo com o id especificado, usando a conexão e transação indicadas
+        /// </summary>
+        private static Boolean Exists(SqlConnectionTransaction connection_, Int32 id_)
+        {
+            connection_.Open();
+            using (SqlCommand objCmd = new SqlCommand())
+            {
+                objCmd.Connection = connection_.Connection;
+                objCmd.Transaction = connection_.Transaction;
+                objCmd.CommandText = "SELECT COUNT(*) FROM [calendarios] WHERE [id] = @pid";
+                objCmd.Parameters.AddWithValue("@pid", id_);
+                return (GlobalHelper.toInt(objCmd.ExecuteScalar()) > 0);
+            }
+        }
 #endregion
 
 #region "SAVE"
@@ -120,7 +135,7 @@ namespace selneRix.Services.Sql
             }
 
             //Verifica se o id já existe e seta o novo comportamento
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !Exists(connection_, objT.id);
 
             //Grava na base de dados
             if (objT.IsNew)
