@@ -86,7 +86,17 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.ano, objT.familia);
+            connection_.Open();
+
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [familias] WHERE [ano] = @pano AND [familia] = @pfamilia";
+                cmd.Parameters.AddWithValue("@pano", objT.ano);
+                cmd.Parameters.AddWithValue("@pfamilia", objT.familia);
+                objT.IsNew = !(cmd.ExecuteScalar().toInt() > 0);
+            }
 
             if (objT.IsNew)
             {
