@@ -197,7 +197,7 @@ namespace selneRix.Services.Sql
             }
 
             // Prepares object
-            objT.IsNew = !MarcaService.Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !MarcaService.Exists(connection_, objT.id);
 
             // Saves object
             if (objT.IsNew)
@@ -207,6 +207,19 @@ namespace selneRix.Services.Sql
             else
             {
                 MarcaService.Update(objT, connection_);
+            }
+        }
+
+        private static bool Exists(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (var cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [marcas] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+                return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
             }
         }
 
