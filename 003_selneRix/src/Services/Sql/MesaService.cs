@@ -118,6 +118,19 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (var cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [mesas] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+                return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
+            }
+        }
+
         #endregion
         #region [ Save ]
 
@@ -130,7 +143,7 @@ namespace selneRix.Services.Sql
             }
 
             // Prepares object
-            objT.IsNew = !MesaService.Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !MesaService.ExistsInTransaction(connection_, objT.id);
 
             // Saves object
             if (objT.IsNew)
