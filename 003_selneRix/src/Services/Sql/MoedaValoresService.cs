@@ -72,13 +72,12 @@ namespace selneRix.Services.Sql
         /// <returns>true, false</returns>
         public static bool Exists(symeNex.Models.SqlConnectionTransaction connection_, int id_)
         {
-            using (SqlConnection SQLConnection = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
             {
-                SQLConnection.Open();
-
                 using (SqlCommand SQLCommand = new SqlCommand())
                 {
-                    SQLCommand.Connection = SQLConnection;
+                    SQLCommand.Connection = connection_.Connection;
+                    SQLCommand.Transaction = connection_.Transaction;
 
                     SQLCommand.CommandText = "SELECT COUNT(*) AS NumReg FROM [moedasvalores] WHERE [id] = @pid";
                     SQLCommand.Parameters.AddWithValue("@pid", id_);
@@ -207,13 +206,12 @@ namespace selneRix.Services.Sql
         /// <param name="connection_"></param>
         public static void InicialValuesEuro(symeNex.Models.SqlConnectionTransaction connection_, string moeda_)
         {
-            using (SqlConnection SQLConnection = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
             {
-                SQLConnection.Open();
-
                 using (SqlCommand SQLCommand = new SqlCommand())
                 {
-                    SQLCommand.Connection = SQLConnection;
+                    SQLCommand.Connection = connection_.Connection;
+                    SQLCommand.Transaction = connection_.Transaction;
 
                     SQLCommand.CommandText = "SELECT COUNT(*) FROM [moedasvalores] WHERE [moeda] = @pmoeda";
                     SQLCommand.Parameters.AddWithValue("@pmoeda", moeda_);
@@ -268,7 +266,7 @@ namespace selneRix.Services.Sql
                 {
                     SQLCommand.Connection = SQLConnection;
 
-                    SQLCommand.CommandText = "SELECT [id], [moeda], [mpag_tipo], [valor], [moedapapel], [imagem], [ordem] FROM [moedasvalores]";
+                    SQLCommand.CommandText = "SELECT [id], [moeda], [mpag_tipo], [designacao], [valor], [moedapapel], [imagem], [ordem] FROM [moedasvalores]";
 
                     if (!string.IsNullOrEmpty(where_))
                     {
@@ -291,6 +289,7 @@ namespace selneRix.Services.Sql
                                 objT.id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
                                 objT.moeda = dr["moeda"].toString();
                                 objT.mpag_tipo = dr["mpag_tipo"].toString();
+                                objT.designacao = dr.IsDBNull(dr.GetOrdinal("designacao")) ? "" : dr.GetString(dr.GetOrdinal("designacao"));
                                 objT.valor = dr.IsDBNull(dr.GetOrdinal("valor")) ? 0 : dr.GetDecimal(dr.GetOrdinal("valor"));
                                 objT.moedapapel = !dr.IsDBNull(dr.GetOrdinal("moedapapel")) && dr.GetBoolean(dr.GetOrdinal("moedapapel"));
                                 objT.imagem = dr.IsDBNull(dr.GetOrdinal("imagem")) ? "" : dr.GetString(dr.GetOrdinal("imagem"));
