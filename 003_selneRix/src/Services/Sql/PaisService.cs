@@ -84,6 +84,21 @@ namespace selneRix.Services.Sql
                 }
             }
         }
+
+        // Verifica a existência do registo na mesma ligação e transação usadas para gravar
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, string id_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = @"SELECT COUNT(*) FROM [paises] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+
+                return cmd.ExecuteScalar().toInt() > 0;
+            }
+        }
         
 
         // Cria ou atualiza um novo registo na tabela SQL com base no valor da propriedade 'IsNew'
@@ -92,7 +107,7 @@ namespace selneRix.Services.Sql
             if(objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
 
             if (objT.IsNew)     // INSERT
             {
