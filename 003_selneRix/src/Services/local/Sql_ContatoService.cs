@@ -111,6 +111,24 @@ namespace selneRix.Services.Sql
             }
         }
         
+        private static int ExistsInTransaction(SqlConnectionTransaction connection_, Contato contato_)
+        {
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT [id] FROM [contatos] WHERE [entclasse_id] =" +
+                    " @pentclasse_id AND [entidade] = @pentidade AND [contato] = @pcontato";
+                command.Parameters.AddWithValue("@pentclasse_id", contato_.entclasse_id);
+                command.Parameters.AddWithValue("@pentidade", contato_.entidade);
+                command.Parameters.AddWithValue("@pcontato", contato_.contato);
+
+                return command.ExecuteScalar().toInt();
+            }
+        }
+
         public static void Save(this Contato objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors)
@@ -118,7 +136,7 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = ((objT.id = Exists(connection_.ConnectionString, objT)) <= 0);
+            objT.IsNew = ((objT.id = ExistsInTransaction(connection_, objT)) <= 0);
             
             if (objT.IsNew)
             {
