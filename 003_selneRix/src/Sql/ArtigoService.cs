@@ -215,11 +215,25 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool Exists(symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_, string artigo_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [" + datatrabalho_.ano(2) + "artigos]";
+                cmd.CommandText += " WHERE [artigo] = @partigo";
+                cmd.Parameters.AddWithValue("@partigo", artigo_);
+                return cmd.ExecuteScalar().toInt() > 0;
+            }
+        }
+
         public static void Save(this Artigo objT, symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, datatrabalho_, objT.artigo);
+            objT.IsNew = !Exists(connection_, datatrabalho_, objT.artigo);
 
             if (objT.IsNew)
                 objT.Insert(connection_, datatrabalho_);
@@ -687,7 +701,7 @@ namespace selneRix.Services.Sql
             if (lista == null) return null;
             if (lista.Count > 1 & isunique_) throw new Exception("Código de barras válido para vários artigos.");
 
-            return lista.First(item => item.barras == barcode_);
+            return lista.FirstOrDefault(item => item.barras == barcode_) ?? lista.FirstOrDefault();
         }
         public static List<Artigo> GetList(string connectionString_, DateTime datatrabalho_, string where_ = null, string order_ = null)
         {
