@@ -91,8 +91,21 @@ namespace selneRix.Services.Sql
     public static void Save(this ArtigoTipo objT, symeNex.Models.SqlConnectionTransaction connection_)
     {
       if (objT.HasErrors) { throw new Exception("Existem campos com valores nulos ou inválidos!"); }
-      objT.IsNew = !ArtigoTipoService.Exists(connection_.ConnectionString, objT.ano, objT.id);
+      objT.IsNew = !ArtigoTipoService.ExistsInTransaction(connection_, objT.ano, objT.id);
       if (objT.IsNew) { Insert(objT, connection_); } else { Update(objT, connection_); }
+    }
+    private static bool ExistsInTransaction(symeNex.Models.SqlConnectionTransaction connection_, string ano_, int tipo_)
+    {
+      connection_.Open();
+      using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand())
+      {
+        cmd.Connection = connection_.Connection;
+        cmd.Transaction = connection_.Transaction;
+        cmd.CommandText = "SELECT COUNT(*) FROM [artigostipo] WHERE [ano] = @pano AND [tipo] = @ptipo";
+        cmd.Parameters.AddWithValue("@pano", ano_);
+        cmd.Parameters.AddWithValue("@ptipo", tipo_);
+        return GlobalHelper.toInt(cmd.ExecuteScalar()) > 0;
+      }
     }
     public static void Insert(this ArtigoTipo objT, symeNex.Models.SqlConnectionTransaction connection_)
     {
