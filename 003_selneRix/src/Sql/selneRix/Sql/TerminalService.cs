@@ -160,7 +160,7 @@ namespace selneRix.Services.Sql
         public static void Save(this TerminalBase objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) { throw new Exception("Existem campos com valores nulos ou inválidos!"); }
-            objT.IsNew = !TerminalService.Exists(connection_, objT.Id);
+            objT.IsNew = !TerminalService.ExistsInTransaction(connection_, objT.Id);
             if (objT.IsNew)
             {
                 TerminalService.Insert(objT, connection_);
@@ -168,6 +168,20 @@ namespace selneRix.Services.Sql
             else
             {
                 TerminalService.Update(objT, connection_);
+            }
+        }
+
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [master].[dbo].[iz_terminais] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+                return GlobalHelper.toInt(cmd.ExecuteScalar()) > 0;
             }
         }
 
