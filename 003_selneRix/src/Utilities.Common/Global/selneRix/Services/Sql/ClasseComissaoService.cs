@@ -127,12 +127,33 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, string vendedor_, string artigo_)
+        {
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+
+                command.CommandText = "SELECT COUNT(*) " +
+                                      "FROM [clcomissoes] " +
+                                      "WHERE [ano] = @pano AND [vendedor] = @pvendedor AND [artigo] = @partigo";
+
+                command.Parameters.AddWithValue("@pano", GlobalHelper.ano(datatrabalho_, 2));
+                command.Parameters.AddWithValue("@pvendedor", vendedor_);
+                command.Parameters.AddWithValue("@partigo", artigo_);
+
+                return (GlobalHelper.toInt(command.ExecuteScalar()) > 0);
+            }
+        }
+
         public static void Save(this ClasseComissao objT_, SqlConnectionTransaction connection_, DateTime datatrabalho_)
         {
             if (objT_.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT_.IsNew = !Exists(connection_.ConnectionString, datatrabalho_, objT_.entcl, objT_.artcl);
+            objT_.IsNew = !Exists(connection_, datatrabalho_, objT_.entcl, objT_.artcl);
 
             if (objT_.IsNew)
             {
