@@ -213,20 +213,18 @@ namespace selneRix.Services.Sql
 
         public static bool Exists(SqlConnectionTransaction connection_, string codigo_, string moeda_)
         {
-            using (SqlConnection conn = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+
+            using (SqlCommand comm = new SqlCommand())
             {
-                conn.Open();
+                comm.Connection = connection_.Connection;
+                comm.Transaction = connection_.Transaction;
 
-                using (SqlCommand comm = new SqlCommand())
-                {
-                    comm.Connection = conn;
+                comm.CommandText = "SELECT COUNT(*) FROM [meiospagamento] WHERE [codigo] = @pcodigo AND [moeda] = @pmoeda";
+                comm.Parameters.AddWithValue("@pcodigo", codigo_);
+                comm.Parameters.AddWithValue("@pmoeda", moeda_);
 
-                    comm.CommandText = "SELECT COUNT(*) FROM [meiospagamento] WHERE [codigo] = @pcodigo AND [moeda] = @pmoeda";
-                    comm.Parameters.AddWithValue("@pcodigo", codigo_);
-                    comm.Parameters.AddWithValue("@pmoeda", moeda_);
-
-                    return comm.ExecuteScalar().toInt() > 0;
-                }
+                return comm.ExecuteScalar().toInt() > 0;
             }
         }
 
