@@ -77,11 +77,24 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool Exists(symeNex.Models.SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [grupos] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+                return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
+            }
+        }
+
         public static void Save(this Grupo objT, symeNex.Models.SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !Exists(connection_, objT.id);
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
