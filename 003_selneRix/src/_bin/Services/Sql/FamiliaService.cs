@@ -93,13 +93,27 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static Boolean ExistsInTransaction(SqlConnectionTransaction connection_, string ano_, string familia_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [familias] WHERE [ano] = @pano AND [familia] = @pfamilia";
+                cmd.Parameters.AddWithValue("@pano", ano_);
+                cmd.Parameters.AddWithValue("@pfamilia", familia_);
+                return (symeNex.Helpers.GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
+            }
+        }
+
         public static void Save(this Familia objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors)
             {
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.ano, objT.familia);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.ano, objT.familia);
             if (objT.IsNew)
             {
                 Insert(objT, connection_);
