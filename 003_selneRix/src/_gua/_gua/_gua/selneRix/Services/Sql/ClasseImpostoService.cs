@@ -171,7 +171,7 @@ namespace selneRix.Services.Sql
             {
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
-            objT_.IsNew = Exists(connection_.ConnectionString, objT_.ano, objT_.tipoimposto, objT_.artcl, objT_.entcl, objT_.taxa) == false;
+            objT_.IsNew = ExistsInTransaction(connection_, objT_.ano, objT_.tipoimposto, objT_.artcl, objT_.entcl) == false;
             if (objT_.IsNew)
             {
                 objT_.Insert(connection_, datatrabalho_);
@@ -179,6 +179,24 @@ namespace selneRix.Services.Sql
             else
             {
                 objT_.Update(connection_, datatrabalho_);
+            }
+        }
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, string ano_, string tipoimposto_, string artigo_, string forcli_)
+        {
+            connection_.Open();
+            using (var comm = new SqlCommand())
+            {
+                comm.Connection = connection_.Connection;
+                comm.Transaction = connection_.Transaction;
+                comm.CommandText = "SELECT COUNT(*) FROM [cliva] WHERE [ano] = @pano AND [tipoimposto] = @ptipoimposto AND [artigo] = @partigo " +
+                                   "AND [forcli] = @pforcli";
+                comm.Parameters.AddWithValue("@pano", ano_);
+                comm.Parameters.AddWithValue("@ptipoimposto", tipoimposto_);
+                comm.Parameters.AddWithValue("@partigo", artigo_);
+                comm.Parameters.AddWithValue("@pforcli", forcli_);
+
+                return GlobalHelper.toInt(comm.ExecuteScalar()) > 0;
             }
         }
 
