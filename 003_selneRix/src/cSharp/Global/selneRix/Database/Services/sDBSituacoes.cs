@@ -182,13 +182,27 @@ namespace selneRix.Services.Sql
             }
         }
 
+        //ExistsKey Table within the given transaction
+        private static bool Exists(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand Command = new SqlCommand())
+            {
+                Command.Connection = connection_.Connection;
+                Command.Transaction = connection_.Transaction;
+                Command.CommandText = "SELECT COUNT(*) FROM [situacoes] WHERE [id] = @pid";
+                Command.Parameters.AddWithValue("@pid", id_);
+                return Command.ExecuteScalar().toInt() > 0;
+            }
+        }
+
         //SalveAll Table
         public static void Save(this Situacao objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !Exists(connection_, objT.id);
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
@@ -331,12 +345,13 @@ namespace selneRix.Services.Sql
         {
             bool gnAdded = false;
             var result = new List<Situacao>();
-            using (SqlConnection Connection = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
             {
-                Connection.Open();
+                SqlConnection Connection = connection_.Connection;
                 using (SqlCommand Command = new SqlCommand())
                 {
                     Command.Connection = Connection;
+                    Command.Transaction = connection_.Transaction;
                     Command.CommandText = "SELECT [id], [ano], [tabela], [alias], [codigo], [designacao], [plural], [ativo], [oculto], [apptipo], [ordem], [alertasom], [vset], [observ] FROM [situacoes] WHERE [tabela]=@ptabela";
                     Command.Parameters.AddWithValue("@ptabela", (object)tabela_ ?? DBNull.Value);
                     if (!string.IsNullOrEmpty(where_))
