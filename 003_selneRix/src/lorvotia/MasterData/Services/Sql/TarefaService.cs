@@ -88,9 +88,21 @@ namespace selneRix.Services.Sql
         public static void Save(this Tarefa objT, SqlConnectionTransaction connection_)
         {
 			if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
-			objT.IsNew = !TarefaService.Exists(connection_.ConnectionString,objT.id);
+			objT.IsNew = !TarefaService.ExistsInTransaction(connection_, objT.id);
 	       if (objT.IsNew) TarefaService.Insert(objT, connection_);
 	        else TarefaService.Update(objT, connection_);
+        }
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand dbCommand = new SqlCommand())
+            {
+                dbCommand.Connection = connection_.Connection;
+                dbCommand.Transaction = connection_.Transaction;
+                dbCommand.CommandText = "SELECT COUNT(*) FROM [tarefas] WHERE [id] = @pid";
+                dbCommand.Parameters.AddWithValue("@pid", id_);
+                return GlobalHelper.toInt(dbCommand.ExecuteScalar()) > 0;
+            }
         }
         public static void Insert(this Tarefa objT, SqlConnectionTransaction connection_)
         {
