@@ -374,7 +374,7 @@ namespace selneRix.Models
                     return;
 
                 _cxsinal = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("cxdbcr"));
+                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("cxsinal"));
             }
 
         }
@@ -458,7 +458,7 @@ namespace selneRix.Models
                     return;
 
                 _sinal = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("dbcr"));
+                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("sinal"));
             }
 
         }
