@@ -194,20 +194,18 @@ namespace selneRix.Models
 
         public static bool Exists(SqlConnectionTransaction connection_, string ano_, string codigo_)
         {
-            using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+
+            using (System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand())
             {
-                conn.Open();
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT COUNT(*) FROM [moedas] WHERE [ano] = @pano AND [codigo] = @pcodigo";
 
-                using (System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand())
-                {
-                    command.Connection = conn;
-                    command.CommandText = "SELECT COUNT(*) FROM [moedas] WHERE [ano] = @pano AND [codigo] = @pcodigo";
+                command.Parameters.AddWithValue("@pano", ano_);
+                command.Parameters.AddWithValue("@pcodigo", codigo_);
 
-                    command.Parameters.AddWithValue("@pano", ano_);
-                    command.Parameters.AddWithValue("@pcodigo", codigo_);
-
-                    return GlobalHelper.toInt(command.ExecuteScalar()) > 0;
-                }
+                return GlobalHelper.toInt(command.ExecuteScalar()) > 0;
             }
         }
 
