@@ -189,6 +189,20 @@ namespace selneRix.Services.Sql
         }
         #endregion
 
+        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, Int32 docid_, Int32 linha_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) AS NumReg FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "doclin] WHERE [docid] = @pdocid AND [linha] = @plinha";
+                cmd.Parameters.AddWithValue("@pdocid", docid_);
+                cmd.Parameters.AddWithValue("@plinha", linha_);
+                return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
+            }
+        }
+
         /// <summary>
         /// Guarda o objecto na base de dados
         /// </summary>
@@ -200,7 +214,7 @@ namespace selneRix.Services.Sql
             {
                 objT_.linha = LinhasCount(connection_.ConnectionString, objT_.data, objT_.docid) + 1;
             }
-            objT_.IsNew = !Exists(connection_.ConnectionString, objT_.data, objT_.docid, objT_.linha);
+            objT_.IsNew = !Exists(connection_, objT_.data, objT_.docid, objT_.linha);
             if (objT_.IsNew)
             {
                 objT_.Insert(connection_);
@@ -559,7 +573,7 @@ namespace selneRix.Services.Sql
 
             if (string.IsNullOrEmpty(objT_.vendedor))
             {
-                objT_.vendedor = vendedor_;
+                objT_.vendedor = vendedor_ ?? "";
             }
 
             if (string.IsNullOrEmpty(objT_.vendedor)) return;
@@ -612,7 +626,7 @@ namespace selneRix.Services.Sql
 
             if (string.IsNullOrEmpty(objT_.cliente))
             {
-                objT_.cliente = cliente_;
+                objT_.cliente = cliente_ ?? "";
             }
             if (string.IsNullOrEmpty(objT_.cliente)) return;
             
