@@ -162,7 +162,7 @@ namespace selneRix.Services.Sql
             {
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew)
             {
                 Insert(objT, connection_);
@@ -170,6 +170,19 @@ namespace selneRix.Services.Sql
             else
             {
                 Update(objT, connection_);
+            }
+        }
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [vendedores] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+                return GlobalHelper.toInt(cmd.ExecuteScalar()) > 0;
             }
         }
 
