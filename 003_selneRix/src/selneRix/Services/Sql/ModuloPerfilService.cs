@@ -100,6 +100,20 @@ namespace selneRix.Services.Sql {
             }
         }
 
+        private static bool Exists(SqlConnectionTransaction connection_, int modulo_id_, int perfil_id_) {
+            connection_.Open();
+            using (var sqlCmd = new SqlCommand()) {
+                sqlCmd.Connection = connection_.Connection;
+                sqlCmd.Transaction = connection_.Transaction;
+                sqlCmd.CommandText = "SELECT COUNT(*) " +
+                                     "FROM [modulos_perfis] " +
+                                     "WHERE [modulo_id] = @pmodulo_id AND [perfil_id] = @pperfil_id";
+                sqlCmd.Parameters.AddWithValue("@pmodulo_id", modulo_id_);
+                sqlCmd.Parameters.AddWithValue("@pperfil_id", perfil_id_);
+                return GlobalHelper.toInt(sqlCmd.ExecuteScalar()) > 0;
+            }
+        }
+
         /// <summary>
         /// Stores in the table, inserts or updates depending if the ID exists
         /// </summary>
@@ -107,7 +121,7 @@ namespace selneRix.Services.Sql {
         public static void Save(this ModuloPerfil objT, SqlConnectionTransaction connection_) {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
             // verifica se o registo "existe" e modifica o IsNew
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.modulo_id, objT.perfil_id);
+            objT.IsNew = !Exists(connection_, objT.modulo_id, objT.perfil_id);
             // tenta guardar em função da propriedade IsNew
             if (objT.IsNew)
                 Insert(objT, connection_);
