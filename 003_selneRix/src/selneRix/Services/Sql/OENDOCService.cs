@@ -122,12 +122,12 @@ namespace selneRix.Services.Sql
         /// <returns>True if table row exists. False if table row not exists.</returns>
         public static bool Exists(SqlConnectionTransaction connection_, Guid id_)
         {
-            using (SqlConnection conn = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
             {
-                conn.Open();
                 using (SqlCommand cmd = new SqlCommand())
                 {
-                    cmd.Connection = conn;
+                    cmd.Connection = connection_.Connection;
+                    cmd.Transaction = connection_.Transaction;
 
                     cmd.CommandText = "SELECT COUNT(*) FROM [empresa] WHERE [id] = @pid";
                     cmd.Parameters.AddWithValue("@pid", id_);
@@ -362,7 +362,7 @@ namespace selneRix.Services.Sql
                                     // abre a ligação com a BD
                                     myConnection.Open();
 
-                                    if (!script.StartsWith("CREATE TABLE"))
+                                    if (!script.TrimStart().StartsWith("CREATE TABLE"))
                                     {
                                         // execução do script da conversão (ALTER TABLE)
                                         using (SqlCommand cmd = new SqlCommand(script, myConnection.Connection))
