@@ -107,7 +107,12 @@ namespace selneRix.Services.Sql
 		{
 			if (objT.HasErrors) { throw new Exception("Existem campos com valores nulos ou inválidos!"); }
 
-			objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+			connection_.Open();
+			using (SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM [obrasmodmov] WHERE [id] = @pid", connection_.Connection, connection_.Transaction))
+			{
+				cmd.Parameters.AddWithValue("@pid", objT.id);
+				objT.IsNew = !(cmd.ExecuteScalar().toInt() > 0);
+			}
 
 			if (objT.IsNew) { Insert(objT, connection_); } else { Update(objT, connection_); }
 		}
