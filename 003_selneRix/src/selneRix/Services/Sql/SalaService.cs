@@ -65,10 +65,22 @@ namespace selneRix.Services.Sql
                 }
             }
         }
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT COUNT(*) FROM [salas] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", id_);
+                return (command.ExecuteScalar().toInt() > 0);
+            }
+        }
         public static void Save(this Models.Sala objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew) { Insert(objT, connection_); return; }
             Update(objT, connection_);
         }
