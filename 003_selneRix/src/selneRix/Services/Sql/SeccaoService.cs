@@ -189,9 +189,24 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew) { objT.Insert(connection_); }
             else { objT.Update(connection_); }
+        }
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+
+            using (var cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [seccoes] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+
+                return cmd.ExecuteScalar().toInt() > 0;
+            }
         }
 
         public static void Insert(this Seccao objT, SqlConnectionTransaction connection_)
