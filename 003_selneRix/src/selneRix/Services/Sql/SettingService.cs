@@ -76,11 +76,26 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
+        {
+            connection_.Open();
+
+            using (var cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [settings] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", id_);
+
+                return cmd.ExecuteScalar().toInt() > 0;
+            }
+        }
+
         public static void Save(this Setting objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew) { objT.Insert(connection_); }
             else { objT.Update(connection_); }
         }
