@@ -84,7 +84,17 @@ namespace selneRix.Services.Sql
         public static void Save(this Tipo objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            connection_.Open();
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+
+                command.CommandText = "SELECT COUNT(*) FROM [tipos] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", objT.id);
+
+                objT.IsNew = GlobalHelper.toInt(command.ExecuteScalar()) <= 0;
+            }
             if (objT.IsNew) Insert(objT, connection_);
             else Update(objT, connection_);
         }
