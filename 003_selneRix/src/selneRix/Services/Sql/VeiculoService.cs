@@ -210,7 +210,7 @@ namespace selneRix.Services.Sql {
                 throw new System.Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
 
             if (objT.IsNew) {
 
@@ -219,6 +219,22 @@ namespace selneRix.Services.Sql {
             else {
 
                 Update(objT, connection_);
+            }
+        }
+
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_) {
+
+            connection_.Open();
+
+            using (SqlCommand cm = new SqlCommand()) {
+
+                cm.Connection = connection_.Connection;
+                cm.Transaction = connection_.Transaction;
+
+                cm.CommandText = "SELECT COUNT(*) FROM [veiculos] WHERE [id] = @pid";
+                cm.Parameters.AddWithValue("@pid", id_);
+
+                return GlobalHelper.toInt(cm.ExecuteScalar()) > 0;
             }
         }
 
