@@ -190,6 +190,21 @@ namespace selneRix.Services.Sql
             return exists;
         }
 
+        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, string cliente_, string artigo_)
+        {
+            //Open connection
+            connection_.Open();
+
+            using (SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM [cldescontos] WHERE [ano] = @pano AND [cliente] = @pcliente AND [artigo] = @partigo", connection_.Connection, connection_.Transaction))
+            {
+                cmd.Parameters.AddWithValue("@pano", GlobalHelper.ano(datatrabalho_, 2));
+                cmd.Parameters.AddWithValue("@pcliente", cliente_);
+                cmd.Parameters.AddWithValue("@partigo", artigo_);
+
+                return GlobalHelper.toInt(cmd.ExecuteScalar()) > 0;
+            }
+        }
+
         public static void Save(this ClasseDesconto objT_, SqlConnectionTransaction connection_, DateTime datatrabalho_)
         {
             //Check for errors
@@ -199,7 +214,7 @@ namespace selneRix.Services.Sql
             }
 
             //Get if Is New
-            objT_.IsNew = !Exists(connection_.ConnectionString, datatrabalho_, objT_.cliente, objT_.artigo);
+            objT_.IsNew = !Exists(connection_, datatrabalho_, objT_.cliente, objT_.artigo);
 
             //Save by IsNew
             if (objT_.IsNew)
