@@ -80,12 +80,26 @@ namespace selneRix.Services.Sql
             }
         }
 
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, Int32 obra_id_, Int32 seccao_id_)
+        {
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [obrasseccoes] WHERE [obra_id] = @pobra_id AND [seccao_id] = @pseccao_id";
+                cmd.Parameters.AddWithValue("@pobra_id", obra_id_);
+                cmd.Parameters.AddWithValue("@pseccao_id", seccao_id_);
+                return cmd.ExecuteScalar().toInt() > 0;
+            }
+        }
+
         public static void Save(this ObraSeccao objT, SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.obra_id, objT.seccao.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.obra_id, objT.seccao.id);
             if (objT.IsNew)
                 objT.Insert(connection_);
             else
