@@ -249,12 +249,31 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.data, objT.movimento);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.data, objT.movimento);
 
             if (objT.IsNew)
                 objT.Insert(connection_);
             else
                 objT.Update(connection_);
+        }
+
+        private static Boolean ExistsInTransaction(symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_, Int32 movimento_)
+        {
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText =
+                        "SELECT "
+                    + "COUNT(*) "
+                    + "FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "histsto] WHERE [movimento] = @pmovimento"
+                    ;
+                command.Parameters.AddWithValue("@pmovimento", movimento_);
+
+                return (GlobalHelper.toInt(command.ExecuteScalar()) > 0);
+            }
         }
 
         public static void Insert(this HistoricoStocks objT, symeNex.Models.SqlConnectionTransaction connection_)
