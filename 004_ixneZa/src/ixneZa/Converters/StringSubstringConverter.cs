@@ -30,7 +30,7 @@ namespace ixneZa.Converters
                 {
                     return GlobalHelper.substring(str, inicio, count);
                 }
-                return str.Substring(inicio, str.Length - inicio + count); // aqui ::: count já tem sinal - :::
+                return str == null ? str : str.Substring(inicio, str.Length - inicio + count); // aqui ::: count já tem sinal - :::
             }
             return str;
         }
