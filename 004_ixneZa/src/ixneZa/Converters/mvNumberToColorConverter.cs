@@ -15,7 +15,7 @@ namespace ixneZa.Converters
             if (NegativeColor == null)
                 NegativeColor = new SolidColorBrush(Colors.Red);
             double d = 0;
-            double.TryParse(value[0].ToString(), System.Globalization.NumberStyles.Number, culture, out d);
+            double.TryParse((value[0] ?? string.Empty).ToString(), System.Globalization.NumberStyles.Number, culture, out d);
             double val = 0;
             if (value.Length > 1)
                 double.TryParse(value[1].ToString(), System.Globalization.NumberStyles.Number, culture, out val);
