@@ -50,7 +50,7 @@ namespace ixneZa.Converters
             {
                 // parsowanie liczb odbywa się na podstawie kultury w wątku, przeciwnie do ConvwerParameter
                 tabela[0] = tabela[0].Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator);
-                if (string.IsNullOrWhiteSpace(tabela[0]) == true)
+                if (string.IsNullOrWhiteSpace(tabela[0]) == true || tabela[0].IndexOfAny("«»>=[]".ToCharArray()) >= 0)
                     return WhenTrue;
 
                 wartosci = Array.ConvertAll<string, decimal>(tabela[0].Split('|'), decimal.Parse);
