@@ -10,7 +10,7 @@ namespace ixneZa.Converters
         {
             int v = 0;
             Int32.TryParse((string)parameter, out v);
-            return (((string)value).Length % v) == 0;
+            return ((((string)value) ?? string.Empty).Length % v) == 0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
