@@ -10,7 +10,7 @@ namespace ixneZa.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             FontWeight ret;
-            string strIn = value.ToString();
+            string strIn = value?.ToString();
             switch (strIn)
             {
                 case "Bold":
