@@ -116,6 +116,7 @@ namespace valnoNix.UserControls
             ButtonImageTextLines x = (ButtonImageTextLines)d;
             if (x != null)
             {
+                x.setTextGrid();
             }
         }
 
