@@ -1169,6 +1169,8 @@ namespace selneRix.Models {
             //retençao na fonte só se existir taxa
             if (_irstx != 0) {
                 irsval = GlobalHelper.getPercentageValue(liquido, irstx);
+            } else {
+                irsval = 0;
             }
 
             comval = GlobalHelper.getPercentageValue(liquido, comtx);
