@@ -186,7 +186,20 @@ namespace selneRix.Services.Sql
                 throw new System.Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.ano, objT.posto_id, objT.codigo);
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+
+                cmd.CommandText = "SELECT COUNT(*) FROM [controlo] WHERE [ano] = @pano AND [posto_id] = @pposto_id AND [codigo] = @pcodigo";
+
+                cmd.Parameters.AddWithValue("@pano", objT.ano);
+                cmd.Parameters.AddWithValue("@pposto_id", objT.posto_id);
+                cmd.Parameters.AddWithValue("@pcodigo", (int)objT.codigo);
+
+                objT.IsNew = cmd.ExecuteScalar().toInt() <= 0;
+            }
 
             if (objT.IsNew)
             {
