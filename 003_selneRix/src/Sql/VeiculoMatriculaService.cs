@@ -134,7 +134,15 @@ namespace selneRix.Services.Sql
         public static void Save(this VeiculoMatricula objT, symeNex.Models.SqlConnectionTransaction connection_)
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.veiculo_id);
+            connection_.Open();
+            using (var command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT COUNT(*) FROM [veiculos] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", objT.veiculo_id);
+                objT.IsNew = command.ExecuteScalar().toInt() <= 0;
+            }
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
