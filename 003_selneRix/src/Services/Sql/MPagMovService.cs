@@ -79,7 +79,15 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            connection_.Open();
+            using (var command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT COUNT(*) FROM [mpagmov] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", objT.id);
+                objT.IsNew = GlobalHelper.toInt(command.ExecuteScalar()) <= 0;
+            }
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
