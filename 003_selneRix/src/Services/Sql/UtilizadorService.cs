@@ -113,7 +113,15 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !(Exists(connection_.ConnectionString, objT.entidade_id));
+            connection_.Open();
+            using (var cDBCommand = new SqlCommand())
+            {
+                cDBCommand.Connection = connection_.Connection;
+                cDBCommand.Transaction = connection_.Transaction;
+                cDBCommand.CommandText = "SELECT COUNT(*) FROM [utilizadores] WHERE [entidade_id] = @pentidade_id";
+                cDBCommand.Parameters.AddWithValue("@pentidade_id", objT.entidade_id);
+                objT.IsNew = (GlobalHelper.toInt(cDBCommand.ExecuteScalar()) <= 0);
+            } // using CDBCommand
             if (objT.IsNew)
                 Insert(objT, connection_);
             else
