@@ -81,7 +81,15 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !ArtigoFotoService.Exists(connection_.ConnectionString, objT.id);
+            connection_.Open();
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+                command.CommandText = "SELECT COUNT(*) FROM [artigosfoto] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", objT.id);
+                objT.IsNew = (command.ExecuteScalar().toInt() <= 0);
+            }
             if (objT.IsNew)
             {
                 ArtigoFotoService.Insert(objT, connection_);
