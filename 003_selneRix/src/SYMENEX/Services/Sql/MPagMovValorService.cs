@@ -99,7 +99,16 @@ namespace selneRix.Services.Sql
             if(objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = @"SELECT COUNT(*) FROM [mpagmovvalores] WHERE [id] = @pid";
+                cmd.Parameters.AddWithValue("@pid", objT.id);
+
+                objT.IsNew = cmd.ExecuteScalar().toInt() <= 0;
+            }
 
             if (objT.IsNew)     // INSERT
             {
