@@ -127,7 +127,19 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.vendedor_id);
+            connection_.Open();
+
+            using (var cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+
+                cmd.CommandText = "SELECT COUNT(*) FROM [vendedorespos] WHERE [vendedor_id] = @pvendedor_id";
+
+                cmd.Parameters.AddWithValue("@pvendedor_id", objT.vendedor_id);
+
+                objT.IsNew = (cmd.ExecuteScalar().toInt() <= 0);
+            }
 
             if (objT.IsNew)
             {
