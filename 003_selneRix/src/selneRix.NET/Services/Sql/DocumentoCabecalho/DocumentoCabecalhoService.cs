@@ -524,7 +524,17 @@ namespace selneRix.Services.Sql {
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             #endregion
             //IDENTICA SE E' UMA NOVO REGISTO
-            objT_.IsNew = !Exists(connection_.ConnectionString, objT_.data, objT_.id);
+            connection_.Open();
+            using (var cmd = new SqlCommand()) {
+                string sqlselect =
+                    "SELECT COUNT(*) " +
+                    "FROM [" + GlobalHelper.ano(objT_.data, 2) + "doccab] WHERE [id] = @pid";
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = sqlselect;
+                cmd.Parameters.AddWithValue("@pid", objT_.id);
+                objT_.IsNew = GlobalHelper.toInt(cmd.ExecuteScalar()) <= 0;
+            }
             if (objT_.IsNew)
                 objT_.Insert(connection_);
             else
