@@ -527,7 +527,21 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors) { throw new Exception("Existem campos com valores nulos ou inválidos!"); }
 
-            objT.IsNew = (Exists(connection_.ConnectionString, objT.id) == false);
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+
+                command.CommandText =
+                    "SELECT COUNT(*) FROM [entidades] " +
+                    "WHERE [id] = @pid";
+
+                command.Parameters.AddWithValue("@pid", objT.id);
+
+                objT.IsNew = (command.ExecuteScalar().toInt() <= 0);
+            }
 
             if (objT.IsNew)
             {
