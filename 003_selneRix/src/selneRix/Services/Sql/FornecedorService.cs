@@ -120,7 +120,15 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
             
-            objT.IsNew = (Exists(connection_.ConnectionString, objT.fornecedor) <= 0);
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [fornecedores] WHERE [fornecedor] = @pfornecedor";
+                cmd.Parameters.AddWithValue("@pfornecedor", objT.fornecedor);
+                objT.IsNew = (GlobalHelper.toInt(cmd.ExecuteScalar()) <= 0);
+            }
 
             if (objT.IsNew)
                 objT.Insert(connection_);
