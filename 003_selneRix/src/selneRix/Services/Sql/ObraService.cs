@@ -138,7 +138,18 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_.ConnectionString, objT.id);
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
+            {
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
+
+                command.CommandText = "SELECT COUNT(*) FROM [obras] WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", objT.id);
+
+                objT.IsNew = command.ExecuteScalar().toInt() <= 0;
+            }
 
             if (objT.IsNew)
             {
@@ -697,8 +708,21 @@ namespace selneRix.Services.Sql
             {
                 FicheiroService.Save(item, connection_);
 
-                if (!FicheiroRelacaoService.Exists(connection_.ConnectionString, item.id, "obras", objT.id))
-				    FicheiroRelacaoService.Save(new FicheiroRelacao(item.id, "obras", objT.id), connection_, true, true);
+                connection_.Open();
+
+                using (SqlCommand command = new SqlCommand())
+                {
+                    command.Connection = connection_.Connection;
+                    command.Transaction = connection_.Transaction;
+
+                    command.CommandText = "SELECT [id], [ficheiro_id], [tabela], [tabela_id] FROM [ficheirosrel] WHERE [ficheiro_id] = @pficheiro_id AND [tabela] = @ptabela AND [tabela_id] = @ptabela_id";
+                    command.Parameters.AddWithValue("@pficheiro_id", item.id);
+                    command.Parameters.AddWithValue("@ptabela", "obras");
+                    command.Parameters.AddWithValue("@ptabela_id", objT.id);
+
+                    if (command.ExecuteScalar() == null)
+                        FicheiroRelacaoService.Save(new FicheiroRelacao(item.id, "obras", objT.id), connection_, true, true);
+                }
             }
         }
 
