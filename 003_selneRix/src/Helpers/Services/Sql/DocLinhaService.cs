@@ -130,16 +130,14 @@ namespace selneRix.Services.Sql
 
 		public static Boolean Exists(SqlConnectionTransaction connection_, Int32 id_)
 		{
-			using (SqlConnection _connection_ = new SqlConnection(connection_.ConnectionString))
+			connection_.Open();
+			using (SqlCommand _command_ = new SqlCommand())
 			{
-				_connection_.Open();
-				using (SqlCommand _command_ = new SqlCommand())
-				{
-					_command_.Connection = _connection_;
-					_command_.CommandText = "SELECT COUNT(*) FROM [doclin] WHERE [id] = @pid";
-					_command_.Parameters.AddWithValue("@pid", id_);
-					return _command_.ExecuteScalar().toInt() > 0;
-				}
+				_command_.Connection = connection_.Connection;
+				_command_.Transaction = connection_.Transaction;
+				_command_.CommandText = "SELECT COUNT(*) FROM [doclin] WHERE [id] = @pid";
+				_command_.Parameters.AddWithValue("@pid", id_);
+				return _command_.ExecuteScalar().toInt() > 0;
 			}
 		}
 
@@ -530,9 +528,19 @@ namespace selneRix.Services.Sql
 			foreach (Ficheiro item in objT_.ficheiros)
 			{
 				FicheiroService.Save(item, connection_);
-				if (!FicheiroRelacaoService.Exists(connection_.ConnectionString, item.id, "doclin", objT_.id))
+				connection_.Open();
+				using (SqlCommand _command_ = new SqlCommand())
 				{
-					new FicheiroRelacao(item.id, "doclin", objT_.id).Save(connection_, true, true);
+					_command_.Connection = connection_.Connection;
+					_command_.Transaction = connection_.Transaction;
+					_command_.CommandText = "SELECT [id], [ficheiro_id], [tabela], [tabela_id] FROM [ficheirosrel] WHERE [ficheiro_id] = @pficheiro_id AND [tabela] = @ptabela AND [tabela_id] = @ptabela_id";
+					_command_.Parameters.AddWithValue("@pficheiro_id", item.id);
+					_command_.Parameters.AddWithValue("@ptabela", "doclin");
+					_command_.Parameters.AddWithValue("@ptabela_id", objT_.id);
+					if (_command_.ExecuteScalar() == null)
+					{
+						new FicheiroRelacao(item.id, "doclin", objT_.id).Save(connection_, true, true);
+					}
 				}
 			}
 		}
