@@ -145,7 +145,15 @@ namespace selneRix.Services.Sql
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
             }
 
-            objT.IsNew = !ClienteService.Exists(connection_.ConnectionString, objT.cliente);
+            connection_.Open();
+            using (SqlCommand oSqlCommand = new SqlCommand())
+            {
+                oSqlCommand.Connection = connection_.Connection;
+                oSqlCommand.Transaction = connection_.Transaction;
+                oSqlCommand.CommandText = "SELECT COUNT(*) FROM [clientes] WHERE [cliente] = @pcliente";
+                oSqlCommand.Parameters.AddWithValue("@pcliente", objT.cliente);
+                objT.IsNew = (oSqlCommand.ExecuteScalar().toInt() <= 0);
+            }
             if (objT.IsNew)
             {
                 Insert(objT, connection_);
@@ -493,7 +501,18 @@ namespace selneRix.Services.Sql
                 oSqlCommand.Parameters.AddWithValue("@pentidade", _contato.entidade);
                 oSqlCommand.ExecuteNonQuery();
             }
-            if ((_contato.id = ContatoService.Exists(_connection.ConnectionString, _contato)) == 0)
+            using (SqlCommand oSqlCommand = new SqlCommand())
+            {
+                oSqlCommand.Connection = _connection.Connection;
+                oSqlCommand.Transaction = _connection.Transaction;
+                oSqlCommand.CommandText = "SELECT [id] FROM [contatos] WHERE [entclasse_id] =" +
+                    " @pentclasse_id AND [entidade] = @pentidade AND [contato] = @pcontato";
+                oSqlCommand.Parameters.AddWithValue("@pentclasse_id", _contato.entclasse_id);
+                oSqlCommand.Parameters.AddWithValue("@pentidade", _contato.entidade);
+                oSqlCommand.Parameters.AddWithValue("@pcontato", _contato.contato);
+                _contato.id = oSqlCommand.ExecuteScalar().toInt();
+            }
+            if (_contato.id == 0)
             {
                 ContatoService.Insert(_contato, _connection);
             }
