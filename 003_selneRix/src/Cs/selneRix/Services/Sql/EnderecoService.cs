@@ -240,7 +240,20 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = ((objT.id = Exists(connection_.ConnectionString, objT)) <= 0);
+            if (string.IsNullOrWhiteSpace(objT.endereco)) objT.endereco = "Geral (Faturação)";
+            connection_.Open();
+            using (SqlCommand cmd = new SqlCommand())
+            {
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+
+                cmd.CommandText = "SELECT [id] FROM [enderecos] WHERE [entclasse_id] = @pentclasse_id AND [entidade] = @pentidade AND [endereco] = @pendereco";
+                cmd.Parameters.AddWithValue("@pentclasse_id", objT.entclasse_id);
+                cmd.Parameters.AddWithValue("@pentidade", objT.entidade);
+                cmd.Parameters.AddWithValue("@pendereco", objT.endereco);
+
+                objT.IsNew = ((objT.id = GlobalHelper.toInt(cmd.ExecuteScalar())) <= 0);
+            }
 
             if (objT.IsNew)
                 objT.Insert(connection_);
