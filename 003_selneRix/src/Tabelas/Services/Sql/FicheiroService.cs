@@ -51,16 +51,14 @@ namespace selneRix.Tabelas.Services.Sql
 
         public static bool Exists(SqlConnectionTransaction connection_, int id_)
         {
-            using (SqlConnection sqlConnection_ = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+            using (var sqlCmd = new SqlCommand())
             {
-                sqlConnection_.Open();
-                using (var sqlCmd = new SqlCommand())
-                {
-                    sqlCmd.Connection = sqlConnection_;
-                    sqlCmd.CommandText = "SELECT COUNT(*) FROM [ficheiros] WHERE [id] = @pid";
-                    sqlCmd.Parameters.AddWithValue("@pid", id_);
-                    return (symeNex.Helpers.GlobalHelper.toInt(sqlCmd.ExecuteScalar()) > 0);
-                }
+                sqlCmd.Connection = connection_.Connection;
+                sqlCmd.Transaction = connection_.Transaction;
+                sqlCmd.CommandText = "SELECT COUNT(*) FROM [ficheiros] WHERE [id] = @pid";
+                sqlCmd.Parameters.AddWithValue("@pid", id_);
+                return (symeNex.Helpers.GlobalHelper.toInt(sqlCmd.ExecuteScalar()) > 0);
             }
         }
 
