@@ -168,18 +168,16 @@ namespace selneRix.Services.Sql
 
         public static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, string artigo_)
         {
-            using (SqlConnection conn = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+
+            using (SqlCommand cmd = new SqlCommand())
             {
-                conn.Open();
+                cmd.Connection = connection_.Connection;
+                cmd.Transaction = connection_.Transaction;
+                cmd.CommandText = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "artigos] WHERE [artigo] = @partigo";
+                cmd.Parameters.AddWithValue("@partigo", artigo_);
 
-                using (SqlCommand cmd = new SqlCommand())
-                {
-                    cmd.Connection = conn;
-                    cmd.CommandText = "SELECT COUNT(*) FROM [" + GlobalHelper.ano(datatrabalho_, 2) + "artigos] WHERE [artigo] = @partigo";
-                    cmd.Parameters.AddWithValue("@partigo", artigo_);
-
-                    return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
-                }
+                return (GlobalHelper.toInt(cmd.ExecuteScalar()) > 0);
             }
         }
 
