@@ -72,22 +72,20 @@ namespace selneRix.Services.Sql
 
         public static bool Exists(SqlConnectionTransaction connection_, int id_)
         {
-            using (SqlConnection connection = new SqlConnection(connection_.ConnectionString))
+            connection_.Open();
+
+            using (SqlCommand command = new SqlCommand())
             {
-                connection.Open();
+                command.Connection = connection_.Connection;
+                command.Transaction = connection_.Transaction;
 
-                using (SqlCommand command = new SqlCommand())
-                {
-                    command.Connection = connection;
+                command.CommandText = "SELECT COUNT(*) " +
+                                      "FROM [cx] " +
+                                      "WHERE [id] = @pid";
 
-                    command.CommandText = "SELECT COUNT(*) " +
-                                          "FROM [cx] " +
-                                          "WHERE [id] = @pid";
+                command.Parameters.AddWithValue("@pid", id_);
 
-                    command.Parameters.AddWithValue("@pid", id_);
-
-                    return (GlobalHelper.toInt(command.ExecuteScalar()) > 0);
-                }
+                return (GlobalHelper.toInt(command.ExecuteScalar()) > 0);
             }
         }
 
@@ -193,7 +191,7 @@ namespace selneRix.Services.Sql
 
         public static void AddInitialValues(SqlConnectionTransaction connection_)
         {
-            if (Get<Caixa>(connection_.ConnectionString, 1) == null)
+            if (!Exists(connection_, 1))
                 Save(new Caixa { Designacao = "Caixa Base", AddData = DateTime.Now, AddUser = "Master" }, connection_);
         }
 
