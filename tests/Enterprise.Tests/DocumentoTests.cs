@@ -92,6 +92,23 @@ namespace Enterprise.Tests
     
 
         [Fact]
+        public void Linha_sem_retencao_nem_vendedor_nem_cliente_calcula_e_guarda_se()
+        {
+            var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DLV"));
+            var linha = new DocumentoLinha(hoje) { docid = 1, linha = 1, artigo = "A1", quant = 1, preco = 100, irstx = 25 };
+            linha.Calcula();
+            Assert.Equal(25m, linha.irsval);
+            linha.irstx = 0;
+            linha.Calcula();
+            Assert.Equal(0m, linha.irsval);
+
+            linha.FillWithVendedor(cs);
+            linha.FillWithCliente(cs);
+            linha.Save(new SqlConnectionTransaction(cs));
+            Assert.True(DocumentoLinhaService.Exists(cs, hoje, 1, 1));
+        }
+
+        [Fact]
         public void Linha_de_fornecedor_guarda_o_fornecedor_e_a_taxa_de_iva()
         {
             var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DLF"));

@@ -42,6 +42,10 @@ namespace Enterprise.Tests
 
             mov.Delete(conn, tabela);
             Assert.Single(InventarioMovimentoSqlService.GetList(conn, tabela));
+
+            // cada tipo de código só precisa do seu: o artigo sem código de barras escreve-se no ficheiro
+            new InventarioMovimento { data = hoje, codigotipo = ProdutoCodigoTipo.CODIGO, artigo = "A2", quant = 1 }.WriteToPDTTextFile(ficheiro);
+            Assert.StartsWith("A;A2;1;", File.ReadAllLines(ficheiro).Last());
         }
 
         [Fact]

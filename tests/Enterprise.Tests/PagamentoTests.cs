@@ -72,6 +72,12 @@ namespace Enterprise.Tests
             sessao.Fecha(conn);
             Assert.Equal(0, SessaoService.IsSessaoOpen(cs, sessao.id));
             Assert.NotNull(SessaoService.Get<Sessao>(cs, sessao.id).fecho);
+
+            // a sessão aberta da origem e do posto, ao lado da fechada; apagar as abertas da origem sem indicar o posto
+            var seguinte = SessaoService.Abre<Sessao>(conn, "CX", 1, 2);
+            Assert.Equal(seguinte.id, SessaoService.Get<Sessao>(cs, "CX", 1, 2).id);
+            SessaoService.Delete(conn, "CX", 1);
+            Assert.Null(SessaoService.Get<Sessao>(cs, "CX", 1, 2));
         }
     }
 }
