@@ -96,6 +96,20 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void SendDocumento_sem_ligacao_ao_servico_guarda_o_erro_em_atdoc()
+        {
+            EmpresaDatabase emp = Empresa("ATFT");
+            int id = Documento(emp, "FT", 3, 50m);
+            claSendDoc_AT envio = Envio(emp);
+            envio.ATServicoUrl = "http://127.0.0.1:1";
+
+            envio.SendDocumento(DateTime.Today, id);
+
+            Assert.Equal(-500, envio.CodigoRetorno);
+            Assert.Equal("-500", Valor(emp, "SELECT [atreturnid] FROM [atdoc] WHERE [atsenddoc_id]=" + id));
+        }
+
+        [Fact]
         public void SendDocumento_guia_de_transporte_recebe_ATDocCodeID_que_volta_no_reenvio()
         {
             EmpresaDatabase emp = Empresa("ATGT");

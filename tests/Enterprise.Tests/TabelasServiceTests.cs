@@ -46,6 +46,7 @@ namespace Enterprise.Tests
             Assert.Equal(15, valores.Count);
             Assert.False(valores.Single(v => v.valor == 2m).moedapapel);
             Assert.True(valores.Single(v => v.valor == 5m).moedapapel);
+            Assert.Equal("Cinco Centimos", valores.Single(v => v.valor == 0.05m).designacao);
         }
 
         [Fact]
