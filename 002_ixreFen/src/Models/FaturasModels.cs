@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace ixreFen.Models
 {
-    // Contrato e tipos do serviço e-fatura (RegisterInvoice) que faltam a Reference.cs e IvtModels.cs.
+    // Contrato e tipos do serviço e-fatura (RegisterInvoice) que faltam a Reference.cs e RegisterInvoiceModels.cs.
     [ServiceContract(Namespace = "http://servicos.portaldasfinancas.gov.pt/faturas/", ConfigurationName = "ixreFen.Models.faturas")]
     public interface faturas
     {

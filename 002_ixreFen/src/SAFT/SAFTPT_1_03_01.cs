@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-// SAF-T PT 1.03_01 (SAFTPT1.03_01.xsd): só as classes e membros que claSAFTPT_1_03_01 (ixreFen/SAFTPT.cs) usa, pela ordem do esquema.
+// SAF-T PT 1.03_01 (SAFTPT1.03_01.xsd): só as classes e membros que claSAFTPT_1_03_01 (ixreFen/claSAFTPT_1_03_01.cs) usa, pela ordem do esquema.
 // Os enums GroupingCategory estão em Reference.cs; a morada PT e os estados/tipos de movimento são os de ixreFen (SAFTPT_Comum.cs).
 namespace SAFTPT_1_03_01
 {
