@@ -207,13 +207,13 @@ namespace ixreFen
                                 setLog("O NIF " + nipc + " do cliente: " + GlobalHelper.substring(nipc, 2, 8) + " é inválido.", true);
                             }
 
-                            Customer custosmerAT = new Customer();
+                            Customer customerAT = new Customer();
 
-                            custosmerAT.CustomerID = nipc;
-                            custosmerAT.AccountID = "Desconhecido";
-                            custosmerAT.CustomerTaxID = NIFHelper.NifNumero(nipc);
+                            customerAT.CustomerID = nipc;
+                            customerAT.AccountID = "Desconhecido";
+                            customerAT.CustomerTaxID = NIFHelper.NifNumero(nipc);
 
-                            custosmerAT.BillingAddress = new AddressStructure();
+                            customerAT.BillingAddress = new AddressStructure();
 
                             if (nipc == "PT999999990")
                             {
@@ -224,29 +224,29 @@ namespace ixreFen
 
                                 _ConsumidorFinalForcli = true;
 
-                                custosmerAT.CompanyName = "Consumidor Final";
-                                custosmerAT.BillingAddress.AddressDetail = "Desconhecido";
-                                custosmerAT.BillingAddress.City = "Desconhecido";
-                                custosmerAT.BillingAddress.PostalCode = "Desconhecido";
-                                custosmerAT.BillingAddress.Country = "Desconhecido";
+                                customerAT.CompanyName = "Consumidor Final";
+                                customerAT.BillingAddress.AddressDetail = "Desconhecido";
+                                customerAT.BillingAddress.City = "Desconhecido";
+                                customerAT.BillingAddress.PostalCode = "Desconhecido";
+                                customerAT.BillingAddress.Country = "Desconhecido";
 
-                                custosmerAT.SelfBillingIndicator = "0";
+                                customerAT.SelfBillingIndicator = "0";
                             }
                             else
                             {
-                                custosmerAT.CompanyName = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["ForCliNome"]), "Consumidor Final");
+                                customerAT.CompanyName = GlobalHelper.whenEmpty(GlobalHelper.toString(dr["ForCliNome"]), "Consumidor Final");
 
                                 string morada = (GlobalHelper.toString(dr["ForCliMor1"]) + " " + GlobalHelper.toString(dr["ForCliMor2"])).TrimEnd();
 
-                                custosmerAT.BillingAddress.AddressDetail = GlobalHelper.left(GlobalHelper.whenEmpty(morada, "Desconhecido"), 100, 0);
-                                custosmerAT.BillingAddress.City = GlobalHelper.left(GlobalHelper.toString(dr["ForCliLoc"], "Desconhecido"), 50, 0);
-                                custosmerAT.BillingAddress.PostalCode = GlobalHelper.left(GlobalHelper.toString(dr["ForCliPost"], "Desconhecido"), 20, 0);
-                                custosmerAT.BillingAddress.Country = pais;
+                                customerAT.BillingAddress.AddressDetail = GlobalHelper.left(GlobalHelper.whenEmpty(morada, "Desconhecido"), 100, 0);
+                                customerAT.BillingAddress.City = GlobalHelper.left(GlobalHelper.toString(dr["ForCliLoc"], "Desconhecido"), 50, 0);
+                                customerAT.BillingAddress.PostalCode = GlobalHelper.left(GlobalHelper.toString(dr["ForCliPost"], "Desconhecido"), 20, 0);
+                                customerAT.BillingAddress.Country = pais;
 
-                                custosmerAT.SelfBillingIndicator = GlobalHelper.toString(dr["autofatura"]);
+                                customerAT.SelfBillingIndicator = GlobalHelper.toString(dr["autofatura"]);
                             }
 
-                            custosmersAT.Add(custosmerAT);
+                            custosmersAT.Add(customerAT);
                         }
                     }
                 }

@@ -302,7 +302,7 @@ namespace ixreFen
         private string getSoapEnvelope(DateTime docData, int docID,ref string docTypeAndNum)
         {
             string serializationHeader = string.Empty;
-            string myDocTyeNumber = string.Empty;
+            string myDocTypeNumber = string.Empty;
             string cmd;
             SqlConnection cnSelect = null;
             try
@@ -327,7 +327,7 @@ namespace ixreFen
                 lDataSet.Read();
 
                 docTypeAndNum = GlobalHelper.toString(lDataSet["sdoctype"]);
-                myDocTyeNumber = GlobalHelper.toString(lDataSet["documento"]) + " " + GlobalHelper.toString(lDataSet["serie"]) + "/" + GlobalHelper.toString(lDataSet["numero"]);
+                myDocTypeNumber = GlobalHelper.toString(lDataSet["documento"]) + " " + GlobalHelper.toString(lDataSet["serie"]) + "/" + GlobalHelper.toString(lDataSet["numero"]);
 
                 string AtDocCodeID = getATDocCodeID(docData, GlobalHelper.toInt(lDataSet["id"]));
 
@@ -336,7 +336,7 @@ namespace ixreFen
                     serializationHeader += "<S:Body>";
                     serializationHeader += "<ns2:RegisterInvoiceElem xmlns:ns2=\"http://servicos.portaldasfinancas.gov.pt/faturas/\">";
                     serializationHeader += "<TaxRegistrationNumber>" + _myEmp.nif + "</TaxRegistrationNumber>";
-                    serializationHeader += "<ns2:InvoiceNo>" + myDocTyeNumber + "</ns2:InvoiceNo>";
+                    serializationHeader += "<ns2:InvoiceNo>" + myDocTypeNumber + "</ns2:InvoiceNo>";
                     serializationHeader += "<ns2:InvoiceDate>" + GlobalHelper.toDateString(GlobalHelper.toDateTime(lDataSet["data"]),"yyyy-MM-dd") + "</ns2:InvoiceDate>";
                     serializationHeader += "<ns2:InvoiceType>" + GlobalHelper.toString(lDataSet["invoicetype"]) + "</ns2:InvoiceType>";
                     serializationHeader += "<ns2:InvoiceStatus>" + GlobalHelper.toString(lDataSet["docsituacao"]) + "</ns2:InvoiceStatus>";
@@ -363,7 +363,7 @@ namespace ixreFen
                     serializationHeader += "</S:Body>";
 
                     serializationHeader = getSoapEnvelopeHeader_FT().Replace("<S:Body/>",serializationHeader);
-                    docTypeAndNum = docTypeAndNum + myDocTyeNumber.Replace(" ", "_").Replace("/", "_");
+                    docTypeAndNum = docTypeAndNum + myDocTypeNumber.Replace(" ", "_").Replace("/", "_");
                 }
                 else if (docTypeAndNum == "MG")
                 {
@@ -388,7 +388,7 @@ namespace ixreFen
                     }
                     else
                     {
-                        serializationHeader += "<DocumentNumber>" + myDocTyeNumber + "</DocumentNumber>";
+                        serializationHeader += "<DocumentNumber>" + myDocTypeNumber + "</DocumentNumber>";
                         if (!string.IsNullOrEmpty(AtDocCodeID))
                         {
                             serializationHeader += "<ATDocCodeID>" + AtDocCodeID + "</ATDocCodeID>";
@@ -443,7 +443,7 @@ namespace ixreFen
 
                     serializationHeader = getSoapEnvelopeHeader_DT().Replace("<soapenv:Body/>", serializationHeader);
 
-                    docTypeAndNum = docTypeAndNum + myDocTyeNumber.Replace(" ", "_").Replace("/", "_");
+                    docTypeAndNum = docTypeAndNum + myDocTypeNumber.Replace(" ", "_").Replace("/", "_");
                 }
                 else
                 {
@@ -1063,13 +1063,13 @@ namespace ixreFen
         {
             try
             {
-                Models.RegisterInvoiceRequest Resposta1 = new Models.RegisterInvoiceRequest();
-                Resposta1.RegisterInvoiceElem = new Models.RegisterInvoiceType();
-                Resposta1.RegisterInvoiceElem.TaxRegistrationNumber = "555555559";
-                Resposta1.RegisterInvoiceElem.InvoiceNo = "2";
-                Resposta1.RegisterInvoiceElem.InvoiceDate = GlobalHelper.toDateTime(DateTime.Now);
-                Resposta1.RegisterInvoiceElem.InvoiceType = Models.InvoiceType.FT;
-                Resposta1.RegisterInvoiceElem.InvoiceStatus = Models.InvoiceStatus.N;
+                Models.RegisterInvoiceRequest pedido = new Models.RegisterInvoiceRequest();
+                pedido.RegisterInvoiceElem = new Models.RegisterInvoiceType();
+                pedido.RegisterInvoiceElem.TaxRegistrationNumber = "555555559";
+                pedido.RegisterInvoiceElem.InvoiceNo = "2";
+                pedido.RegisterInvoiceElem.InvoiceDate = GlobalHelper.toDateTime(DateTime.Now);
+                pedido.RegisterInvoiceElem.InvoiceType = Models.InvoiceType.FT;
+                pedido.RegisterInvoiceElem.InvoiceStatus = Models.InvoiceStatus.N;
                 List<Models.RegisterInvoiceTypeLine> _Lines = new List<Models.RegisterInvoiceTypeLine>();
                 Models.RegisterInvoiceTypeLine _RegisterInvoiceTypeLine = new Models.RegisterInvoiceTypeLine();
                 _RegisterInvoiceTypeLine.ItemElementName = Models.ItemChoiceType.CreditAmount;
@@ -1079,12 +1079,12 @@ namespace ixreFen
                 _RegisterInvoiceTypeLine.Tax.TaxCountryRegion = "PT";
                 _RegisterInvoiceTypeLine.Tax.TaxPercentage = (decimal)23;
                 _Lines.Add(_RegisterInvoiceTypeLine);
-                Resposta1.RegisterInvoiceElem.Line = _Lines.ToArray();
-                Resposta1.RegisterInvoiceElem.DocumentTotals = new Models.RegisterInvoiceTypeDocumentTotals();
-                Resposta1.RegisterInvoiceElem.DocumentTotals.TaxPayable = (decimal)2;
-                Resposta1.RegisterInvoiceElem.DocumentTotals.NetTotal = (decimal)8;
-                Resposta1.RegisterInvoiceElem.DocumentTotals.GrossTotal = (decimal)10;
-                Console.WriteLine(XmlHelper.SerializeToString(Resposta1));
+                pedido.RegisterInvoiceElem.Line = _Lines.ToArray();
+                pedido.RegisterInvoiceElem.DocumentTotals = new Models.RegisterInvoiceTypeDocumentTotals();
+                pedido.RegisterInvoiceElem.DocumentTotals.TaxPayable = (decimal)2;
+                pedido.RegisterInvoiceElem.DocumentTotals.NetTotal = (decimal)8;
+                pedido.RegisterInvoiceElem.DocumentTotals.GrossTotal = (decimal)10;
+                Console.WriteLine(XmlHelper.SerializeToString(pedido));
 
                 //DT
                 // Criar envios soap

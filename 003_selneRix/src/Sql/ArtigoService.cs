@@ -215,7 +215,7 @@ namespace selneRix.Services.Sql
             }
         }
 
-        private static bool Exists(symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_, string artigo_)
+        private static bool ExistsInTransaction(symeNex.Models.SqlConnectionTransaction connection_, DateTime datatrabalho_, string artigo_)
         {
             connection_.Open();
             using (SqlCommand cmd = new SqlCommand())
@@ -233,7 +233,7 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_, datatrabalho_, objT.artigo);
+            objT.IsNew = !ExistsInTransaction(connection_, datatrabalho_, objT.artigo);
 
             if (objT.IsNew)
                 objT.Insert(connection_, datatrabalho_);

@@ -161,8 +161,8 @@ namespace symeNex.Models
         public String BarCodeEAN8 { get; set; }
         public String BarCodeEAN13Command
         {
-            get { return _barCodeEAN13ommand; }
-            set { _barCodeEAN13ommand = value; BarCodeEAN13 = getAsciiFromDec(value); }
+            get { return _barCodeEAN13Command; }
+            set { _barCodeEAN13Command = value; BarCodeEAN13 = getAsciiFromDec(value); }
         }
         [System.Xml.Serialization.XmlIgnore()]
         public String BarCodeEAN13 { get; set; }
@@ -195,7 +195,7 @@ namespace symeNex.Models
         private String _groupSeparatorCommand = "";
         private String _nulloCommand = "";
         private String _barCodeEAN8Command = "";
-        private String _barCodeEAN13ommand = "";
+        private String _barCodeEAN13Command = "";
         #endregion
         #endregion
         #region Constructor
@@ -222,16 +222,16 @@ namespace symeNex.Models
             {
                 if (!string.IsNullOrWhiteSpace(item))
                 {
-                    string mycar = item;
+                    string codigo = item;
                     int repeat = 0;
-                    if (item.Contains("(")) { mycar = GlobalHelper.substring(item, 0, mycar.IndexOf("(")); repeat = GlobalHelper.toInt(GlobalHelper.substring(item, item.IndexOf("(") + 1).Replace(")", "")); }
+                    if (item.Contains("(")) { codigo = GlobalHelper.substring(item, 0, codigo.IndexOf("(")); repeat = GlobalHelper.toInt(GlobalHelper.substring(item, item.IndexOf("(") + 1).Replace(")", "")); }
                     if (repeat > 0)
                     {
-                        asciiCommand += GlobalHelper.repeat(Convert.ToChar(GlobalHelper.toInt(mycar)).ToString(), repeat);
+                        asciiCommand += GlobalHelper.repeat(Convert.ToChar(GlobalHelper.toInt(codigo)).ToString(), repeat);
                     }
                     else
                     {
-                        asciiCommand += Convert.ToChar(GlobalHelper.toInt(mycar)).ToString();
+                        asciiCommand += Convert.ToChar(GlobalHelper.toInt(codigo)).ToString();
                     }
                 }
             }

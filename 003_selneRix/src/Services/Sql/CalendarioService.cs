@@ -107,7 +107,7 @@ namespace selneRix.Services.Sql
         /// <summary>
         /// Indica se já existe um registo com o id especificado, usando a conexão e transação indicadas
         /// </summary>
-        private static Boolean Exists(SqlConnectionTransaction connection_, Int32 id_)
+        private static Boolean ExistsInTransaction(SqlConnectionTransaction connection_, Int32 id_)
         {
             connection_.Open();
             using (SqlCommand objCmd = new SqlCommand())
@@ -135,7 +135,7 @@ namespace selneRix.Services.Sql
             }
 
             //Verifica se o id já existe e seta o novo comportamento
-            objT.IsNew = !Exists(connection_, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
 
             //Grava na base de dados
             if (objT.IsNew)

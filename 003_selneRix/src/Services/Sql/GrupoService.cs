@@ -77,7 +77,7 @@ namespace selneRix.Services.Sql
             }
         }
 
-        private static bool Exists(symeNex.Models.SqlConnectionTransaction connection_, int id_)
+        private static bool ExistsInTransaction(symeNex.Models.SqlConnectionTransaction connection_, int id_)
         {
             connection_.Open();
             using (SqlCommand cmd = new SqlCommand())
@@ -94,7 +94,7 @@ namespace selneRix.Services.Sql
         {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew)
                 Insert(objT, connection_);
             else

@@ -197,7 +197,7 @@ namespace selneRix.Services.Sql
             }
 
             // Prepares object
-            objT.IsNew = !MarcaService.Exists(connection_, objT.id);
+            objT.IsNew = !MarcaService.ExistsInTransaction(connection_, objT.id);
 
             // Saves object
             if (objT.IsNew)
@@ -210,7 +210,7 @@ namespace selneRix.Services.Sql
             }
         }
 
-        private static bool Exists(SqlConnectionTransaction connection_, int id_)
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
         {
             connection_.Open();
             using (var cmd = new SqlCommand())

@@ -183,7 +183,7 @@ namespace selneRix.Services.Sql
         }
 
         //ExistsKey Table within the given transaction
-        private static bool Exists(SqlConnectionTransaction connection_, int id_)
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int id_)
         {
             connection_.Open();
             using (SqlCommand Command = new SqlCommand())
@@ -202,7 +202,7 @@ namespace selneRix.Services.Sql
             if (objT.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT.IsNew = !Exists(connection_, objT.id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.id);
             if (objT.IsNew)
                 Insert(objT, connection_);
             else

@@ -26,25 +26,25 @@ namespace ixneZa.Converters
          * Visibility="{Binding Path=Prad, Converter={StaticResource vNumberToVisibilityConverter}, ConverterParameter='][;0.8|1.2', FallbackValue='Collapsed'}"
          * 
          */
-            string ciag = "=";
+            string operador = "=";
             // dla 'null' zwróci 'WhenFalse', a WhenTrue=null kasuje
             string parametr = GlobalHelper.toString(parameter);
             if (parametr == null)
                 return WhenFalse;
 
-            decimal[] wartosci;
+            decimal[] valores;
 
             string[] tabela = parametr.Split(';');
             if (tabela.Length > 1)
             {
-                ciag = tabela[0];
+                operador = tabela[0];
                 // tablica na decimal
                 tabela[1] = tabela[1].Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator);
                 // [System.FormatException: Przerwano łańcuch wejściowy w nieprawidłowej pozycji: ""
                 if (string.IsNullOrWhiteSpace(tabela[1]) == true)
                     return WhenTrue;
 
-                wartosci = Array.ConvertAll<string, decimal>(tabela[1].Split('|'), decimal.Parse);
+                valores = Array.ConvertAll<string, decimal>(tabela[1].Split('|'), decimal.Parse);
             }
             else
             {
@@ -53,22 +53,22 @@ namespace ixneZa.Converters
                 if (string.IsNullOrWhiteSpace(tabela[0]) == true || tabela[0].IndexOfAny("«»>=[]".ToCharArray()) >= 0)
                     return WhenTrue;
 
-                wartosci = Array.ConvertAll<string, decimal>(tabela[0].Split('|'), decimal.Parse);
+                valores = Array.ConvertAll<string, decimal>(tabela[0].Split('|'), decimal.Parse);
             }
-            if (ciag == "«")
-                return (GlobalHelper.toDecimal(value) < wartosci[0] ? WhenTrue : WhenFalse);
-            else if (ciag == "«=")
-                return (GlobalHelper.toDecimal(value) <= wartosci[0] ? WhenTrue : WhenFalse);
-            else if (ciag == "»" || ciag == ">")
-                return (GlobalHelper.toDecimal(value) > wartosci[0] ? WhenTrue : WhenFalse);
-            else if (ciag == "»=" || ciag == ">=")
-                return (GlobalHelper.toDecimal(value) >= wartosci[0] ? WhenTrue : WhenFalse);
-            else if (ciag == "[]")
-                return (GlobalHelper.isIn<decimal>(GlobalHelper.toDecimal(value), wartosci) ? WhenTrue : WhenFalse);
-            else if (ciag == "][")
-                return ((GlobalHelper.toDecimal(value) >= wartosci[0] && GlobalHelper.toDecimal(value) <= wartosci[1]) ? WhenTrue : WhenFalse);
+            if (operador == "«")
+                return (GlobalHelper.toDecimal(value) < valores[0] ? WhenTrue : WhenFalse);
+            else if (operador == "«=")
+                return (GlobalHelper.toDecimal(value) <= valores[0] ? WhenTrue : WhenFalse);
+            else if (operador == "»" || operador == ">")
+                return (GlobalHelper.toDecimal(value) > valores[0] ? WhenTrue : WhenFalse);
+            else if (operador == "»=" || operador == ">=")
+                return (GlobalHelper.toDecimal(value) >= valores[0] ? WhenTrue : WhenFalse);
+            else if (operador == "[]")
+                return (GlobalHelper.isIn<decimal>(GlobalHelper.toDecimal(value), valores) ? WhenTrue : WhenFalse);
+            else if (operador == "][")
+                return ((GlobalHelper.toDecimal(value) >= valores[0] && GlobalHelper.toDecimal(value) <= valores[1]) ? WhenTrue : WhenFalse);
             else
-                return (GlobalHelper.toDecimal(value) == wartosci[0] ? WhenTrue : WhenFalse);
+                return (GlobalHelper.toDecimal(value) == valores[0] ? WhenTrue : WhenFalse);
 
         }
 

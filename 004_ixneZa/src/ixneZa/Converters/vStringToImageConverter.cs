@@ -13,24 +13,24 @@ namespace ixneZa.Converters
          * http://stackoverflow.com/questions/29399477/making-a-relative-uri-wpf-image
          * wpf parsuje ze stringa coś w deseń Uri Scheme "file:///" 
          */
-            string fipcie = (string)value;
+            string caminho = (string)value;
             try
             {
                 //first check for pattern 'c:\sas.img' or pattern 'c:/sas.img'
-                if ((fipcie.Length > 0 && fipcie[0] == Path.DirectorySeparatorChar)
-                   || (fipcie.Length > 1 && fipcie[1] == Path.VolumeSeparatorChar))
+                if ((caminho.Length > 0 && caminho[0] == Path.DirectorySeparatorChar)
+                   || (caminho.Length > 1 && caminho[1] == Path.VolumeSeparatorChar))
                 {
-                    return new BitmapImage(new Uri(fipcie));
+                    return new BitmapImage(new Uri(caminho));
                 }
-                else if(fipcie.Length > 0 && fipcie.StartsWith("/"))
+                else if(caminho.Length > 0 && caminho.StartsWith("/"))
                 {
-                    return new BitmapImage(new Uri(fipcie, UriKind.Relative));
+                    return new BitmapImage(new Uri(caminho, UriKind.Relative));
                 }
                 else
                 {
                     //then assume it's a Relative Uri (best for Application scenario where URI maybe not contains a explicit file
                     string currentDir = Directory.GetCurrentDirectory();
-                    return new BitmapImage(new Uri(currentDir + Path.DirectorySeparatorChar + fipcie));
+                    return new BitmapImage(new Uri(currentDir + Path.DirectorySeparatorChar + caminho));
                 }
             }
             catch (Exception)

@@ -96,13 +96,13 @@ namespace ixneZa.Forms
             Mouse.OverrideCursor = null;
         }
 
-        private string getConnectionString(bool masterDbf)
+        private string getConnectionString(bool useMaster)
         {
             SqlConnectionStringBuilder scsb = new SqlConnectionStringBuilder(ConnectionString);
 
             scsb.DataSource = cmbServidores.Text;
 
-            if (masterDbf)
+            if (useMaster)
                 scsb.InitialCatalog = "master";
             else
                 scsb.InitialCatalog = initialcatalog;

@@ -30,16 +30,16 @@ namespace selneRix.Services.Sql
             if (obj == null)
             {
                 obj = new T();
-                var list = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
-                if (list != null)
+                var padrao = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
+                if (padrao != null)
                 {
                     obj = new T();
-                    obj.ano = datatrabalho_ == null ? list.ano : datatrabalho_.ano();
+                    obj.ano = datatrabalho_ == null ? padrao.ano : datatrabalho_.ano();
                     obj.posto_id = posto_id_;
-                    obj.codigo = list.codigo;
-                    obj.nome = list.nome;
-                    obj.opnum = list.opnum;
-                    obj.optxt = list.optxt;
+                    obj.codigo = padrao.codigo;
+                    obj.nome = padrao.nome;
+                    obj.opnum = padrao.opnum;
+                    obj.optxt = padrao.optxt;
 
                     obj.Save(new SqlConnectionTransaction(connectionString_));
                 }
@@ -54,16 +54,16 @@ namespace selneRix.Services.Sql
             if (obj == null)
             {
                 obj = new T();
-                var list = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
-                if (list != null)
+                var padrao = Controlo.GetDefault(codigo_) ?? new Controlo { ano = "--", codigo = codigo_ };
+                if (padrao != null)
                 {
                     obj = new T();
                     obj.ano = ano_;
                     obj.posto_id = posto_id_;
-                    obj.codigo = list.codigo;
-                    obj.nome = list.nome;
-                    obj.opnum = list.opnum;
-                    obj.optxt = list.optxt;
+                    obj.codigo = padrao.codigo;
+                    obj.nome = padrao.nome;
+                    obj.opnum = padrao.opnum;
+                    obj.optxt = padrao.optxt;
 
                     obj.Save(new SqlConnectionTransaction(connectionString_));
                 }

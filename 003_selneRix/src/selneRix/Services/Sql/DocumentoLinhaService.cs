@@ -189,7 +189,7 @@ namespace selneRix.Services.Sql
         }
         #endregion
 
-        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, Int32 docid_, Int32 linha_)
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, DateTime datatrabalho_, Int32 docid_, Int32 linha_)
         {
             connection_.Open();
             using (SqlCommand cmd = new SqlCommand())
@@ -214,7 +214,7 @@ namespace selneRix.Services.Sql
             {
                 objT_.linha = LinhasCount(connection_.ConnectionString, objT_.data, objT_.docid) + 1;
             }
-            objT_.IsNew = !Exists(connection_, objT_.data, objT_.docid, objT_.linha);
+            objT_.IsNew = !ExistsInTransaction(connection_, objT_.data, objT_.docid, objT_.linha);
             if (objT_.IsNew)
             {
                 objT_.Insert(connection_);

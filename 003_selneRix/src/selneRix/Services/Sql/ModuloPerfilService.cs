@@ -100,7 +100,7 @@ namespace selneRix.Services.Sql {
             }
         }
 
-        private static bool Exists(SqlConnectionTransaction connection_, int modulo_id_, int perfil_id_) {
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, int modulo_id_, int perfil_id_) {
             connection_.Open();
             using (var sqlCmd = new SqlCommand()) {
                 sqlCmd.Connection = connection_.Connection;
@@ -121,7 +121,7 @@ namespace selneRix.Services.Sql {
         public static void Save(this ModuloPerfil objT, SqlConnectionTransaction connection_) {
             if (objT.HasErrors) throw new Exception("Existem campos com valores nulos ou inválidos!");
             // verifica se o registo "existe" e modifica o IsNew
-            objT.IsNew = !Exists(connection_, objT.modulo_id, objT.perfil_id);
+            objT.IsNew = !ExistsInTransaction(connection_, objT.modulo_id, objT.perfil_id);
             // tenta guardar em função da propriedade IsNew
             if (objT.IsNew)
                 Insert(objT, connection_);

@@ -190,7 +190,7 @@ namespace selneRix.Services.Sql
             return exists;
         }
 
-        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, string cliente_, string artigo_)
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, DateTime datatrabalho_, string cliente_, string artigo_)
         {
             //Open connection
             connection_.Open();
@@ -214,7 +214,7 @@ namespace selneRix.Services.Sql
             }
 
             //Get if Is New
-            objT_.IsNew = !Exists(connection_, datatrabalho_, objT_.cliente, objT_.artigo);
+            objT_.IsNew = !ExistsInTransaction(connection_, datatrabalho_, objT_.cliente, objT_.artigo);
 
             //Save by IsNew
             if (objT_.IsNew)

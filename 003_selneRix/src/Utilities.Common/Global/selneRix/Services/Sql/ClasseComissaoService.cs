@@ -127,7 +127,7 @@ namespace selneRix.Services.Sql
             }
         }
 
-        private static bool Exists(SqlConnectionTransaction connection_, DateTime datatrabalho_, string vendedor_, string artigo_)
+        private static bool ExistsInTransaction(SqlConnectionTransaction connection_, DateTime datatrabalho_, string vendedor_, string artigo_)
         {
             connection_.Open();
 
@@ -153,7 +153,7 @@ namespace selneRix.Services.Sql
             if (objT_.HasErrors)
                 throw new Exception("Existem campos com valores nulos ou inválidos!");
 
-            objT_.IsNew = !Exists(connection_, datatrabalho_, objT_.entcl, objT_.artcl);
+            objT_.IsNew = !ExistsInTransaction(connection_, datatrabalho_, objT_.entcl, objT_.artcl);
 
             if (objT_.IsNew)
             {
