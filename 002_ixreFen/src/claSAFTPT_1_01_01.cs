@@ -381,7 +381,7 @@ namespace ixreFen
                 {
                     Product PDT = new Product();
                     //
-                    PDT.ProductType = (ProductType)reader["producttype"].toEnum<ProductType>(ProductType.P);
+                    PDT.ProductType = reader["producttype"].toEnum<ProductType>(ProductType.P);
                     PDT.ProductCode = reader["artigo"].toString();
                     PDT.ProductGroup = reader["familia"].toString().whenEmpty("Geral");
                     PDT.ProductDescription = reader["desig1"].toString(60).whenEmpty("Artigo diverso");
@@ -421,7 +421,7 @@ namespace ixreFen
                     {
                         TaxTableEntry TTE = new TaxTableEntry();
                         //
-                        TTE.TaxType = (TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA);
+                        TTE.TaxType = reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA);
                         TTE.TaxCountryRegion = reader["taxapais"].toString();
                         TTE.TaxCode = reader["taxacode"].toString();
                         TTE.Description = reader["taxanome"].toString();
@@ -431,8 +431,8 @@ namespace ixreFen
                             TTE.TaxExpirationDate = (DateTime)reader["vigenciadt"];
                         }
                         //
-                        TTE.ItemElementName = (TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA ? ItemChoiceType.TaxPercentage : ItemChoiceType.TaxAmount;
-                        if ((TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA)
+                        TTE.ItemElementName = reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA ? ItemChoiceType.TaxPercentage : ItemChoiceType.TaxAmount;
+                        if (reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA) == TaxType.IVA)
                         {
                             TTE.Item = (decimal)reader["taxa"];
                         }
@@ -492,7 +492,7 @@ namespace ixreFen
                 Inv.HashControl = reader["hashcontrol"].toString().whenEmpty("0");
                 Inv.Period = ((DateTime)reader["data"]).Month.ToString();
                 Inv.InvoiceDate = (DateTime)reader["data"];
-                Inv.InvoiceType = (InvoiceType)reader["classe"].toEnum<InvoiceType>(InvoiceType.VD);
+                Inv.InvoiceType = reader["classe"].toEnum<InvoiceType>(InvoiceType.VD);
                 Inv.SelfBillingIndicator = Inv.InvoiceStatus == InvoiceStatus.S ? "1" : "0";
                 Inv.SystemEntryDate = (DateTime)reader["data"];
                 Inv.CustomerID = reader["forcli"].toString().whenEmpty("00000000");
@@ -618,7 +618,7 @@ namespace ixreFen
                             SDSIIL.Item = reader["liquido"].toDecimal().positive();
                             //
                             SDSIIL.Tax = new Tax();
-                            SDSIIL.Tax.TaxType = (TaxType)reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA);
+                            SDSIIL.Tax.TaxType = reader["tipoimposto"].toEnum<TaxType>(TaxType.IVA);
                             SDSIIL.Tax.TaxCountryRegion = reader["taxapais"].toString().whenEmpty("PT");
                             SDSIIL.Tax.TaxCode = reader["taxacode"].toString();
                             if (SDSIIL.Tax.TaxType == TaxType.IVA)

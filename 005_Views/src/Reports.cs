@@ -25,11 +25,11 @@ namespace daldeVik
             var itemTable = report2print.Items.Find("detailsTable", true)[0] as Telerik.Reporting.Table;
             if (itemTable != null)
             {
-                itemTable.DataSource = ((Obra)dt_).linhas;
+                itemTable.DataSource = dt_.linhas;
             }
 
             // Set parameters
-            decimal[] totals = Functions.GetTotais(((Obra)dt_).linhas.ToList());
+            decimal[] totals = Functions.GetTotais(dt_.linhas.ToList());
             report2print.ReportParameters["pTotMercadoria"].Value = totals[0];
             report2print.ReportParameters["pTotServicos"].Value = totals[1];
             report2print.ReportParameters["pTotIVA"].Value = totals[2];

@@ -1073,17 +1073,17 @@ namespace ixreFen
                 List<Models.RegisterInvoiceTypeLine> _Lines = new List<Models.RegisterInvoiceTypeLine>();
                 Models.RegisterInvoiceTypeLine _RegisterInvoiceTypeLine = new Models.RegisterInvoiceTypeLine();
                 _RegisterInvoiceTypeLine.ItemElementName = Models.ItemChoiceType.CreditAmount;
-                _RegisterInvoiceTypeLine.Item = (decimal)125.98;
+                _RegisterInvoiceTypeLine.Item = 125.98m;
                 _RegisterInvoiceTypeLine.Tax = new Models.Tax();
                 _RegisterInvoiceTypeLine.Tax.TaxType = "IVA";
                 _RegisterInvoiceTypeLine.Tax.TaxCountryRegion = "PT";
-                _RegisterInvoiceTypeLine.Tax.TaxPercentage = (decimal)23;
+                _RegisterInvoiceTypeLine.Tax.TaxPercentage = 23m;
                 _Lines.Add(_RegisterInvoiceTypeLine);
                 pedido.RegisterInvoiceElem.Line = _Lines.ToArray();
                 pedido.RegisterInvoiceElem.DocumentTotals = new Models.RegisterInvoiceTypeDocumentTotals();
-                pedido.RegisterInvoiceElem.DocumentTotals.TaxPayable = (decimal)2;
-                pedido.RegisterInvoiceElem.DocumentTotals.NetTotal = (decimal)8;
-                pedido.RegisterInvoiceElem.DocumentTotals.GrossTotal = (decimal)10;
+                pedido.RegisterInvoiceElem.DocumentTotals.TaxPayable = 2m;
+                pedido.RegisterInvoiceElem.DocumentTotals.NetTotal = 8m;
+                pedido.RegisterInvoiceElem.DocumentTotals.GrossTotal = 10m;
                 Console.WriteLine(XmlHelper.SerializeToString(pedido));
 
                 //DT

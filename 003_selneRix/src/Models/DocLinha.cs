@@ -1131,7 +1131,7 @@ namespace selneRix.Models {
         }
 
         public void Calcula() {
-            Calcula((IvaSituacao)this.ivasituacao.toEnum(IvaSituacao.Desconhecido));
+            Calcula(this.ivasituacao.toEnum(IvaSituacao.Desconhecido));
         }
 
         public void Calcula(IvaSituacao ivasituacao_) {

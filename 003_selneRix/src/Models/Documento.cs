@@ -28,7 +28,7 @@ namespace selneRix.Models
         protected int _ivaregime_id;
         protected string _ivaimotivo = "";
         protected Boolean _irs;
-        protected decimal _irstx = (decimal) 0.0;
+        protected decimal _irstx = 0m;
         protected string _irsarttipo = "";
         protected Boolean _financeiro;
         protected Boolean _ntc;

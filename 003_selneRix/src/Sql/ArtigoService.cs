@@ -98,7 +98,7 @@ namespace selneRix.Services.Sql
                                 retorno.pcpredef = sqlReader.IsDBNull(sqlReader.GetOrdinal("pcpredef")) ? (byte)0 : sqlReader.GetByte(sqlReader.GetOrdinal("pcpredef"));
                                 retorno.formula = sqlReader["formula"].toString();
                                 retorno.prazo = sqlReader["prazo"].toString();
-                                retorno.arm_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("arm_id")) ? (int)0 : sqlReader.GetInt32(sqlReader.GetOrdinal("arm_id"));
+                                retorno.arm_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("arm_id")) ? 0 : sqlReader.GetInt32(sqlReader.GetOrdinal("arm_id"));
                                 retorno.inventario = sqlReader.IsDBNull(sqlReader.GetOrdinal("inventario")) ? (short)-1 : sqlReader.GetInt16(sqlReader.GetOrdinal("inventario"));
                                 retorno.local = sqlReader["local"].toString();
                                 retorno.divisao = sqlReader["divisao"].toString();
@@ -777,7 +777,7 @@ namespace selneRix.Services.Sql
                                 item.pcpredef = sqlReader.IsDBNull(sqlReader.GetOrdinal("pcpredef")) ? (byte)0 : sqlReader.GetByte(sqlReader.GetOrdinal("pcpredef"));
                                 item.formula = sqlReader.IsDBNull(sqlReader.GetOrdinal("formula")) ? "" : sqlReader.GetString(sqlReader.GetOrdinal("formula"));
                                 item.prazo = sqlReader.IsDBNull(sqlReader.GetOrdinal("prazo")) ? "" : sqlReader.GetString(sqlReader.GetOrdinal("prazo"));
-                                item.arm_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("arm_id")) ? (int)0 : sqlReader.GetInt32(sqlReader.GetOrdinal("arm_id"));
+                                item.arm_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("arm_id")) ? 0 : sqlReader.GetInt32(sqlReader.GetOrdinal("arm_id"));
                                 item.inventario = sqlReader.IsDBNull(sqlReader.GetOrdinal("inventario")) ? (short)-1 : sqlReader.GetInt16(sqlReader.GetOrdinal("inventario"));
                                 item.local = sqlReader.IsDBNull(sqlReader.GetOrdinal("local")) ? "" : sqlReader.GetString(sqlReader.GetOrdinal("local"));
                                 item.divisao = sqlReader.IsDBNull(sqlReader.GetOrdinal("divisao")) ? "" : sqlReader.GetString(sqlReader.GetOrdinal("divisao"));

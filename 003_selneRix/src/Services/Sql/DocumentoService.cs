@@ -79,7 +79,7 @@ namespace selneRix.Services.Sql {
                                 objT.arredonda = sqlReader["arredonda"].toString();
                                 objT.actdirecta = !sqlReader.IsDBNull(sqlReader.GetOrdinal("actdirecta")) && sqlReader.GetBoolean(sqlReader.GetOrdinal("actdirecta"));
                                 objT.iva = sqlReader.IsDBNull(sqlReader.GetOrdinal("iva")) ? (Byte)0 : sqlReader.GetByte(sqlReader.GetOrdinal("iva"));
-                                objT.ivaregime_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("ivaregime_id")) ? (int)0 : sqlReader.GetInt32(sqlReader.GetOrdinal("ivaregime_id"));
+                                objT.ivaregime_id = sqlReader.IsDBNull(sqlReader.GetOrdinal("ivaregime_id")) ? 0 : sqlReader.GetInt32(sqlReader.GetOrdinal("ivaregime_id"));
                                 objT.ivaimotivo = sqlReader["ivaimotivo"].toString();
                                 objT.irs = !sqlReader.IsDBNull(sqlReader.GetOrdinal("irs")) && sqlReader.GetBoolean(sqlReader.GetOrdinal("irs"));
                                 objT.irstx = sqlReader.IsDBNull(sqlReader.GetOrdinal("irstx")) ? 0.0m : sqlReader.GetDecimal(sqlReader.GetOrdinal("irstx"));

@@ -45,8 +45,8 @@ namespace selneRix.Services.Sql
                                 objT = new T();
                                 while (reader.Read())
                                 {
-                                    objT.id = reader.IsDBNull(reader.GetOrdinal("id")) ? (int)0 : reader.GetInt32(reader.GetOrdinal("id"));
-                                    objT.cxsessao_id = reader.IsDBNull(reader.GetOrdinal("cxsessao_id")) ? (int)0 : reader.GetInt32(reader.GetOrdinal("cxsessao_id"));
+                                    objT.id = reader.IsDBNull(reader.GetOrdinal("id")) ? 0 : reader.GetInt32(reader.GetOrdinal("id"));
+                                    objT.cxsessao_id = reader.IsDBNull(reader.GetOrdinal("cxsessao_id")) ? 0 : reader.GetInt32(reader.GetOrdinal("cxsessao_id"));
                                     objT.abertura = reader.IsDBNull(reader.GetOrdinal("abertura")) ? (System.DateTime?) null : reader.GetDateTime(reader.GetOrdinal("abertura"));
                                     objT.aberturautil = GlobalHelper.toString(reader["aberturautil"]);
                                     objT.aberturavend = GlobalHelper.toString(reader["aberturavend"]);
@@ -199,8 +199,8 @@ namespace selneRix.Services.Sql
                                 {
                                     Turno objT = new Turno
                                     {
-                                        id = reader.IsDBNull(reader.GetOrdinal("id")) ? (int)0 : reader.GetInt32(reader.GetOrdinal("id")),
-                                        cxsessao_id = reader.IsDBNull(reader.GetOrdinal("cxsessao_id")) ? (int)0 : reader.GetInt32(reader.GetOrdinal("cxsessao_id")),
+                                        id = reader.IsDBNull(reader.GetOrdinal("id")) ? 0 : reader.GetInt32(reader.GetOrdinal("id")),
+                                        cxsessao_id = reader.IsDBNull(reader.GetOrdinal("cxsessao_id")) ? 0 : reader.GetInt32(reader.GetOrdinal("cxsessao_id")),
                                         abertura = reader.IsDBNull(reader.GetOrdinal("abertura")) ? (System.DateTime?) null : reader.GetDateTime(reader.GetOrdinal("abertura")),
                                         aberturautil = reader.IsDBNull(reader.GetOrdinal("aberturautil")) ? "" : reader.GetString(reader.GetOrdinal("aberturautil")),
                                         aberturavend = reader.IsDBNull(reader.GetOrdinal("aberturavend")) ? "" : reader.GetString(reader.GetOrdinal("aberturavend")),

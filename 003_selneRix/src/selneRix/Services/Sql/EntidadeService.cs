@@ -85,42 +85,42 @@ namespace selneRix.Services.Sql
 
                             while (dr.Read())
                             {
-                                (objT as Entidade).id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
-                                (objT as Entidade).codigo = dr["codigo"].toString();
-                                (objT as Entidade).nome = dr["nome"].toString();
-                                (objT as Entidade).nomecom = dr["nomecom"].toString();
-                                (objT as Entidade).abrev = dr["abrev"].toString();
-                                (objT as Entidade).nif = dr["nif"].toString();
-                                (objT as Entidade).bi = dr["bi"].toString();
-                                (objT as Entidade).bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
-                                (objT as Entidade).biarquivo = dr["biarquivo"].toString();
-                                (objT as Entidade).nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
-                                (objT as Entidade).nasclocal = dr["nasclocal"].toString();
-                                (objT as Entidade).nacionalidade = dr["nacionalidade"].toString();
-                                (objT as Entidade).estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
-                                (objT as Entidade).genero_id = dr["genero_id"].toInt();
-                                (objT as Entidade).mecanog = dr["mecanog"].toString();
-                                (objT as Entidade).cargo = dr["cargo"].toString();
-                                (objT as Entidade).pais = dr["pais"].toString();
-                                (objT as Entidade).foto = dr["foto"].toString();
-                                (objT as Entidade).website = dr["website"].toString();
-                                (objT as Entidade).niss = dr["niss"].toString();
-                                (objT as Entidade).banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
-                                (objT as Entidade).bancobalcao = dr["bancobalcao"].toString();
-                                (objT as Entidade).bancoconta = dr["bancoconta"].toString();
-                                (objT as Entidade).iban = dr["iban"].toString();
-                                (objT as Entidade).desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
-                                (objT as Entidade).situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
-                                (objT as Entidade).situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
-                                (objT as Entidade).sitmotivo = dr["sitmotivo"].toString();
-                                (objT as Entidade).login = dr["login"].toString();
-                                (objT as Entidade).password = dr["password"].toString();
-                                (objT as Entidade).vset = dr["vset"].toString();
-                                (objT as Entidade).observ = dr["observ"].toString();
+                                objT.id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
+                                objT.codigo = dr["codigo"].toString();
+                                objT.nome = dr["nome"].toString();
+                                objT.nomecom = dr["nomecom"].toString();
+                                objT.abrev = dr["abrev"].toString();
+                                objT.nif = dr["nif"].toString();
+                                objT.bi = dr["bi"].toString();
+                                objT.bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
+                                objT.biarquivo = dr["biarquivo"].toString();
+                                objT.nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
+                                objT.nasclocal = dr["nasclocal"].toString();
+                                objT.nacionalidade = dr["nacionalidade"].toString();
+                                objT.estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
+                                objT.genero_id = dr["genero_id"].toInt();
+                                objT.mecanog = dr["mecanog"].toString();
+                                objT.cargo = dr["cargo"].toString();
+                                objT.pais = dr["pais"].toString();
+                                objT.foto = dr["foto"].toString();
+                                objT.website = dr["website"].toString();
+                                objT.niss = dr["niss"].toString();
+                                objT.banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
+                                objT.bancobalcao = dr["bancobalcao"].toString();
+                                objT.bancoconta = dr["bancoconta"].toString();
+                                objT.iban = dr["iban"].toString();
+                                objT.desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
+                                objT.situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
+                                objT.situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
+                                objT.sitmotivo = dr["sitmotivo"].toString();
+                                objT.login = dr["login"].toString();
+                                objT.password = dr["password"].toString();
+                                objT.vset = dr["vset"].toString();
+                                objT.observ = dr["observ"].toString();
 
-                                (objT as Entidade).IsNew = false;
-                                (objT as Entidade).IsEditMode = true;
-                                (objT as Entidade).HasChanges = false;
+                                objT.IsNew = false;
+                                objT.IsEditMode = true;
+                                objT.HasChanges = false;
                             }
                         }
                     }
@@ -268,44 +268,44 @@ namespace selneRix.Services.Sql
 
                             while (dr.Read())
                             {
-                                (objT as Entidade).TipoDefault = entclasse_id;
-                                (objT as Entidade).id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
-                                (objT as Entidade).codigo = dr["codigo"].toString();
-                                (objT as Entidade).nome = dr["nome"].toString();
-                                (objT as Entidade).nomecom = dr["nomecom"].toString();
-                                (objT as Entidade).abrev = dr["abrev"].toString();
-                                (objT as Entidade).nif = dr["nif"].toString();
-                                (objT as Entidade).bi = dr["bi"].toString();
-                                (objT as Entidade).bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
-                                (objT as Entidade).biarquivo = dr["biarquivo"].toString();
-                                (objT as Entidade).nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
-                                (objT as Entidade).nasclocal = dr["nasclocal"].toString();
-                                (objT as Entidade).nacionalidade = dr["nacionalidade"].toString();
-                                (objT as Entidade).estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
-                                (objT as Entidade).genero_id = dr["genero_id"].toInt();
-                                (objT as Entidade).mecanog = dr["mecanog"].toString();
-                                (objT as Entidade).cargo = dr["cargo"].toString();
-                                (objT as Entidade).pais = dr["pais"].toString();
-                                (objT as Entidade).foto = dr["foto"].toString();
-                                (objT as Entidade).website = dr["website"].toString();
-                                (objT as Entidade).niss = dr["niss"].toString();
-                                (objT as Entidade).banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
-                                (objT as Entidade).bancobalcao = dr["bancobalcao"].toString();
-                                (objT as Entidade).bancoconta = dr["bancoconta"].toString();
-                                (objT as Entidade).iban = dr["iban"].toString();
-                                (objT as Entidade).desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
-                                (objT as Entidade).situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
-                                (objT as Entidade).situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
-                                (objT as Entidade).sitmotivo = dr["sitmotivo"].toString();
-                                (objT as Entidade).login = dr["login"].toString();
-                                (objT as Entidade).password = dr["password"].toString();
-                                (objT as Entidade).vset = dr["vset"].toString();
-                                (objT as Entidade).observ = dr["observ"].toString();
-                                (objT as Entidade).EnderecoDefault = EnderecoService.Get<Endereco>(connectionString_, entclasse_id, (objT as Entidade).codigo);
+                                objT.TipoDefault = entclasse_id;
+                                objT.id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
+                                objT.codigo = dr["codigo"].toString();
+                                objT.nome = dr["nome"].toString();
+                                objT.nomecom = dr["nomecom"].toString();
+                                objT.abrev = dr["abrev"].toString();
+                                objT.nif = dr["nif"].toString();
+                                objT.bi = dr["bi"].toString();
+                                objT.bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
+                                objT.biarquivo = dr["biarquivo"].toString();
+                                objT.nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
+                                objT.nasclocal = dr["nasclocal"].toString();
+                                objT.nacionalidade = dr["nacionalidade"].toString();
+                                objT.estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
+                                objT.genero_id = dr["genero_id"].toInt();
+                                objT.mecanog = dr["mecanog"].toString();
+                                objT.cargo = dr["cargo"].toString();
+                                objT.pais = dr["pais"].toString();
+                                objT.foto = dr["foto"].toString();
+                                objT.website = dr["website"].toString();
+                                objT.niss = dr["niss"].toString();
+                                objT.banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
+                                objT.bancobalcao = dr["bancobalcao"].toString();
+                                objT.bancoconta = dr["bancoconta"].toString();
+                                objT.iban = dr["iban"].toString();
+                                objT.desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
+                                objT.situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
+                                objT.situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
+                                objT.sitmotivo = dr["sitmotivo"].toString();
+                                objT.login = dr["login"].toString();
+                                objT.password = dr["password"].toString();
+                                objT.vset = dr["vset"].toString();
+                                objT.observ = dr["observ"].toString();
+                                objT.EnderecoDefault = EnderecoService.Get<Endereco>(connectionString_, entclasse_id, objT.codigo);
 
-                                (objT as Entidade).IsNew = false;
-                                (objT as Entidade).IsEditMode = true;
-                                (objT as Entidade).HasChanges = false;
+                                objT.IsNew = false;
+                                objT.IsEditMode = true;
+                                objT.HasChanges = false;
                             }
                         }
                     }
@@ -456,43 +456,43 @@ namespace selneRix.Services.Sql
 
                             while (dr.Read())
                             {
-                                (objT as Entidade).TipoDefault = entclasse_id;
-                                (objT as Entidade).id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
-                                (objT as Entidade).codigo = dr["codigo"].toString();
-                                (objT as Entidade).nome = dr["nome"].toString();
-                                (objT as Entidade).nomecom = dr["nomecom"].toString();
-                                (objT as Entidade).abrev = dr["abrev"].toString();
-                                (objT as Entidade).nif = dr["nif"].toString();
-                                (objT as Entidade).bi = dr["bi"].toString();
-                                (objT as Entidade).bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
-                                (objT as Entidade).biarquivo = dr["biarquivo"].toString();
-                                (objT as Entidade).nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
-                                (objT as Entidade).nasclocal = dr["nasclocal"].toString();
-                                (objT as Entidade).nacionalidade = dr["nacionalidade"].toString();
-                                (objT as Entidade).estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
-                                (objT as Entidade).genero_id = dr["genero_id"].toInt();
-                                (objT as Entidade).mecanog = dr["mecanog"].toString();
-                                (objT as Entidade).cargo = dr["cargo"].toString();
-                                (objT as Entidade).pais = dr["pais"].toString();
-                                (objT as Entidade).foto = dr["foto"].toString();
-                                (objT as Entidade).website = dr["website"].toString();
-                                (objT as Entidade).niss = dr["niss"].toString();
-                                (objT as Entidade).banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
-                                (objT as Entidade).bancobalcao = dr["bancobalcao"].toString();
-                                (objT as Entidade).bancoconta = dr["bancoconta"].toString();
-                                (objT as Entidade).iban = dr["iban"].toString();
-                                (objT as Entidade).desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
-                                (objT as Entidade).situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
-                                (objT as Entidade).situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
-                                (objT as Entidade).sitmotivo = dr["sitmotivo"].toString();
-                                (objT as Entidade).login = dr["login"].toString();
-                                (objT as Entidade).password = dr["password"].toString();
-                                (objT as Entidade).vset = dr["vset"].toString();
-                                (objT as Entidade).observ = dr["observ"].toString();
+                                objT.TipoDefault = entclasse_id;
+                                objT.id = dr.IsDBNull(dr.GetOrdinal("id")) ? 0 : dr.GetInt32(dr.GetOrdinal("id"));
+                                objT.codigo = dr["codigo"].toString();
+                                objT.nome = dr["nome"].toString();
+                                objT.nomecom = dr["nomecom"].toString();
+                                objT.abrev = dr["abrev"].toString();
+                                objT.nif = dr["nif"].toString();
+                                objT.bi = dr["bi"].toString();
+                                objT.bidt = dr.IsDBNull(dr.GetOrdinal("bidt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("bidt"));
+                                objT.biarquivo = dr["biarquivo"].toString();
+                                objT.nascdt = dr.IsDBNull(dr.GetOrdinal("nascdt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("nascdt"));
+                                objT.nasclocal = dr["nasclocal"].toString();
+                                objT.nacionalidade = dr["nacionalidade"].toString();
+                                objT.estadocivil_id = dr.IsDBNull(dr.GetOrdinal("estadocivil_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("estadocivil_id"));
+                                objT.genero_id = dr["genero_id"].toInt();
+                                objT.mecanog = dr["mecanog"].toString();
+                                objT.cargo = dr["cargo"].toString();
+                                objT.pais = dr["pais"].toString();
+                                objT.foto = dr["foto"].toString();
+                                objT.website = dr["website"].toString();
+                                objT.niss = dr["niss"].toString();
+                                objT.banco_id = dr.IsDBNull(dr.GetOrdinal("banco_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("banco_id"));
+                                objT.bancobalcao = dr["bancobalcao"].toString();
+                                objT.bancoconta = dr["bancoconta"].toString();
+                                objT.iban = dr["iban"].toString();
+                                objT.desdedt = dr.IsDBNull(dr.GetOrdinal("desdedt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("desdedt"));
+                                objT.situacao_id = dr.IsDBNull(dr.GetOrdinal("situacao_id")) ? 0 : dr.GetInt32(dr.GetOrdinal("situacao_id"));
+                                objT.situacaodt = dr.IsDBNull(dr.GetOrdinal("situacaodt")) ? (DateTime?)null : dr.GetDateTime(dr.GetOrdinal("situacaodt"));
+                                objT.sitmotivo = dr["sitmotivo"].toString();
+                                objT.login = dr["login"].toString();
+                                objT.password = dr["password"].toString();
+                                objT.vset = dr["vset"].toString();
+                                objT.observ = dr["observ"].toString();
 
-                                (objT as Entidade).IsNew = false;
-                                (objT as Entidade).IsEditMode = true;
-                                (objT as Entidade).HasChanges = false;
+                                objT.IsNew = false;
+                                objT.IsEditMode = true;
+                                objT.HasChanges = false;
                             }
                         }
                     }

@@ -63,8 +63,8 @@ namespace selneRix.Services.Sql
                                 item.responsavel = (reader["responsavel"]).toString();
                                 item.conceito = (reader["conceito"]).toString();
                                 item.restricoes = (reader["restricoes"]).toString();
-                                item.qt = (reader.IsDBNull(reader.GetOrdinal("qt")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("qt")));
-                                item.area = (reader.IsDBNull(reader.GetOrdinal("area")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("area")));
+                                item.qt = (reader.IsDBNull(reader.GetOrdinal("qt")) ? 0m : reader.GetDecimal(reader.GetOrdinal("qt")));
+                                item.area = (reader.IsDBNull(reader.GetOrdinal("area")) ? 0m : reader.GetDecimal(reader.GetOrdinal("area")));
                                 item.designdt = (reader.IsDBNull(reader.GetOrdinal("designdt")) ? new DateTime?() : reader.GetDateTime(reader.GetOrdinal("designdt")));
                                 item.designdesig = (reader["designdesig"]).toString();
                                 item.proddt = (reader.IsDBNull(reader.GetOrdinal("proddt")) ? new DateTime?() : reader.GetDateTime(reader.GetOrdinal("proddt")));
@@ -73,9 +73,9 @@ namespace selneRix.Services.Sql
                                 item.prodgengiva = (reader["prodgengiva"]).toString();
                                 item.prodprettou = (reader["prodprettou"]).toString();
                                 item.prodceramica = (reader["prodceramica"]).toString();
-                                item.prodtempo = (reader.IsDBNull(reader.GetOrdinal("prodtempo")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodtempo")));
-                                item.prodservicos = (reader.IsDBNull(reader.GetOrdinal("prodservicos")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodservicos")));
-                                item.prodprodutos = (reader.IsDBNull(reader.GetOrdinal("prodprodutos")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodprodutos")));
+                                item.prodtempo = (reader.IsDBNull(reader.GetOrdinal("prodtempo")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodtempo")));
+                                item.prodservicos = (reader.IsDBNull(reader.GetOrdinal("prodservicos")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodservicos")));
+                                item.prodprodutos = (reader.IsDBNull(reader.GetOrdinal("prodprodutos")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodprodutos")));
                                 item.prodresp_id = (reader.IsDBNull(reader.GetOrdinal("prodresp_id")) ? 0 : reader.GetInt32(reader.GetOrdinal("prodresp_id")));
                                 item.prodresponsavel = (reader["prodresponsavel"]).toString();
                                 item.colaboraint = (reader["colaboraint"]).toString();
@@ -396,8 +396,8 @@ namespace selneRix.Services.Sql
                                     item.responsavel = (reader.IsDBNull(reader.GetOrdinal("responsavel")) ? "" : reader.GetString(reader.GetOrdinal("responsavel")));
                                     item.conceito = (reader.IsDBNull(reader.GetOrdinal("conceito")) ? "" : reader.GetString(reader.GetOrdinal("conceito")));
                                     item.restricoes = (reader.IsDBNull(reader.GetOrdinal("restricoes")) ? "" : reader.GetString(reader.GetOrdinal("restricoes")));
-                                    item.qt = (reader.IsDBNull(reader.GetOrdinal("qt")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("qt")));
-                                    item.area = (reader.IsDBNull(reader.GetOrdinal("area")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("area")));
+                                    item.qt = (reader.IsDBNull(reader.GetOrdinal("qt")) ? 0m : reader.GetDecimal(reader.GetOrdinal("qt")));
+                                    item.area = (reader.IsDBNull(reader.GetOrdinal("area")) ? 0m : reader.GetDecimal(reader.GetOrdinal("area")));
                                     item.designdt = (reader.IsDBNull(reader.GetOrdinal("designdt")) ? new DateTime?() : reader.GetDateTime(reader.GetOrdinal("designdt")));
                                     item.designdesig = (reader.IsDBNull(reader.GetOrdinal("designdesig")) ? "" : reader.GetString(reader.GetOrdinal("designdesig")));
                                     item.proddt = (reader.IsDBNull(reader.GetOrdinal("proddt")) ? new DateTime?() : reader.GetDateTime(reader.GetOrdinal("proddt")));
@@ -406,9 +406,9 @@ namespace selneRix.Services.Sql
                                     item.prodgengiva = (reader.IsDBNull(reader.GetOrdinal("prodgengiva")) ? "" : reader.GetString(reader.GetOrdinal("prodgengiva")));
                                     item.prodprettou = (reader.IsDBNull(reader.GetOrdinal("prodprettou")) ? "" : reader.GetString(reader.GetOrdinal("prodprettou")));
                                     item.prodceramica = (reader.IsDBNull(reader.GetOrdinal("prodceramica")) ? "" : reader.GetString(reader.GetOrdinal("prodceramica")));
-                                    item.prodtempo = (reader.IsDBNull(reader.GetOrdinal("prodtempo")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodtempo")));
-                                    item.prodservicos = (reader.IsDBNull(reader.GetOrdinal("prodservicos")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodservicos")));
-                                    item.prodprodutos = (reader.IsDBNull(reader.GetOrdinal("prodprodutos")) ? (decimal)0.0 : reader.GetDecimal(reader.GetOrdinal("prodprodutos")));
+                                    item.prodtempo = (reader.IsDBNull(reader.GetOrdinal("prodtempo")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodtempo")));
+                                    item.prodservicos = (reader.IsDBNull(reader.GetOrdinal("prodservicos")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodservicos")));
+                                    item.prodprodutos = (reader.IsDBNull(reader.GetOrdinal("prodprodutos")) ? 0m : reader.GetDecimal(reader.GetOrdinal("prodprodutos")));
                                 	item.prodresp_id = (reader.IsDBNull(reader.GetOrdinal("prodresp_id")) ? 0 : reader.GetInt32(reader.GetOrdinal("prodresp_id")));
                                     item.prodresponsavel = (reader.IsDBNull(reader.GetOrdinal("prodresponsavel")) ? "" : reader.GetString(reader.GetOrdinal("prodresponsavel")));
                                     item.colaboraint = (reader.IsDBNull(reader.GetOrdinal("colaboraint")) ? "" : reader.GetString(reader.GetOrdinal("colaboraint")));
