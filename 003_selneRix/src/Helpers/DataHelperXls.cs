@@ -138,8 +138,7 @@ namespace selneRix.Helpers
                             EmptyColumnNamePrefix = "Col"
                         }
                     };
-                    System.Data.DataSet dataset = reader.AsDataSet(configuration);
-                    return dataset;
+                    return reader.AsDataSet(configuration);
                 }
             }
         }

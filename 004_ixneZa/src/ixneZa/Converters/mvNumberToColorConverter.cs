@@ -31,8 +31,7 @@ namespace ixneZa.Converters
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            object[] result = ((string)value).Split(new char[] { ' ' });
-            return result;
+            return ((string)value).Split(new char[] { ' ' });
         }
     }
 }
