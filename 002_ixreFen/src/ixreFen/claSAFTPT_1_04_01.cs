@@ -606,7 +606,7 @@ namespace ixreFen
                             SDSICIL.UnitPrice = SDSICIL.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDSICIL.Quantity;
                             SDSICIL.TaxPointDate = data_;
                             SDSICIL.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
-                            SDSICIL.ItemElementName = (ItemChoiceType4)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
+                            SDSICIL.ItemElementName = GlobalHelper.toInt(sqlReader["ntc"]) > 0 ? ItemChoiceType4.DebitAmount : ItemChoiceType4.CreditAmount;
                             SDSICIL.Item = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"]));
                             SDSICIL.Tax = new Tax()
                             {
@@ -892,7 +892,7 @@ namespace ixreFen
                             SDMOGSMLine.UnitOfMeasure = GlobalHelper.whenEmpty(GlobalHelper.toString(sqlReader["unimed"], 20), "Unidade");
                             SDMOGSMLine.UnitPrice = SDMOGSMLine.Quantity == 0 ? 0 : GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"])) / SDMOGSMLine.Quantity;
                             SDMOGSMLine.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
-                            SDMOGSMLine.ItemElementName = (ItemChoiceType6)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
+                            SDMOGSMLine.ItemElementName = GlobalHelper.toInt(sqlReader["ntc"]) > 0 ? ItemChoiceType6.DebitAmount : ItemChoiceType6.CreditAmount;
                             SDMOGSMLine.Item = GlobalHelper.positive(GlobalHelper.toDecimal(sqlReader["liquido"]));
                             SDMOGSMLine.Tax = new MovementTax
                             {
@@ -1068,7 +1068,7 @@ namespace ixreFen
                             SDWDWDL.UnitPrice = SDWDWDL.Quantity == 0 ? 0 : (decimal)sqlReader["liquido"] / SDWDWDL.Quantity;
                             SDWDWDL.TaxPointDate = docData;
                             SDWDWDL.Description = GlobalHelper.toString(sqlReader["desig1"], 200);
-                            SDWDWDL.ItemElementName = (ItemChoiceType7)((GlobalHelper.toInt(sqlReader["ntc"]) > 0) ? 1 : 0);
+                            SDWDWDL.ItemElementName = GlobalHelper.toInt(sqlReader["ntc"]) > 0 ? ItemChoiceType7.DebitAmount : ItemChoiceType7.CreditAmount;
                             SDWDWDL.Item = (decimal)sqlReader["liquido"];
                             SDWDWDL.Tax = new Tax
                             {
@@ -1215,7 +1215,7 @@ namespace ixreFen
                                 LineNumber = GlobalHelper.toString(sqlReader["Linha"]),
                                 SourceDocumentID = getPaymentLineSourceId(GlobalHelper.toDateTime(sqlReader["data"]), GlobalHelper.toString(sqlReader["DocRefNo"])),
                                 SettlementAmount = GlobalHelper.toDecimal(sqlReader["LiqDesconto"]),
-                                ItemElementName = (ItemChoiceType8)(GlobalHelper.toString(sqlReader["dbcr"]) == "C" ? 1 : 0),
+                                ItemElementName = GlobalHelper.toString(sqlReader["dbcr"]) == "C" ? ItemChoiceType8.DebitAmount : ItemChoiceType8.CreditAmount,
                                 Item = GlobalHelper.toDecimal(sqlReader["liqvalor"])
                             };
                             resultado.Add(SDPPL);

@@ -626,7 +626,7 @@ namespace selneRix.Services.Sql
                 using (SqlCommand cmd = new SqlCommand())
                 {
                     cmd.Connection = cn;
-                    cmd.CommandText = "SELECT [ano] FROM [controlo] WHERE [ano]<>'--' AND [codigo]=25001";
+                    cmd.CommandText = "SELECT [ano] FROM [controlo] WHERE [ano]<>'--' AND [codigo]=" + (int)ControloCodigo.AnoEncerradoStocks;
                     if (_onlyOpen)
                         cmd.CommandText += " AND [opnum]=0";
                     cmd.CommandText += " GROUP BY [ano] ORDER BY [ano] DESC";
