@@ -12,7 +12,7 @@ namespace daldeVik
 
         public static object FolhaObraAuto<T>(T dt_, string logo_) where T : Obra
         {
-            // STEP 3 Create the new report to print do label
+            // Create the new report to print do label
             FolhaObraAuto report2print = new FolhaObraAuto();
 
             if (report2print == null)

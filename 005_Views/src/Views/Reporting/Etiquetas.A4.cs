@@ -13,7 +13,7 @@ namespace daldeVik
         /// </summary>
         public static object Etiq_2x1_A4(DataTable dt_, string logo_)
         {
-            // STEP 3 Create the new report to print label
+            // Create the new report to print label
             etiq_2x1_A4 report2print = new etiq_2x1_A4 { DataSource = dt_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada.") };
 
             // Set parameters
@@ -27,7 +27,7 @@ namespace daldeVik
         /// </summary>
         public static object Etiq_2x2_A4(DataTable dt_, string logo_)
         {
-            // STEP 3 Create the new report to print label
+            // Create the new report to print label
             etiq_2x2_A4 report2print = new etiq_2x2_A4 { DataSource = dt_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada.") };
 
             // Set parameters
@@ -44,7 +44,7 @@ namespace daldeVik
         /// <param name="left_"></param>
         public static object Etiq_3x8_A4_1082E1(DataTable dt_, int top_ = 10, int left_ = 10)
         {
-            // STEP 3  Create the new report to print label
+            // Create the new report to print label
             etiq_3x8_A4_1082E1 report2print = new etiq_3x8_A4_1082E1 { DataSource = dt_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada.") };
 
             // Set parameters
@@ -68,7 +68,7 @@ namespace daldeVik
         /// </summary>
         public static object Etiq_4x8_A4(DataTable dt_, string logo_)
         {
-            // STEP 3 Create the new report to print label
+            // Create the new report to print label
             etiq_4x8_A4 report2print = new etiq_4x8_A4 { DataSource = dt_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada.") };
 
             // Set parameters
@@ -86,7 +86,7 @@ namespace daldeVik
         /// <param name="left_"></param>
         public static object Etiq_5x13_A4(DataTable dt_, string logo_, int top_ = 10, int left_ = 10)
         {
-            // STEP 3  Create the new report to print label
+            // Create the new report to print label
             etiq_5x13_A4 report2print = new etiq_5x13_A4 { DataSource = dt_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada.") };
 
             // Set parameters

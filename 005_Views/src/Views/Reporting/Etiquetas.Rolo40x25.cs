@@ -16,13 +16,13 @@ namespace daldeVik
         /// <param name="printerName_">nome da impressora a usar</param>
         public static ReportSourceAndPrinterSettings Etiq_40x25_R(DataTable dataTable_, string printerName_)
         {
-            // STEP 3  Create the new report to print label 40x25R
+            // Create the new report to print label 40x25R
             etiq_40x25_R etiq_40x25_R = new etiq_40x25_R();
 
             if (etiq_40x25_R == null)
                 throw new Exception("Não foi possivel obter o report indicado.");
 
-            // STEP 4 - Fill the report
+            // Fill the report
             #region Set Parameters and Data
 
             etiq_40x25_R.DataSource = (dataTable_ ?? throw new Exception("Não existe(m) artigo(s) para a parametração indicada."));
