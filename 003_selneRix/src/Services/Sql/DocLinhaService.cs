@@ -528,19 +528,9 @@ namespace selneRix.Services.Sql
 			foreach (Ficheiro item in objT_.ficheiros)
 			{
 				FicheiroService.Save(item, connection_);
-				connection_.Open();
-				using (SqlCommand _command_ = new SqlCommand())
+				if (!FicheiroRelacaoService.Exists(connection_, item.id, "doclin", objT_.id))
 				{
-					_command_.Connection = connection_.Connection;
-					_command_.Transaction = connection_.Transaction;
-					_command_.CommandText = "SELECT [id], [ficheiro_id], [tabela], [tabela_id] FROM [ficheirosrel] WHERE [ficheiro_id] = @pficheiro_id AND [tabela] = @ptabela AND [tabela_id] = @ptabela_id";
-					_command_.Parameters.AddWithValue("@pficheiro_id", item.id);
-					_command_.Parameters.AddWithValue("@ptabela", "doclin");
-					_command_.Parameters.AddWithValue("@ptabela_id", objT_.id);
-					if (_command_.ExecuteScalar() == null)
-					{
-						new FicheiroRelacao(item.id, "doclin", objT_.id).Save(connection_, true, true);
-					}
+					new FicheiroRelacao(item.id, "doclin", objT_.id).Save(connection_, true, true);
 				}
 			}
 		}

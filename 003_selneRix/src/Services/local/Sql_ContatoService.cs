@@ -111,7 +111,7 @@ namespace selneRix.Services.Sql
             }
         }
         
-        private static int ExistsInTransaction(SqlConnectionTransaction connection_, Contato contato_)
+        internal static int ExistsInTransaction(SqlConnectionTransaction connection_, Contato contato_)
         {
             connection_.Open();
 

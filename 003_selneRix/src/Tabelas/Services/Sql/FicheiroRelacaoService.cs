@@ -46,6 +46,21 @@ namespace selneRix.Tabelas.Services.Sql
             return Get<FicheiroRelacao>(connectionString_, ficheiro_id_, tabela_, tabela_id_) != null;
         }
 
+        public static bool Exists(SqlConnectionTransaction connection_, int ficheiro_id_, string tabela_, int tabela_id_)
+        {
+            connection_.Open();
+            using (var sqlCmd = new SqlCommand())
+            {
+                sqlCmd.Connection = connection_.Connection;
+                sqlCmd.Transaction = connection_.Transaction;
+                sqlCmd.CommandText = "SELECT [id], [ficheiro_id], [tabela], [tabela_id] FROM [ficheirosrel] WHERE [ficheiro_id] = @pficheiro_id AND [tabela] = @ptabela AND [tabela_id] = @ptabela_id";
+                sqlCmd.Parameters.AddWithValue("@pficheiro_id", ficheiro_id_);
+                sqlCmd.Parameters.AddWithValue("@ptabela", tabela_.toDBValue());
+                sqlCmd.Parameters.AddWithValue("@ptabela_id", tabela_id_);
+                return sqlCmd.ExecuteScalar() != null;
+            }
+        }
+
         public static void Save(this FicheiroRelacao objT_, SqlConnectionTransaction connection_, bool isNew_, bool hasChanges_)
         {
             if (!isNew_ || !hasChanges_)

@@ -708,21 +708,8 @@ namespace selneRix.Services.Sql
             {
                 FicheiroService.Save(item, connection_);
 
-                connection_.Open();
-
-                using (SqlCommand command = new SqlCommand())
-                {
-                    command.Connection = connection_.Connection;
-                    command.Transaction = connection_.Transaction;
-
-                    command.CommandText = "SELECT [id], [ficheiro_id], [tabela], [tabela_id] FROM [ficheirosrel] WHERE [ficheiro_id] = @pficheiro_id AND [tabela] = @ptabela AND [tabela_id] = @ptabela_id";
-                    command.Parameters.AddWithValue("@pficheiro_id", item.id);
-                    command.Parameters.AddWithValue("@ptabela", "obras");
-                    command.Parameters.AddWithValue("@ptabela_id", objT.id);
-
-                    if (command.ExecuteScalar() == null)
-                        FicheiroRelacaoService.Save(new FicheiroRelacao(item.id, "obras", objT.id), connection_, true, true);
-                }
+                if (!FicheiroRelacaoService.Exists(connection_, item.id, "obras", objT.id))
+				    FicheiroRelacaoService.Save(new FicheiroRelacao(item.id, "obras", objT.id), connection_, true, true);
             }
         }
 

@@ -501,18 +501,7 @@ namespace selneRix.Services.Sql
                 oSqlCommand.Parameters.AddWithValue("@pentidade", _contato.entidade);
                 oSqlCommand.ExecuteNonQuery();
             }
-            using (SqlCommand oSqlCommand = new SqlCommand())
-            {
-                oSqlCommand.Connection = _connection.Connection;
-                oSqlCommand.Transaction = _connection.Transaction;
-                oSqlCommand.CommandText = "SELECT [id] FROM [contatos] WHERE [entclasse_id] =" +
-                    " @pentclasse_id AND [entidade] = @pentidade AND [contato] = @pcontato";
-                oSqlCommand.Parameters.AddWithValue("@pentclasse_id", _contato.entclasse_id);
-                oSqlCommand.Parameters.AddWithValue("@pentidade", _contato.entidade);
-                oSqlCommand.Parameters.AddWithValue("@pcontato", _contato.contato);
-                _contato.id = oSqlCommand.ExecuteScalar().toInt();
-            }
-            if (_contato.id == 0)
+            if ((_contato.id = ContatoService.ExistsInTransaction(_connection, _contato)) == 0)
             {
                 ContatoService.Insert(_contato, _connection);
             }
