@@ -13,7 +13,6 @@ namespace symeNex.Helpers
             var ignora = new XmlAttributes { XmlIgnore = true };
             var overrides = new XmlAttributeOverrides();
             overrides.Add(typeof(VisualSettings), "Background", ignora);
-            overrides.Add(typeof(VisualSettings), "Foreground", ignora);
             return new XmlSerializer(typeof(VisualSettings), overrides);
         }
 
