@@ -19,7 +19,7 @@ namespace Enterprise.Tests
         {
             var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DLN"));
             var conn = new SqlConnectionTransaction(cs);
-            var linha = new DocLinha(hoje) { obra_id = 7, linha = 1, artigo = "A1", quant = 2, preco = 10, irsval = 0.5m, arredval = 0.01m };
+            var linha = new DocLinha(hoje) { obra_id = 7, tarefa_id = 3, linha = 1, artigo = "A1", quant = 2, preco = 10, desccltx = 5, descclval = 1, irsval = 0.5m, arredval = 0.01m };
             linha.ficheiros = new ObservableCollectionWithRemoving<Ficheiro>(new List<Ficheiro> { new Ficheiro("Orçamento", "/tmp", "orcamento.pdf") });
             linha.Save(conn);
 
@@ -31,6 +31,11 @@ namespace Enterprise.Tests
             lida.Save(conn);
             Assert.Equal(0.5m, DocLinhaService.Get<DocLinha>(cs, linha.id).irsval);
             Assert.Equal(0.01m, DocLinhaService.Get<DocLinha>(cs, linha.id).arredval);
+            DocLinhaService.Get<DocLinha>(cs, linha.id).Save(conn);
+            var guardada = DocLinhaService.GetList(cs, "WHERE [obra_id]=7").Single();
+            Assert.Equal(3, guardada.tarefa_id);
+            Assert.Equal(5m, guardada.desccltx);
+            Assert.Equal(1m, guardada.descclval);
 
             lida.Delete(conn);
             Assert.Null(DocLinhaService.Get<DocLinha>(cs, linha.id));
