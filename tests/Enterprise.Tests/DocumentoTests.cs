@@ -109,6 +109,21 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void Documento_com_cliente_soma_o_desconto_da_classe_as_linhas()
+        {
+            var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DCD"));
+            var conn = new SqlConnectionTransaction(cs);
+            new Cliente { cliente = "00000003", nome = "Cliente", cldes = "03", desc1 = 2, cliva = "00" }.Save(conn);
+            new ClasseDesconto { ano = ano, artigo = "01", cliente = "03", tx1 = 5 }.Save(conn, hoje);
+
+            var doc = new DocumentoCabecalho(hoje);
+            doc.linhas.Add(new DocumentoLinha(hoje) { artigo = "A1", desccl = "0103", ivacl = "0100" });
+            doc.FillWithEntidade(cs, "C", "00000003");
+
+            Assert.Equal(7m, doc.linhas.Single().desc1tx);
+        }
+
+        [Fact]
         public void Linha_de_fornecedor_guarda_o_fornecedor_e_a_taxa_de_iva()
         {
             var cs = SqlServerFixture.CriaEmpresa(SqlServerFixture.NovoNome("DLF"));

@@ -1585,13 +1585,13 @@ namespace selneRix.Services.Sql {
                         //CODIGO DA CLASSE DE DESCONTO
                         if (linha.desccl != GlobalHelper.left(linha.desccl, 2) + clcode) {
                             linha.desccl = GlobalHelper.left(linha.desccl, 2) + clcode;
-                            ClasseDesconto objC = ClasseDescontoService.Get<ClasseDesconto>(connectionString_, objT_.data, linha.desccl);
-                            if (objC != null) {
-                                linha.desccl = objC.classedesconto;
-                                linha.desc1tx += objC.tx1;
-                                linha.desc2tx += objC.tx2;
-                                linha.desc3tx += objC.tx3;
-                            }
+                        }
+                        ClasseDesconto objC = ClasseDescontoService.Get<ClasseDesconto>(connectionString_, objT_.data, linha.desccl);
+                        if (objC != null) {
+                            linha.desccl = objC.classedesconto;
+                            linha.desc1tx += objC.tx1;
+                            linha.desc2tx += objC.tx2;
+                            linha.desc3tx += objC.tx3;
                         }
                         //CODIGO DE IVA
                         if (linha.ivacl != GlobalHelper.left(linha.ivacl, 2) + ivacode) {
