@@ -28,6 +28,7 @@ namespace Enterprise.Tests
             Assert.True(csb.IsConnectionStringValid());
             csb.Password = "errada";
             Assert.False(csb.IsConnectionStringValid());
+            Assert.False(SqlConnectionStringBuilderHelper.IsConnectionStringValid("Servidor=127.0.0.1"));
         }
     }
 }

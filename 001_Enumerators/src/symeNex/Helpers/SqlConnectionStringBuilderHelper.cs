@@ -51,17 +51,17 @@ namespace symeNex.Helpers
         }
         public static bool IsConnectionStringValid(string connectionString_)
         {
-            using (SqlConnection sqlConn = new SqlConnection(connectionString_))
+            try
             {
-                try
+                using (SqlConnection sqlConn = new SqlConnection(connectionString_))
                 {
                     sqlConn.Open();
                     return sqlConn.State == ConnectionState.Open;
                 }
-                catch
-                {
-                    return false;
-                }
+            }
+            catch
+            {
+                return false;
             }
         }
 
