@@ -125,6 +125,12 @@ namespace Enterprise.Tests
             Assert.Matches("^[0-9]{9}$", envio.ATDocCodeID);
             Assert.Equal(0, reenvio.CodigoRetorno);
             Assert.Equal(envio.ATDocCodeID, reenvio.ATDocCodeID);
+
+            // uma linha sem quantidade chega ao serviço, que a recusa
+            new DocumentoLinha(DateTime.Today) { docid = id, linha = 2, artigo = "A2", desig1 = "Artigo sem quantidade", unimed = "UN" }.Save(new SqlConnectionTransaction(emp.ConnectionString));
+            claSendDoc_AT semQuantidade = Envio(emp);
+            semQuantidade.SendDocumento(DateTime.Today, id);
+            Assert.Equal(-8, semQuantidade.CodigoRetorno);
         }
 
         static string FicheiroSaft(int mes)

@@ -608,7 +608,7 @@ namespace ixreFen
                         serializationDocLines += "<ProductDescription>" + System.Security.SecurityElement.Escape(GlobalHelper.toString(lDataSet["desig1"]) + GlobalHelper.toString(lDataSet["desig2"])) + "</ProductDescription>";
                         serializationDocLines += "<Quantity>" + GlobalHelper.toString(lDataSet["quant"], new System.Globalization.CultureInfo("en-US")) + "</Quantity>";
                         serializationDocLines += "<UnitOfMeasure>" + GlobalHelper.toString(lDataSet["unimed"]) + "</UnitOfMeasure>";
-                        serializationDocLines += "<UnitPrice>" + GlobalHelper.toString(GlobalHelper.toDecimal(lDataSet["liquido"]) / GlobalHelper.toDecimal(lDataSet["quant"]), new System.Globalization.CultureInfo("en-US")) + "</UnitPrice>";
+                        serializationDocLines += "<UnitPrice>" + GlobalHelper.toString(GlobalHelper.toDecimal(lDataSet["quant"]) == 0 ? 0 : GlobalHelper.toDecimal(lDataSet["liquido"]) / GlobalHelper.toDecimal(lDataSet["quant"]), new System.Globalization.CultureInfo("en-US")) + "</UnitPrice>";
                         serializationDocLines += "</Line>";
 
                     }
